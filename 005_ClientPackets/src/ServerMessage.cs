@@ -1,0 +1,29 @@
+namespace ClientPackets
+{
+    public abstract class ServerMessage
+    {
+        /// <summary>
+        /// These codes are the values that MessageType() returns. Subclasses should use these
+        /// constants so receivers can match on them.
+        /// </summary>
+        public const int Unknown = 999;
+        public const int Verbose = 1;
+        public const int Request = 2;
+        public const int Response = 3;
+        public const int Notification = 4;
+        public const int Registration = 5;
+        public const int Transfer = 6;
+        public const int Connected = 7;
+        public const int Close = 8;
+        public const int Retry = 100;
+        public const int Abort = 101;
+
+
+        public abstract int MessageType();
+        public abstract string Name();
+
+        public ServerMessage()
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.Windows.Forms;
+using B;
+
+namespace ParkingControls
+{
+    internal class ControllerFactory : ControllerBase
+    {
+        /// <summary>
+        /// Creates a new setup-screen controller on every call; no instance is cached or shared.
+        /// </summary>
+        private static Parking_R2_Mgr.Controller.MainParkingR2ConfigFormCtrl CreateConfigFormController()
+        {
+            return new Parking_R2_Mgr.Controller.MainParkingR2ConfigFormCtrl();
+        }
+    }
+}
