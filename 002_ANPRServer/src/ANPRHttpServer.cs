@@ -157,7 +157,7 @@ namespace ANPRServer
                     HandleDigestAuth(context);
                     break;
                 default:
-                    m_logger.WarnFormat("Unsupported auth type '{0}' defined; ignore authentication!");
+                    m_logger.WarnFormat("Unsupported auth type '{0}' defined; ignore authentication!", m_auth);
                     break;
             }
         }
@@ -253,7 +253,7 @@ namespace ANPRServer
                     {
                         if (authvals[0].StartsWith("Basic"))
                         {
-                            string[] userpass = Encoding.GetEncoding("utf-8").GetString(Convert.FromBase64String(authvals[1])).Split(':');
+                            string[] userpass = Encoding.GetEncoding("utf-8").GetString(Convert.FromBase64String(authvals[1])).Split(new[] { ':' }, 2);
                             if (userpass.Length == 2)
                             {
                                 if (userpass[0].Equals(m_userName) && userpass[1].Equals(m_password))

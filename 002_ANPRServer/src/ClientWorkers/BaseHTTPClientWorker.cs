@@ -235,7 +235,7 @@ namespace ANPRServer.ClientWorkers
 				case "MDA":
 				case "Moldova":
 					return "MD";
-				case "MGN":
+				case "MNG":
 				case "Mongolia":
 					return "MN";
 				case "NLD":
@@ -257,6 +257,7 @@ namespace ANPRServer.ClientWorkers
 				case "Russia":
 					return "RU";
 				case "SVK":
+					return "SK";
 				case "Slovenia":
 					return "SI";
 				case "ESP":
@@ -264,7 +265,7 @@ namespace ANPRServer.ClientWorkers
 					return "ES";
 				case "SWE":
 				case "Sweden":
-					return "SW";
+					return "SE";
 				case "CHE":
 				case "Switzerland":
 					return "CH";

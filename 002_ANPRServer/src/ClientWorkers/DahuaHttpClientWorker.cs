@@ -58,7 +58,7 @@ namespace ANPRServer.ClientWorkers
 				if (!string.IsNullOrEmpty(devName))
 				{
 					// Send the device name back as result
-					m_context.Response.AddHeader("ContentType", "application/json; charset=utf-8");
+					m_context.Response.ContentType = "application/json; charset=utf-8";
 					var responseData = JsonConvert.SerializeObject(new DahuaResponseJson() { Result = true, DeviceID = devName });
 					m_logger.DebugFormat("Response content: '{0}'", responseData);
 					var responseBytes = Encoding.UTF8.GetBytes(responseData);
