@@ -30,14 +30,14 @@ namespace ClientPackets
             _code = code;
         }
 
-        public override int MessageType()
+        public override int TypeCode()
         {
             // 8 equals ServerMessage.Close. The packet carries the reason, code and clean flag
             // from the websocket close event.
             return 8;
         }
 
-        public override string Name()
+        public override string Description()
         {
             return Messages.ClosedMessage;
         }

@@ -4,13 +4,13 @@ namespace ClientPackets
 {
     public class ConnectedMessage : ServerMessage
     {
-        public override int MessageType()
+        public override int TypeCode()
         {
             // 7 equals ServerMessage.Connected.
             return 7;
         }
 
-        public override string Name()
+        public override string Description()
         {
             return Messages.ConnectedMessageText;
         }

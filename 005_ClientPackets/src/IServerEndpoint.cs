@@ -12,7 +12,7 @@ namespace App.Contracts
         string getPassword();
         string getWebAppPath();
         string getSerialNumber();
-        bool getDebugMode();
+        int getDebugMode();
         string getProxyId();
     }
 }

@@ -1,3 +1,5 @@
+using at;
+using B;
 using LorvaVikWebSocketClientHandling.DAOs;
 using System.Collections.Generic;
 
@@ -64,12 +66,12 @@ namespace ClientPackets
         /// channel, 100 message request, 101 authentication. Keep them distinct so senders and
         /// receivers agree.
         /// </summary>
-        public override int MessageType()
+        public override int TypeCode()
         {
             return 101;
         }
 
-        public override string Name()
+        public override string Description()
         {
             return Messages.ao();
         }
@@ -89,12 +91,12 @@ namespace ClientPackets
             this.messageRequest = messageRequest;
         }
 
-        public override int MessageType()
+        public override int TypeCode()
         {
             return 100;
         }
 
-        public override string Name()
+        public override string Description()
         {
             return Messages.aP();
         }
@@ -145,12 +147,12 @@ namespace ClientPackets
         /// Unlike the other packets, this one reports Unknown as its message type rather than a
         /// fixed number.
         /// </summary>
-        public override int MessageType()
+        public override int TypeCode()
         {
             return Unknown;
         }
 
-        public override string Name()
+        public override string Description()
         {
             return Messages.aQ();
         }
@@ -174,12 +176,12 @@ namespace ClientPackets
             this.payload = payload;
         }
 
-        public override int MessageType()
+        public override int TypeCode()
         {
             return 4;
         }
 
-        public override string Name()
+        public override string Description()
         {
             return Messages.aq();
         }
@@ -234,12 +236,12 @@ namespace ClientPackets
             SetCount(count);
         }
 
-        public override int MessageType()
+        public override int TypeCode()
         {
             return 6;
         }
 
-        public override string Name()
+        public override string Description()
         {
             return Messages.aR();
         }
@@ -259,12 +261,12 @@ namespace ClientPackets
             this.name2 = name2;
         }
 
-        public override int MessageType()
+        public override int TypeCode()
         {
             return 3;
         }
 
-        public override string Name()
+        public override string Description()
         {
             return Messages.ar();
         }
@@ -275,12 +277,12 @@ namespace ClientPackets
     /// </summary>
     public class HeartbeatPacket : ServerMessage
     {
-        public override int MessageType()
+        public override int TypeCode()
         {
             return 2;
         }
 
-        public override string Name()
+        public override string Description()
         {
             return Messages.aS();
         }
@@ -300,12 +302,12 @@ namespace ClientPackets
             this.label = label;
         }
 
-        public override int MessageType()
+        public override int TypeCode()
         {
             return 1;
         }
 
-        public override string Name()
+        public override string Description()
         {
             return Messages.@as();
         }
@@ -498,7 +500,7 @@ namespace LorvaVikWebSocketClientHandling.DAOs
         {
             // "m2m_post" identifies this answer's kind to the receiving side.
             this.type = "m2m_post";
-            this.contentType = MimeTypes.A("html");
+            this.contentType = MimeTypes.GetMimeType("html");
             this.cookie = new List<WebProxyCookie>();
             // Stays 200 unless the caller overwrites it.
             this.httpCode = 200;

@@ -1,9 +1,9 @@
 namespace ClientPackets
 {
-    public abstract class ServerMessage
+    public abstract class ServerMessage : App.Contracts.QueuedEvent
     {
         /// <summary>
-        /// These codes are the values that MessageType() returns. Subclasses should use these
+        /// These codes are the values that TypeCode() returns. Subclasses should use these
         /// constants so receivers can match on them.
         /// </summary>
         public const int Unknown = 999;
@@ -19,8 +19,8 @@ namespace ClientPackets
         public const int Abort = 101;
 
 
-        public abstract int MessageType();
-        public abstract string Name();
+        public abstract override int TypeCode();
+        public abstract override string Description();
 
         public ServerMessage()
         {

@@ -3,10 +3,11 @@ using System.Net.Security;
 using System.Security.Authentication;
 using System.Security.Cryptography.X509Certificates;
 using System.Timers;
+using App.Contracts;
 using at;
 using B;
 using log4net;
-using Net2Base.WebSocket;
+using WebSocketSharp;
 
 namespace ClientPackets
 {
@@ -33,7 +34,7 @@ namespace ClientPackets
 
         protected static readonly ILog logger = LogManager.GetLogger(Messages.ClassName);
 
-        protected MessageSink<ServerMessage> messageSink;
+        protected EventQueue<QueuedEvent> messageSink;
 
         //-----------------------------
         // configurable items
@@ -51,7 +52,7 @@ namespace ClientPackets
         protected EventHandler openHandler;
         protected EventHandler<MessageEventArgs> messageHandler;
 
-        protected Net2Base.WebSocket.WebSocket socket;
+        protected WebSocketSharp.WebSocket socket;
 
         protected int loggingFlags;
 
@@ -66,7 +67,7 @@ namespace ClientPackets
         /// This only stores the path and the sink. Derived classes must call ConfigureConnection
         /// before Connect, because Connect builds the URL from the configured fields.
         /// </summary>
-        public WebSocketClientBase(MessageSink<ServerMessage> actionable)
+        public WebSocketClientBase(EventQueue<QueuedEvent> actionable)
         {
             this.path = Messages.WebSocketPath;
             this.messageSink = actionable;
@@ -103,13 +104,13 @@ namespace ClientPackets
             isClosed = false;
 
 
-            socket = new Net2Base.WebSocket.WebSocket(url);
+            socket = new WebSocketSharp.WebSocket(url);
 
             // Library logging is redirected to log4net only when the connection logging bit is
             // set.
             if ((loggingFlags & LOG_WEBSOCKET_CONNECTION) == LOG_WEBSOCKET_CONNECTION)
             { 
-                socket.Log.Level = Net2Base.WebSocket.LogLevel.Trace;
+                socket.Log.Level = WebSocketSharp.LogLevel.Trace;
                 socket.Log.Output = WriteLog;
             }
 
@@ -170,7 +171,7 @@ namespace ClientPackets
 
             isClosed = false;
 
-            messageSink.triggerAction(new ChannelPacket(e.Reason, e.Code, e.WasClean));
+            messageSink.Enqueue(new ChannelPacket(e.Reason, e.Code, e.WasClean));
         }
 
 
@@ -298,7 +299,7 @@ namespace ClientPackets
 
         private void WebsocketErrors(object sender, ErrorEventArgs e)
         {
-            messageSink.triggerAction(new TextPacket(e.Message));
+            messageSink.Enqueue(new TextPacket(e.Message));
         }
 
 
@@ -326,7 +327,7 @@ namespace ClientPackets
 
                     logger.Warn(Messages.CheckUnexpClosed);
 
-                    messageSink.triggerAction(new ChannelPacket(Messages.CheckOnServerError, 0, false));
+                    messageSink.Enqueue(new ChannelPacket(Messages.CheckOnServerError, 0, false));
                     return;
                 }
 

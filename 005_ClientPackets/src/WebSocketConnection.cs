@@ -3,16 +3,19 @@ using System.Net.Security;
 using System.Security.Authentication;
 using System.Security.Cryptography.X509Certificates;
 using System.Timers;
+using App.Contracts;
 using at;
 using B;
 using LorvaVikWebSocketClientHandling.DAOs;
 using log4net;
 using Newtonsoft.Json;
-using Net2Base.WebSocket;
+using WebSocketSharp;
 
 
 namespace ClientPackets
 {
+    public delegate WebSocketProxyM2MPostAnswerContainer ProxyRequestHandler(WebSocketProxyPostRequestContainer request);
+
     /// <summary>
     /// Handles the websocket communication from the client side.
     /// 
@@ -38,9 +41,9 @@ namespace ClientPackets
         private bool needsAuthentication;
         private string _proxyId;
 
-        protected Net2Base.WebSocket.WebSocket socket;
+        protected WebSocketSharp.WebSocket socket;
 
-        protected MessageSink<ServerMessage> messageSink;
+        protected EventQueue<QueuedEvent> messageSink;
 
         protected int loggingFlags;
 
@@ -76,7 +79,7 @@ namespace ClientPackets
         /// </summary>
         /// <param name="config">The configuration class</param>
         /// <param name="actionable">Results and events are sent via actionable</param>
-        public WebSocketConnection(ClientOptions config, MessageSink<ServerMessage> actionable)
+        public WebSocketConnection(IServerEndpoint config, EventQueue<QueuedEvent> actionable)
         {
             this.path = Messages.WebSocketPath;
             this.messageSink = actionable;
@@ -112,11 +115,11 @@ namespace ClientPackets
             // earlier watchdog run does not survive a reconnect.
             isClosed = false;
 
-            socket = new Net2Base.WebSocket.WebSocket(url);
+            socket = new WebSocketSharp.WebSocket(url);
 
             if ((loggingFlags & LOG_WEBSOCKET_CONNECTION) == LOG_WEBSOCKET_CONNECTION)
             {
-                socket.Log.Level = Net2Base.WebSocket.LogLevel.Trace;
+                socket.Log.Level = WebSocketSharp.LogLevel.Trace;
                 socket.Log.Output = WriteLog;
             }
 
@@ -177,7 +180,7 @@ namespace ClientPackets
         private void OpenConnection(object sender, EventArgs e)
         {
             // The sink is told about the connection before the init message goes out.
-            messageSink.triggerAction(new ConnectedMessage());
+            messageSink.Enqueue(new ConnectedMessage());
             sendInitMessage();
         }
 
@@ -194,7 +197,7 @@ namespace ClientPackets
             isClosed = false;
 
             // The close reason, code and clean flag are passed to the sink as a CloseMessage.
-            messageSink.triggerAction(new CloseMessage(e.Reason, e.Code, e.WasClean));
+            messageSink.Enqueue(new CloseMessage(e.Reason, e.Code, e.WasClean));
         }
 
         /// <summary>
@@ -383,7 +386,7 @@ namespace ClientPackets
 
         private void WebsocketErrors(object sender, ErrorEventArgs e)
         {
-            messageSink.triggerAction(new TextPacket(e.Message));
+            messageSink.Enqueue(new TextPacket(e.Message));
         }
 
         private bool ValidateServerCertificate(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
@@ -408,7 +411,7 @@ namespace ClientPackets
 
                     sessionLogger.Warn(Messages.CheckUnexpClosed);
 
-                    messageSink.triggerAction(new ChannelPacket(Messages.CheckOnServerError, 0, false));
+                    messageSink.Enqueue(new ChannelPacket(Messages.CheckOnServerError, 0, false));
                     return;
                 }
 

@@ -2,12 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using App.Contracts;
 using at;
 using B;
 using LorvaVikWebSocketClientHandling.DAOs;
 using Newtonsoft.Json;
 using System.Windows.Forms;
-using Net2Base.WebSocket;
+using WebSocketSharp;
 
 namespace ClientPackets
 {
@@ -57,7 +58,7 @@ namespace ClientPackets
         /// <param name="config">The configuration class</param>
         /// <param name="actionable">Results and events are sent via actionable</param>
         /// <param name="isServerless">Stored option of the connection</param>
-        public ProxyWebSocketClient(ClientOptions config, MessageSink<ServerMessage> actionable, bool isServerless) : base(actionable)
+        public ProxyWebSocketClient(IServerEndpoint config, EventQueue<QueuedEvent> actionable, bool isServerless) : base(actionable)
         {
             ConfigureConnection(config.getServerAddress(), config.getServerPort(), config.useSecure(), config.getUsername(), config.getPassword());
 
@@ -116,7 +117,7 @@ namespace ClientPackets
             {
                 logger.Warn(Messages.MessageNoAnswer);
 
-                messageSink.triggerAction(new ChannelPacket(Messages.ProxyError, 0, false));
+                messageSink.Enqueue(new ChannelPacket(Messages.ProxyError, 0, false));
             }
         }
 
@@ -126,7 +127,7 @@ namespace ClientPackets
         /// </summary>
         private void OpenConnection(object sender, EventArgs e)
         {
-            messageSink.triggerAction(new HeartbeatPacket());
+            messageSink.Enqueue(new HeartbeatPacket());
             sendInitMessage();
             sendInitialization();
             sendAppVersion();
@@ -396,7 +397,7 @@ namespace ClientPackets
                 logger.DebugFormat(Messages.WSMessageContent, request.JsonData.Length < 50 ? request.JsonData : request.JsonData.Substring(0, 50));
             }
             
-            messageSink.triggerAction(new MessageRequestPacket(request));
+            messageSink.Enqueue(new MessageRequestPacket(request));
         }
 
         private void handleApplicationNotification(string jsonPayLoad)
@@ -419,12 +420,12 @@ namespace ClientPackets
             if (notification == Messages.NotificationServerInitalized)
             {
                 // The authentication packet carries Param, the guest flag and the user id.
-                messageSink.triggerAction(new AuthenticationPacket(container.Param, true, container.IsGuest, container.UserID));
+                messageSink.Enqueue(new AuthenticationPacket(container.Param, true, container.IsGuest, container.UserID));
             }
             else if (notification == Messages.NotificationServerDeinitalized)
             {
                 // On deinitialization the packet has the guest flag false and user id -1.
-                messageSink.triggerAction(new AuthenticationPacket(container.Param, false, false, -1));
+                messageSink.Enqueue(new AuthenticationPacket(container.Param, false, false, -1));
             }
             else
             {
