@@ -65,7 +65,7 @@ namespace Parking.Tests
 
         static Endpoint NewEndpoint(int port)
         {
-            string folder = Path.Combine(Path.GetTempPath(), "cp" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            string folder = Path.Combine(Path.GetTempPath(), "cp" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             using (var zip = new ZipFile())
             {

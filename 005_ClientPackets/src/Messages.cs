@@ -7,7 +7,7 @@
 //   notifications NotificationInit, NotificationInitialization, VersionInit, NotificationServerInitalized,
 //   NotificationServerDeinitalized, NotificationProxyInit (slots 006-011), each word equal to its member name;
 //   VersionInit's Param = version + InitSep ";" + LorvaVikSerialBlank ""; WebpageInit "index.html" (slot 177);
-//   WebAppPath "webapp.zip" (slot 145); ZipArchiveReader's WebAppSelector and ZipExtractionKey serve both ends.
+//   WebAppPath "/webapp.zip" (appended to the web app folder; the bridge names its own archive "webapp.zip", slot 145); ZipArchiveReader's WebAppSelector and ZipExtractionKey serve both ends.
 namespace at
 {
     public static class Messages
@@ -36,7 +36,7 @@ namespace at
         public const string LorvaVikSerialBlank = "";
 
         // web app archive
-        public const string WebAppPath = "webapp.zip";
+        public const string WebAppPath = "/webapp.zip";
         public const string WebAppSelector = "name = *.*";
         public const string ZipExtractionKey = "webapp";
         public const string WebpageInit = "index.html";
