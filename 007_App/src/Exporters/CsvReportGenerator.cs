@@ -42,7 +42,7 @@ namespace Exporters
 			}
 			// Encoding.ASCII turns every non-ASCII character, such as accented header or cell
 			// text, into '?' before encoding.
-			return global::B.BinaryEncoder.A(Encoding.ASCII.GetBytes(stringBuilder.ToString()));
+			return global::B.BinaryEncoder.Encode(Encoding.ASCII.GetBytes(stringBuilder.ToString()));
 		}
 
 		/// <summary>
@@ -140,7 +140,7 @@ namespace Exporters
 			List<string> list = this.Headers();
 			// The cast calls the base-class Separator, which gives the delimiter. The override in
 			// this class builds the full export instead, so calling it here would recurse.
-			return string.Join(((TableReportBase)this).Separator(), list);
+			return string.Join(Delimiter(), list);
 		}
 		/// <summary>
 		/// Pads with one separator per missing cell. For example, RowCount() = 6 and 4 cells gives
@@ -149,11 +149,11 @@ namespace Exporters
 		/// </summary>
 		protected string BuildRow(List<string> cells)
 		{
-			string text = string.Join(((TableReportBase)this).Separator(), cells);
+			string text = string.Join(Delimiter(), cells);
 			int num = this.RowCount() - cells.Count;
 			for (int i = 0; i < num; i++)
 			{
-				text += ((TableReportBase)this).Separator();
+				text += Delimiter();
 			}
 			return text;
 		}
@@ -190,7 +190,7 @@ namespace Exporters
 					stringBuilder.Append(Environment.NewLine);
 				}
 			}
-			return global::B.BinaryEncoder.A(Encoding.ASCII.GetBytes(stringBuilder.ToString()));
+			return global::B.BinaryEncoder.Encode(Encoding.ASCII.GetBytes(stringBuilder.ToString()));
 		}
 		protected override bool Reset()
 		{
@@ -222,15 +222,15 @@ namespace Exporters
 		protected string ItemsPerRow()
 		{
 			List<string> list = this.Headers();
-			return string.Join(((TableReportBase)this).Separator(), list);
+			return string.Join(Delimiter(), list);
 		}
 		protected string BuildRow(List<string> cells)
 		{
-			string text = string.Join(((TableReportBase)this).Separator(), cells);
+			string text = string.Join(Delimiter(), cells);
 			int num = this.RowCount() - cells.Count;
 			for (int i = 0; i < num; i++)
 			{
-				text += ((TableReportBase)this).Separator();
+				text += Delimiter();
 			}
 			return text;
 		}
@@ -269,7 +269,7 @@ namespace Exporters
 					stringBuilder.Append(Environment.NewLine);
 				}
 			}
-			return global::B.BinaryEncoder.A(Encoding.ASCII.GetBytes(stringBuilder.ToString()));
+			return global::B.BinaryEncoder.Encode(Encoding.ASCII.GetBytes(stringBuilder.ToString()));
 		}
 		protected override bool Reset()
 		{
@@ -301,15 +301,15 @@ namespace Exporters
 		protected string ItemsPerRow()
 		{
 			List<string> list = this.Headers();
-			return string.Join(((TableReportBase)this).Separator(), list);
+			return string.Join(Delimiter(), list);
 		}
 		protected string BuildRow(List<string> cells)
 		{
-			string text = string.Join(((TableReportBase)this).Separator(), cells);
+			string text = string.Join(Delimiter(), cells);
 			int num = this.RowCount() - cells.Count;
 			for (int i = 0; i < num; i++)
 			{
-				text += ((TableReportBase)this).Separator();
+				text += Delimiter();
 			}
 			return text;
 		}

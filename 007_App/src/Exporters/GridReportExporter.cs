@@ -39,7 +39,7 @@ namespace Exporters
 					stringBuilder.Append(System.Environment.NewLine);
 				}
 			}
-			return BinaryEncoder.A(Encoding.ASCII.GetBytes(stringBuilder.ToString()));
+			return BinaryEncoder.Encode(Encoding.ASCII.GetBytes(stringBuilder.ToString()));
 		}
 
 		protected string ItemsPerRow()
@@ -47,18 +47,18 @@ namespace Exporters
 			List<string> headerLineItems = Headers();
 			// The cast selects the base class separator, not this class's override, which builds
 			// the whole report.
-			return string.Join(((TableReportBase)this).Separator(), headerLineItems);
+			return string.Join(Delimiter(), headerLineItems);
 		}
 
 		protected string BuildGridRow(List<string> lineItems)
 		{
-			string text = string.Join(((TableReportBase)this).Separator(), lineItems);
+			string text = string.Join(Delimiter(), lineItems);
 			// Example: with RowCount of 5 and 3 items, two extra separators are appended. A row
 			// longer than RowCount gets none.
 			int num = RowCount() - lineItems.Count;
 			for (int i = 0; i < num; i++)
 			{
-				text += ((TableReportBase)this).Separator();
+				text += Delimiter();
 			}
 			return text;
 		}

@@ -11,6 +11,8 @@ namespace App.Configuration
     public enum AccessMode
     {
         Setup = 0,
-        General = 1
+        General = 1,
+        Secure = 2,
+        Default = General
     }
 }

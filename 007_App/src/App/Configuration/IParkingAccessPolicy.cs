@@ -8,7 +8,7 @@ namespace App.Configuration
     /// </summary>
     internal interface IParkingAccessPolicy
     {
-        string ApplicationName { get; }
+        string ApplicationName();
 
         List<int> AreaEntranceControllers(int parkingIdx);
 
@@ -19,6 +19,6 @@ namespace App.Configuration
         /// <summary>
         /// Access level that controls whether a secure channel is used; both readable and writable.
         /// </summary>
-        a.AccessLevel UseSecureChannel { get; set; }
+        a.LicenceType UseSecureChannel();
     }
 }

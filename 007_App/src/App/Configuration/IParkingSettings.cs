@@ -14,24 +14,24 @@ namespace App.Configuration
         /// <summary>
         /// Name this application reports to other applications.
         /// </summary>
-        string ApplicationName { get; }
+        string ApplicationName();
 
-        bool AutoCloseEnabled { get; }
+        bool AutoCloseEnabled();
 
         /// <summary>
         /// Number of exits configured; EntranceCount holds the entrances.
         /// </summary>
-        int ExitCount { get; }
+        int ExitCount();
 
-        List<string> AreaNames { get; }
+        List<string> AreaNames();
 
-        int ConnectTimeoutSeconds { get; }
+        int ConnectTimeoutSeconds();
 
-        int EntranceCount { get; }
+        int EntranceCount();
 
-        bool FireDoorHandlingDisabled { get; }
+        bool FireDoorHandlingDisabled();
 
-        int ParkingFloorCount { get; }
+        int ParkingFloorCount();
 
         /// <summary>
         /// Controller IDs that act as entrances for the given parking index; the exit list comes
@@ -51,14 +51,14 @@ namespace App.Configuration
         /// </summary>
         string AreaNameFor(int departmentId);
 
-        bool Net2EntryEnabled { get; }
+        bool Net2EntryEnabled();
 
         /// <summary>
         /// When true, a user may not exit more than once without entering in between; see
         /// ACCESS_DENIED_TOO_MANY_EXITS.
         /// </summary>
-        bool MultipleExitsProhibited { get; }
+        bool MultipleExitsProhibited();
 
-        bool AutoAddGuests { get; }
+        bool AutoAddGuests();
     }
 }

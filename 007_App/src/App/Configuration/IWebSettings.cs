@@ -9,20 +9,20 @@ namespace App.Configuration
         /// <summary>
         /// Length of the open simulation, in minutes.
         /// </summary>
-        int OpenSimulationMinutes { get; set; }
+        int OpenSimulationMinutes();
 
         /// <summary>
         /// Hold-off period in seconds; UserHoldoffSeconds holds the per-user value.
         /// </summary>
-        int HoldoffSeconds { get; set; }
+        int HoldoffSeconds();
 
-        int UserHoldoffSeconds { get; set; }
+        int UserHoldoffSeconds();
 
         /// <summary>
         /// Value in GuestField that marks a user as a guest.
         /// </summary>
-        string GuestMarker { get; set; }
+        string GuestMarker();
 
-        string GuestField { get; set; }
+        string GuestField();
     }
 }

@@ -1094,21 +1094,22 @@ namespace App.Configuration {
 		/// Explicit interface members pass straight through to the base class's endpoint accessors,
 		/// separate from the ServerAddress and ServerPort settings above.
 		/// </summary>
-		string IServerEndpoint.A() {
-			return base.P();
+		/// <summary>
+		/// The licence level comes from the framework's licence check (LicenceLevel), not from the stored settings.
+		/// </summary>
+		global::a.LicenceType IParkingAccessPolicy.UseSecureChannel() {
+			return LicenceLevel;
 		}
 
-		void IServerEndpoint.c(string value) {
-			base.e(value);
-		}
-
-		int IServerEndpoint.a() {
-			return base.D();
-		}
-
-		void IServerEndpoint.a(int value) {
-			base.A(value);
-		}
+		string IServerEndpoint.getServerAddress() { return ServiceUrl(); }
+		int IServerEndpoint.getServerPort() { return DefaultPortSetting(); }
+		bool IServerEndpoint.useSecure() { return UseSecureChannel(); }
+		string IServerEndpoint.getUsername() { return ServiceUser(); }
+		string IServerEndpoint.getPassword() { return ServiceSecret(); }
+		string IServerEndpoint.getWebAppPath() { return System.IO.Path.Combine(DataFolder ?? StringTable.GetEntry4(), DocumentRoot()); }
+		string IServerEndpoint.getSerialNumber() { return SourceName(); }
+		int IServerEndpoint.getDebugMode() { return DebugFlags(); }
+		string IServerEndpoint.getProxyId() { return SourceName(); }
 	}
 
 }

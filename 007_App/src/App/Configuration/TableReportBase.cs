@@ -14,7 +14,7 @@ namespace App.Configuration
     {
         private int fixedRowCount;
         private List<List<string>> rows;
-        protected string Separator()
+        protected string Delimiter()
         {
             return separator;
         }
@@ -165,7 +165,7 @@ namespace App.Configuration
         /// </summary>
         protected string Quote(string text, bool addQuotes = true)
         {
-            if (text != null && (text.Contains(Separator()) || text.Contains(StringTable.GetEntry58()) || text.Contains(StringTable.GetEntry59()) || text.Contains(StringTable.GetEntry60())))
+            if (text != null && (text.Contains(Delimiter()) || text.Contains(StringTable.GetEntry58()) || text.Contains(StringTable.GetEntry59()) || text.Contains(StringTable.GetEntry60())))
             {
                 StringBuilder stringBuilder = new StringBuilder();
                 if (addQuotes)

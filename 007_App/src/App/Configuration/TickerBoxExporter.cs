@@ -64,7 +64,7 @@ namespace App.Configuration
 			}
 			// Text goes through ASCII first, so non-ASCII characters in messages are replaced
 			// before encoding.
-			return BinaryEncoder.A(Encoding.ASCII.GetBytes(stringBuilder.ToString()));
+			return BinaryEncoder.Encode(Encoding.ASCII.GetBytes(stringBuilder.ToString()));
 		}
 
 		/// <summary>

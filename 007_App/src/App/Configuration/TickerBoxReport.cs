@@ -34,7 +34,7 @@ namespace App.Configuration
 		protected override string Build()
 		{
 			// Renders from the current entries on each call, so a new PDF is produced every time.
-			return global::B.BinaryEncoder.A(this.writer.Render(this.EntryCount(), base.MaxColumns()));
+			return global::B.BinaryEncoder.Encode(this.writer.Render(this.EntryCount(), base.MaxColumns()));
 		}
 		/// <summary>
 		/// Writes the PDF to FilePath and returns true. It returns false with no path, and also on

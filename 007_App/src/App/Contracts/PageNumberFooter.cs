@@ -29,7 +29,7 @@ namespace App.Contracts
             string text = pageNumber.ToString() + StringTable.GetEntry10();
             float textWidth = font.BaseFont.GetWidthPoint(text, font.Size);
             Rectangle pageSize = document.PageSize;
-            content.SetRGBColorFill(100, 100, 100);
+            content.SetRgbColorFill(100, 100, 100);
             // Right-aligned so the text ends exactly at the right margin. The template goes
             // immediately after it.
             float x = pageSize.GetRight(document.RightMargin) - textWidth;

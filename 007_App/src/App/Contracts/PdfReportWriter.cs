@@ -37,7 +37,7 @@ namespace App.Contracts
             this.baseFont = BaseFont.CreateFont(StringTable.GetEntry11(), StringTable.GetEntry12(), false);
             this.normalFont = new Font(this.baseFont, 11f);
             this.boldFont = new Font(this.baseFont, 11f, 1);
-            this.grayFont = new Font(this.baseFont, 11f, 0, BaseColor.GRAY);
+            this.grayFont = new Font(this.baseFont, 11f, 0, BaseColor.Gray);
         }
         /// <summary>
         /// rowCount and columnCount drive the loops. The table width comes from ColumnCount, so
@@ -109,7 +109,7 @@ namespace App.Contracts
             document.Add(paragraph);
             document.Add(new Paragraph(title, FontFactory.GetFont(StringTable.GetEntry14(), 18f)));
             document.Add(new Paragraph(subtitle, FontFactory.GetFont(StringTable.GetEntry15(), 14f)));
-            document.Add(new Paragraph(new Chunk(new iTextSharp.text.pdf.draw.LineSeparator(0f, 100f, BaseColor.GRAY, Element.ALIGN_LEFT, 1f))));
+            document.Add(new Paragraph(new Chunk(new iTextSharp.text.pdf.draw.LineSeparator(0f, 100f, BaseColor.Gray, Element.ALIGN_LEFT, 1f))));
         }
         private PdfPCell CreateTextCell(string text, Font font = null)
         {
@@ -141,9 +141,23 @@ namespace App.Contracts
         /// Scales the longer side down to IconSize and keeps the aspect ratio. A 24×12 image
         /// becomes 12×6. Transparent parts are filled in white.
         /// </summary>
+        private static byte[] OnWhitePng(System.Drawing.Image source)
+        {
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(source.Width, source.Height))
+            using (MemoryStream stream = new MemoryStream())
+            {
+                using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
+                {
+                    graphics.Clear(System.Drawing.Color.White);
+                    graphics.DrawImage(source, 0, 0, source.Width, source.Height);
+                }
+                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                return stream.ToArray();
+            }
+        }
         private iTextSharp.text.Image ToPdfImage(System.Drawing.Image source)
         {
-            iTextSharp.text.Image instance = iTextSharp.text.Image.GetInstance(source, BaseColor.WHITE);
+            iTextSharp.text.Image instance = iTextSharp.text.Image.GetInstance(OnWhitePng(source));
             bool flag = instance.Width > instance.Height;
             if (flag)
             {

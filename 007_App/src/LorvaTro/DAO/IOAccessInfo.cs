@@ -43,7 +43,7 @@ namespace LorvaTro.DAO
 
         public void CopyFromAccessIOBoard(AccessIOBoard sourceAib)
         {
-            base.A(sourceAib);
+            base.CopyFromNet2IOBoard(sourceAib);
             for (int i = 0; i < m_IndexIOAccess.Length; i++)
             {
                 IOAccessInfo actualIOAccessInfo = sourceAib.m_IndexIOAccess[i];

@@ -16,7 +16,7 @@ namespace LorvaTro.DAO
 
 		public void CopyFromLoopIOBoard(LoopIOBoard libSrc)
 		{
-			base.A(libSrc);
+			base.CopyFromNet2IOBoard(libSrc);
 			ConnectedACU = libSrc.ConnectedACU;
 			ReaderId = libSrc.ReaderId;
 			IsInsideLoop = libSrc.IsInsideLoop;

@@ -43,8 +43,8 @@ namespace LorvaTro.LocalDatabase
             {
                 // EscapeSql doubles single quotes and turns a null Uuid into an empty string.
                 string query =
-                    "UPDATE ParkingUtilisation SET Uuid='" + EscapeSql(kvp.newUuid) + "' " +
-                    String.Format("WHERE ZallerenUserId={0}", kvp.ZallerenUserId);
+                    "UPDATE ParkingUtilisation SET Uuid='" + EscapeSql(kvp.Get()) + "' " +
+                    String.Format("WHERE ZallerenUserId={0}", kvp.GetFirst());
                 PerformNonQuery(query);
             }
         }
@@ -689,7 +689,7 @@ namespace LorvaTro.LocalDatabase
                 {
                     lastDepId = depId;
                     depData = new ReportBlock(depId);
-                    presenceData.Blocks.Add(depData);
+                    presenceData.Blocks().Add(depData);
                 }
 
                 string uuid = ReadString(reader, "Uuid");
@@ -710,7 +710,7 @@ namespace LorvaTro.LocalDatabase
                     string lastName = ReadString(reader, "Surname");
                     string middleName = ReadString(reader, "MiddleName");
                     userData = new ReportItem(ReadInt(reader, "ZallerenUserId"), uuid, firstName, middleName, lastName, lpr2Use);
-                    depData.Items.Add(userData);
+                    depData.Items().Add(userData);
                 }
 
                 entranceDt = ReadDate(reader, "EntranceDt");
@@ -737,7 +737,7 @@ namespace LorvaTro.LocalDatabase
                 }
 
                 DateRange pt = new DateRange(entranceDt, exitDt);
-                userData.Ranges.Add(pt);
+                userData.Ranges().Add(pt);
             }
 
             return presenceData;
@@ -775,7 +775,7 @@ namespace LorvaTro.LocalDatabase
                 {
                     lastDepId = depId;
                     depData = new ReportSheet(depId);
-                    durationData.Sheets.Add(depData);
+                    durationData.Sheets().Add(depData);
                 }
 
                 string uuid = ReadString(reader, "Uuid");
@@ -799,7 +799,7 @@ namespace LorvaTro.LocalDatabase
                     string lastName = ReadString(reader, "Surname");
                     string middleName = ReadString(reader, "MiddleName");
                     userData = new ReportGroup(ReadInt(reader, "ZallerenUserId"), uuid, firstName, middleName, lastName, lpr2Use);
-                    depData.Groups.Add(userData);
+                    depData.Groups().Add(userData);
                 }
 
 
@@ -828,15 +828,15 @@ namespace LorvaTro.LocalDatabase
                 TimeSpan ts = exitDt - entranceDt;
                 // IsEnabled only ever turns on. It is checked against the previous stay before the
                 // current one replaces it, so a user's first stay never sets it on its own.
-                userData.IsEnabled = userData.IsEnabled ||
-                                     UserPresenceOverlap(lastUsrStartTime, lastUsrEndTime);
+                userData.SetEnabled(userData.IsEnabled() ||
+                                     UserPresenceOverlap(lastUsrStartTime, lastUsrEndTime));
                 lastUsrStartTime = entranceDt;
                 lastUsrEndTime = exitDt;
 
                 int entEvtTypeId = ReadInt(reader, "EntranceProvenanceId");
                 int exitEvtTypeId = ReadInt(reader, "ExitProvenanceId");
                 TimeSlot dut = new TimeSlot(ts, entEvtTypeId, exitEvtTypeId);
-                userData.Slots.Add(dut);
+                userData.Slots().Add(dut);
             }
 
             return durationData;
@@ -1015,6 +1015,7 @@ namespace LorvaTro.LocalDatabase
                             currentParkingInfo = new ParkingPresenceInfo(parkingIdx);
                             rv.LstAllParkingPresenceInfo.Add(currentParkingInfo);
                             lastParkingIndex = parkingIdx;
+                            lastDepIndex = -1;
                         }
 
                         int depIdx = ReadInt(reader, "DepartmentId");

@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using App.Configuration;
+using Exporters;
+using LorvaTro.DAO;
+using LorvaTro.LocalDatabase;
+using LorvaTro.LocalDatabase.DAOs;
+using Xunit;
+
+namespace Parking.Tests
+{
+    public class DataLayerTests : IDisposable
+    {
+        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "datalayer-" + Guid.NewGuid().ToString("N"));
+
+        public DataLayerTests()
+        {
+            Directory.CreateDirectory(m_folder);
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(m_folder, true); } catch (IOException) { }
+        }
+
+        /// <summary>Department names as the access-control server gives them to the reports.</summary>
+        private class DepartmentNames : IEventQueries
+        {
+            public Dictionary<int, ItemConfig> GetShortestUserInfos(int parkingIdx) { return new Dictionary<int, ItemConfig>(); }
+            public Dictionary<int, string> GetDepartmentNamesByIds(List<int> departmentIds) { return new Dictionary<int, string> { { 5, "Sales" } }; }
+            public UserNameDepartmentInfo GetShortUserInfo(int userId) { return null; }
+            public void LoadParkingLogs(int parkingIdx, DateTime lastTime, DateTime endTime, List<DbParkingLog> log) { }
+        }
+
+        private static UserPresenceInfo Presence(int userId, string first, string surname, string plate)
+        {
+            return new UserPresenceInfo(userId, (int)UserEntranceProvenance.USER_ENTRANCE, "uuid-" + userId, first, null, surname,
+                plate, "", "", DateTime.Now.AddMinutes(-30));
+        }
+
+        [Fact]
+        public void LocalDatabaseStoresLogAndPresenceAndGroupsPresencePerParkingAndDepartment()
+        {
+            string file = Path.Combine(m_folder, "local.sdf");
+            using (LocalParkingDB db = new LocalParkingDB(file))
+            {
+                db.AddAdditionalLogMessage(0, DbParkingLog.LOG_EVENT_TYPE_IDS.ENTRANCE_DENIED_FULL, 5, "parking full", 42, 1001, 1, true);
+                // two parkings whose departments share id 5
+                db.AddEntranceRecord(0, 5, 0, Presence(42, "Ann", "Lee", "AB-12"));
+                db.AddEntranceRecord(1, 5, 0, Presence(43, "Bob", "Ray", "CD-34"));
+            }
+
+            using (LocalParkingDB db = new LocalParkingDB(file))
+            {
+                DbParkingLog entry = Assert.Single(db.GetLogRecordById(0));
+                Assert.Equal(DbParkingLog.LOG_EVENT_TYPE_IDS.ENTRANCE_DENIED_FULL, entry.LogEventType);
+                Assert.Equal("parking full", entry.Details);
+                Assert.Equal(42, entry.ZallerenUserId);
+                Assert.True(entry.IsEntrance);
+                Assert.True(db.IsUserAlreadyPresent(42, 0));
+
+                AllParkingPresenceInfo all = db.GetAllParkingPresenceInfo();
+                Assert.Equal(2, all.LstAllParkingPresenceInfo.Count);
+                for (int parking = 0; parking < 2; parking++)
+                {
+                    ParkingPresenceInfo info = all.LstAllParkingPresenceInfo[parking];
+                    Assert.Equal(parking, info.ParkingIndex);
+                    DepartmentPresenceInfo department = Assert.Single(info.LstDepartmentPresenceInfo);
+                    Assert.Equal(5, department.DepartmentId);
+                    Assert.Equal(42 + parking, Assert.Single(department.LstPresenceInfo).UserId);
+                }
+
+                db.MarkUserAsLeft(0, 0, (int)UserExitProvenance.USER_EXIT, 5, "uuid-42");
+                Assert.False(db.IsUserAlreadyPresent(42, 0));
+            }
+        }
+
+        [Fact]
+        public void OccupancyReportIsWrittenAsCsvAndAsPdfFromTheStoredRows()
+        {
+            using (LocalParkingDB db = new LocalParkingDB(Path.Combine(m_folder, "local.sdf")))
+            {
+                db.AddEntranceRecord(0, 5, 0, Presence(42, "Ann", "Lee", "AB-12"));
+                List<int> departments = new List<int> { 5 };
+
+                string csv = new TextExporter(db, new DepartmentNames()).Render(DateTime.Now, 0, "North", departments, "DD-MM-YYYY", "en");
+                string text = Encoding.ASCII.GetString(Convert.FromBase64String(csv));
+                Assert.Contains("Sales", text);
+                Assert.Contains("Ann", text);
+                Assert.Contains("AB-12", text);
+
+                string pdf = new OccupancyReport(db, new DepartmentNames()).Render(DateTime.Now, 0, "North", departments, "DD-MM-YYYY", "en");
+                Assert.StartsWith("%PDF", Encoding.ASCII.GetString(Convert.FromBase64String(pdf), 0, 4));
+            }
+        }
+
+        [Fact]
+        public void SettingsWrittenThroughParkingR2SettingsReadBackAfterReload()
+        {
+            string file = Path.Combine(m_folder, "settings.cfg");
+            ParkingR2Settings settings = new ParkingR2Settings();
+            settings.Load(file);
+            settings.ServicePassword("s3cret");
+            settings.AreaNames(new Dictionary<int, string> { { 0, "North" }, { 1, "South" } });
+            settings.AreaEntranceControllers(1, new List<int> { 1001, 1002 });
+            settings.Save();
+
+            ParkingR2Settings reloaded = new ParkingR2Settings();
+            reloaded.Load(file);
+            Assert.Equal("s3cret", reloaded.ServicePassword());
+            Assert.DoesNotContain("s3cret", File.ReadAllText(file));
+            Assert.Equal(2, reloaded.EntranceCount());
+            Assert.Equal("South", reloaded.AreaNameFor(1));
+            Assert.Equal(new List<int> { 1001, 1002 }, reloaded.AreaEntranceControllers(1));
+            Assert.Equal(8090, reloaded.ServerPort());
+        }
+    }
+}
