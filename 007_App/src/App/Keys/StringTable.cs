@@ -9,7 +9,7 @@ namespace App.Keys
         public static string GetEntry0() { return "{0}/{1}_{2}{3}"; }
         public static string GetEntry1() { return "{0}/report{1}"; }
         public static string GetEntry2() { return "H"; }
-        public static string GetEntry3() { return "_HHmm"; }
+        public static string GetEntry3() { return "_HH-mm"; }
         public static string GetEntry4() { return ""; }
         public static string GetEntry5() { return "D"; }
         public static string GetEntry6() { return "d"; }
@@ -196,128 +196,128 @@ namespace App.Keys
         public static string GetEntry209() { return "Remote I/O access: ACU {0} entrance {1} reader {2}"; }
         public static string GetEntry210() { return "Web access request"; }
         public static string GetEntry211() { return "Web access request: {0} {1} {2} {3} {4} {5} {6} {7}"; }
-        public static string GetEntry212() { return ""; }
-        public static string GetEntry213() { return ""; }
-        public static string GetEntry214() { return ""; }
-        public static string GetEntry215() { return ""; }
-        public static string GetEntry216() { return ""; }
-        public static string GetEntry217() { return ""; }
-        public static string GetEntry218() { return ""; }
-        public static string GetEntry219() { return ""; }
-        public static string GetEntry220() { return ""; }
-        public static string GetEntry221() { return ""; }
-        public static string GetEntry222() { return ""; }
-        public static string GetEntry223() { return ""; }
-        public static string GetEntry224() { return ""; }
-        public static string GetEntry225() { return ""; }
-        public static string GetEntry226() { return ""; }
-        public static string GetEntry227() { return ""; }
-        public static string GetEntry228() { return ""; }
-        public static string GetEntry229() { return ""; }
-        public static string GetEntry230() { return ""; }
-        public static string GetEntry231() { return ""; }
-        public static string GetEntry232() { return ""; }
-        public static string GetEntry233() { return ""; }
-        public static string GetEntry234() { return ""; }
-        public static string GetEntry235() { return ""; }
-        public static string GetEntry236() { return ""; }
-        public static string GetEntry237() { return ""; }
-        public static string GetEntry238() { return ""; }
-        public static string GetEntry239() { return ""; }
-        public static string GetEntry240() { return ""; }
-        public static string GetEntry241() { return ""; }
-        public static string GetEntry242() { return ""; }
-        public static string GetEntry243() { return ""; }
+        public static string GetEntry212() { return "SELECT UserID FROM Users WHERE {0} = '{1}' AND Active <> 0 AND (ExpiryDate IS NULL OR ExpiryDate > '{2:yyyy-MM-dd HH:mm:ss}')"; }
+        public static string GetEntry213() { return "Finding users failed: "; }
+        public static string GetEntry214() { return "SELECT ReaderName FROM Readers WHERE SerialNumber = {0} AND SubAddress = {1}"; }
+        public static string GetEntry215() { return "No reader at ACU {0}, sub-address {1}"; }
+        public static string GetEntry216() { return "SELECT SerialNumber, PeripheralID, SubAddress FROM Readers ORDER BY SerialNumber, SubAddress"; }
+        public static string GetEntry217() { return "Reading the readers failed: {0}"; }
+        public static string GetEntry218() { return "SELECT UserID, FirstName, MiddleName, Surname FROM Users WHERE DepartmentID = {0} ORDER BY Surname, FirstName"; }
+        public static string GetEntry219() { return "Reading the department's users failed: {0}"; }
+        public static string GetEntry220() { return "SELECT UserGUID FROM Users "; }
+        public static string GetEntry221() { return "WHERE UserID = {0}"; }
+        public static string GetEntry222() { return "Reading the user's GUID failed: "; }
+        public static string GetEntry223() { return "SELECT UserID, UserGUID FROM Users"; }
+        public static string GetEntry224() { return "Reading the users' GUIDs failed: "; }
+        public static string GetEntry225() { return "SELECT UserID FROM Users WHERE UserGUID = '{0}'"; }
+        public static string GetEntry226() { return "Finding the user failed: "; }
+        public static string GetEntry227() { return "SELECT FieldNumber, FieldName FROM UserFields"; }
+        public static string GetEntry228() { return "SELECT d.StartTime, d.EndTime FROM Users u JOIN AccessLevelDetail d ON d.AccessLevelID = u.AccessLevelID WHERE u.UserID = {0} AND d.SerialNumber = {1} AND d.SubAddress = {2}"; }
+        public static string GetEntry229() { return "Reading the access rights of user {0} failed: {1}"; }
+        public static string GetEntry230() { return "User {0} has no access at ACU {1}, sub-address {2}"; }
+        public static string GetEntry231() { return "SELECT u.FirstName, u.MiddleName, u.Surname, d.DepartmentName, u.DepartmentID, u.UserID, u.ExpiryDate FROM Users u JOIN Cards c ON c.UserID = u.UserID AND c.TokenType = 7 LEFT JOIN Departments d ON d.DepartmentID = u.DepartmentID WHERE c.CardNumber = '{0}'"; }
+        public static string GetEntry232() { return "Finding the user of '{0}' failed: {1}"; }
+        public static string GetEntry233() { return "SELECT SerialNumber FROM ACUs WHERE AlarmInput <> 0"; }
+        public static string GetEntry234() { return "Reading the alarm ACUs failed"; }
+        public static string GetEntry235() { return "Triggering the access output of ACU "; }
+        public static string GetEntry236() { return " failed: "; }
+        public static string GetEntry237() { return "Clearing the access output of ACU "; }
+        public static string GetEntry238() { return "SELECT EventDetails FROM EventLog WHERE EventID = {0}"; }
+        public static string GetEntry239() { return "Waiting for ACU {0}"; }
+        public static string GetEntry240() { return "ACU not online yet (attempt {0})"; }
+        public static string GetEntry241() { return "ACU {0} is not online: {1}"; }
+        public static string GetEntry242() { return "SELECT DepartmentID, DepartmentName FROM Departments ORDER BY DepartmentName"; }
+        public static string GetEntry243() { return "Reading the departments failed: {0}"; }
         public static string GetEntry244() { return ""; }
-        public static string GetEntry245() { return ""; }
-        public static string GetEntry246() { return ""; }
-        public static string GetEntry247() { return ""; }
-        public static string GetEntry248() { return ""; }
-        public static string GetEntry249() { return ""; }
-        public static string GetEntry250() { return ""; }
-        public static string GetEntry251() { return ""; }
+        public static string GetEntry245() { return "SELECT u.UserID, u.UserGUID, u.FirstName, u.MiddleName, u.Surname, u.{0}, c.CardNumber FROM Users u LEFT JOIN Cards c ON c.UserID = u.UserID AND c.TokenType = 7 WHERE u.{0} = '{1}'"; }
+        public static string GetEntry246() { return "SELECT u.UserID, u.UserGUID, u.FirstName, u.MiddleName, u.Surname, u.{0}, c.CardNumber FROM Users u LEFT JOIN Cards c ON c.UserID = u.UserID AND c.TokenType = 7 WHERE u.UserID = {1}"; }
+        public static string GetEntry247() { return "SELECT UserID, UserGUID, FirstName, MiddleName, Surname FROM Users WHERE DepartmentID = {0} ORDER BY Surname, FirstName"; }
+        public static string GetEntry248() { return "Reading the department's users failed: {0}"; }
+        public static string GetEntry249() { return "SELECT SerialNumber, SubAddress FROM Readers WHERE PeripheralID = {0}"; }
+        public static string GetEntry250() { return "No reader for {0}: {1}"; }
+        public static string GetEntry251() { return "SELECT EventID, SerialNumber, SubAddress, EventTime FROM EventLog WHERE UserID = {0}"; }
         public static string GetEntry252() { return ""; }
-        public static string GetEntry253() { return ""; }
-        public static string GetEntry254() { return ""; }
-        public static string GetEntry255() { return ""; }
-        public static string GetEntry256() { return ""; }
+        public static string GetEntry253() { return " AND EventType = {0}"; }
+        public static string GetEntry254() { return " ORDER BY EventTime DESC, EventID DESC"; }
+        public static string GetEntry255() { return "Reading the event log failed"; }
+        public static string GetEntry256() { return "SELECT UserID FROM Users WHERE UserID = "; }
         public static string GetEntry257() { return ""; }
-        public static string GetEntry258() { return ""; }
-        public static string GetEntry259() { return ""; }
-        public static string GetEntry260() { return ""; }
-        public static string GetEntry261() { return ""; }
-        public static string GetEntry262() { return ""; }
-        public static string GetEntry263() { return ""; }
-        public static string GetEntry264() { return ""; }
-        public static string GetEntry265() { return ""; }
-        public static string GetEntry266() { return ""; }
-        public static string GetEntry267() { return ""; }
-        public static string GetEntry268() { return ""; }
-        public static string GetEntry269() { return ""; }
-        public static string GetEntry270() { return ""; }
-        public static string GetEntry271() { return ""; }
-        public static string GetEntry272() { return ""; }
-        public static string GetEntry273() { return ""; }
-        public static string GetEntry274() { return ""; }
-        public static string GetEntry275() { return ""; }
-        public static string GetEntry276() { return ""; }
+        public static string GetEntry258() { return "Logging event {0} failed: {1}"; }
+        public static string GetEntry259() { return "Logging event {0} failed: {1}"; }
+        public static string GetEntry260() { return " AND UserID <> {0}"; }
+        public static string GetEntry261() { return "SELECT UserID FROM Users WHERE PIN <> '' AND CAST(PIN AS INTEGER) = {0}{1}"; }
+        public static string GetEntry262() { return "Checking the PIN failed: "; }
+        public static string GetEntry263() { return "Updating the user failed: {0}"; }
+        public static string GetEntry264() { return "Saving the user failed: {0}"; }
+        public static string GetEntry265() { return "SELECT AccessLevelID, AccessLevelName FROM AccessLevels ORDER BY AccessLevelName"; }
+        public static string GetEntry266() { return "Reading the access levels failed"; }
+        public static string GetEntry267() { return "AccessLevelID"; }
+        public static string GetEntry268() { return "AccessLevelName"; }
+        public static string GetEntry269() { return "Reading the user's tokens failed: {0}"; }
+        public static string GetEntry270() { return "CardNumber"; }
+        public static string GetEntry271() { return "CardLost"; }
+        public static string GetEntry272() { return "TokenType"; }
+        public static string GetEntry273() { return "Department '{0}' ({1}) no longer exists"; }
+        public static string GetEntry274() { return "Department '{0}' ({1}) is now named '{2}'"; }
+        public static string GetEntry275() { return "SELECT ReaderName FROM Readers WHERE PeripheralID = {0}"; }
+        public static string GetEntry276() { return "Reading the reader's name failed: {0}"; }
         public static string GetEntry277() { return ""; }
-        public static string GetEntry278() { return ""; }
-        public static string GetEntry279() { return ""; }
-        public static string GetEntry280() { return ""; }
-        public static string GetEntry281() { return ""; }
-        public static string GetEntry282() { return ""; }
-        public static string GetEntry283() { return ""; }
-        public static string GetEntry284() { return ""; }
-        public static string GetEntry285() { return ""; }
-        public static string GetEntry286() { return ""; }
-        public static string GetEntry287() { return ""; }
-        public static string GetEntry288() { return ""; }
-        public static string GetEntry289() { return ""; }
-        public static string GetEntry290() { return ""; }
-        public static string GetEntry291() { return ""; }
-        public static string GetEntry292() { return ""; }
-        public static string GetEntry293() { return ""; }
-        public static string GetEntry294() { return ""; }
-        public static string GetEntry295() { return ""; }
-        public static string GetEntry296() { return ""; }
-        public static string GetEntry297() { return ""; }
-        public static string GetEntry298() { return ""; }
-        public static string GetEntry299() { return ""; }
-        public static string GetEntry300() { return ""; }
-        public static string GetEntry301() { return ""; }
-        public static string GetEntry302() { return ""; }
-        public static string GetEntry303() { return ""; }
-        public static string GetEntry304() { return ""; }
-        public static string GetEntry305() { return ""; }
-        public static string GetEntry306() { return ""; }
-        public static string GetEntry307() { return ""; }
-        public static string GetEntry308() { return ""; }
-        public static string GetEntry309() { return ""; }
-        public static string GetEntry310() { return ""; }
-        public static string GetEntry311() { return ""; }
-        public static string GetEntry312() { return ""; }
-        public static string GetEntry313() { return ""; }
-        public static string GetEntry314() { return ""; }
-        public static string GetEntry315() { return ""; }
-        public static string GetEntry316() { return ""; }
-        public static string GetEntry317() { return ""; }
-        public static string GetEntry318() { return ""; }
-        public static string GetEntry319() { return ""; }
-        public static string GetEntry320() { return ""; }
-        public static string GetEntry321() { return ""; }
-        public static string GetEntry322() { return ""; }
-        public static string GetEntry323() { return ""; }
-        public static string GetEntry324() { return ""; }
-        public static string GetEntry325() { return ""; }
-        public static string GetEntry326() { return ""; }
-        public static string GetEntry327() { return ""; }
-        public static string GetEntry328() { return ""; }
-        public static string GetEntry329() { return ""; }
-        public static string GetEntry330() { return ""; }
-        public static string GetEntry331() { return ""; }
-        public static string GetEntry332() { return ""; }
-        public static string GetEntry333() { return ""; }
+        public static string GetEntry278() { return "SELECT u.UserID, u.FirstName, u.MiddleName, u.Surname, a.AccessLevelName, u.ActivationDate, u.ExpiryDate, u.AccessLevelID, c.CardNumber, c.TokenType, c.CardLost FROM Users u LEFT JOIN AccessLevels a ON a.AccessLevelID = u.AccessLevelID JOIN Cards c ON c.UserID = u.UserID "; }
+        public static string GetEntry279() { return "WHERE u.DepartmentID = {0} "; }
+        public static string GetEntry280() { return "UNION ALL SELECT u.UserID, u.FirstName, u.MiddleName, u.Surname, a.AccessLevelName, u.ActivationDate, u.ExpiryDate, u.AccessLevelID, NULL, NULL, NULL FROM Users u LEFT JOIN AccessLevels a ON a.AccessLevelID = u.AccessLevelID "; }
+        public static string GetEntry281() { return "AND NOT EXISTS (SELECT 1 FROM Cards WHERE Cards.UserID = u.UserID) ORDER BY Surname, FirstName, UserID"; }
+        public static string GetEntry282() { return "Reading the user overview failed: {0}"; }
+        public static string GetEntry283() { return "SELECT u.UserID, u.FirstName, u.MiddleName, u.Surname, c.CardNumber FROM Users u JOIN Cards c ON c.UserID = u.UserID "; }
+        public static string GetEntry284() { return "UNION ALL SELECT u.UserID, u.FirstName, u.MiddleName, u.Surname, NULL FROM Users u "; }
+        public static string GetEntry285() { return "Reading the user list failed: {0}"; }
+        public static string GetEntry286() { return "SELECT u.UserID, u.FirstName, u.MiddleName, u.Surname, u.ExpiryDate, u.ActivationDate, u.PIN, a.AccessLevelName, u.DepartmentID, d.DepartmentName, u.Telephone, u.Extension, u.Fax, u.Active, u.Field1_100, u.Field2_100, u.Field3_50, u.Field4_50, u.Field5_50, u.Field6_50, u.Field7_50, u.Field8_50, u.Field9_50, u.Field10_50, u.Field11_50, u.Field12_50, u.Field13_Memo, u.Field14_50, u.AntiPassbackUser, u.AlarmUser, u.AccessLevelID FROM Users u LEFT JOIN AccessLevels a ON a.AccessLevelID = u.AccessLevelID LEFT JOIN Departments d ON d.DepartmentID = u.DepartmentID WHERE u.UserID = {0}"; }
+        public static string GetEntry287() { return "Reading the user failed: "; }
+        public static string GetEntry288() { return "SELECT u.UserID, u.FirstName, u.MiddleName, u.Surname, u.ExpiryDate, u.ActivationDate, u.PIN, a.AccessLevelName, u.DepartmentID, d.DepartmentName, u.Telephone, u.Extension, u.Fax, u.Active, u.Field1_100, u.Field2_100, u.Field3_50, u.Field4_50, u.Field5_50, u.Field6_50, u.Field7_50, u.Field8_50, u.Field9_50, u.Field10_50, u.Field11_50, u.Field12_50, u.Field13_Memo, u.Field14_50, u.AntiPassbackUser, u.AlarmUser, u.Picture, u.AccessLevelID FROM Users u LEFT JOIN AccessLevels a ON a.AccessLevelID = u.AccessLevelID LEFT JOIN Departments d ON d.DepartmentID = u.DepartmentID WHERE u.UserID = {0}"; }
+        public static string GetEntry289() { return "Reading the user with image failed: "; }
+        public static string GetEntry290() { return "data:image/jpeg;base64,"; }
+        public static string GetEntry291() { return "SELECT DepartmentID, DepartmentName FROM Departments"; }
+        public static string GetEntry292() { return "Reading the department names failed"; }
+        public static string GetEntry293() { return "DepartmentID"; }
+        public static string GetEntry294() { return "DepartmentName"; }
+        public static string GetEntry295() { return "PersistentAcuInfo"; }
+        public static string GetEntry296() { return "No persistent ACU info stored under '{0}' yet"; }
+        public static string GetEntry297() { return "Input"; }
+        public static string GetEntry298() { return "Reading the inputs of I/O board '{0}' ({1}) failed"; }
+        public static string GetEntry299() { return "Output"; }
+        public static string GetEntry300() { return "Reading the outputs of I/O board '{0}' ({1}) failed"; }
+        public static string GetEntry301() { return "SELECT DepartmentID FROM Users WHERE UserID = {0}"; }
+        public static string GetEntry302() { return "No department for user {0}: {1}"; }
+        public static string GetEntry303() { return "SELECT UserID, DepartmentID FROM Users"; }
+        public static string GetEntry304() { return "Reading the users' departments failed: {0}"; }
+        public static string GetEntry305() { return "SELECT SerialNumber FROM Readers WHERE PeripheralID = {0}"; }
+        public static string GetEntry306() { return "SELECT DepartmentID, DepartmentName FROM Departments WHERE DepartmentID IN ("; }
+        public static string GetEntry307() { return ")"; }
+        public static string GetEntry308() { return "Reading the department names failed: {0}"; }
+        public static string GetEntry309() { return "SELECT SerialNumber, ACUName FROM ACUs"; }
+        public static string GetEntry310() { return "Reading the ACU names failed"; }
+        public static string GetEntry311() { return "SerialNumber"; }
+        public static string GetEntry312() { return "ACUName"; }
+        public static string GetEntry313() { return "SELECT u.UserID, u.FirstName, u.MiddleName, u.Surname, d.DepartmentName FROM Users u LEFT JOIN Departments d ON d.DepartmentID = u.DepartmentID WHERE u.UserID = {0}"; }
+        public static string GetEntry314() { return "Reading the user failed: {0}"; }
+        public static string GetEntry315() { return "SELECT UserID, FirstName, Surname FROM Users WHERE DepartmentID = {0}"; }
+        public static string GetEntry316() { return "Reading the department's users failed: {0}"; }
+        public static string GetEntry317() { return "SELECT EventID, SerialNumber, SubAddress, EventTime, EventType, EventDescription, EventDetails, Details2, UserID FROM EventLog WHERE UserID = {0} AND EventTime >= '{1:yyyy-MM-dd HH:mm:ss}' AND EventTime < '{2:yyyy-MM-dd HH:mm:ss}' ORDER BY EventTime"; }
+        public static string GetEntry318() { return " - "; }
+        public static string GetEntry319() { return "SELECT UserID FROM Users WHERE {0} = '{1}' AND UserID = {2}"; }
+        public static string GetEntry320() { return "Checking for a guest user failed: "; }
+        public static string GetEntry321() { return "SELECT CardNumber FROM Cards WHERE UserID = {0} AND TokenType = 7"; }
+        public static string GetEntry322() { return "Reading the user's licence plate failed: "; }
+        public static string GetEntry323() { return "SELECT UserGUID FROM Users WHERE UserID = {0}"; }
+        public static string GetEntry324() { return "Reading the GUID of user {0} failed: "; }
+        public static string GetEntry325() { return "Removing licence plate {0} from user {1} failed: {2}"; }
+        public static string GetEntry326() { return "SELECT COUNT(*) FROM Users WHERE UserID = {0}"; }
+        public static string GetEntry327() { return "Counting user {0} failed: {1}"; }
+        public static string GetEntry328() { return "SELECT CardNumber FROM Cards WHERE UserID = {0} AND TokenType = 7"; }
+        public static string GetEntry329() { return "CardNumber"; }
+        public static string GetEntry330() { return "Deleting licence plate '{0}' of user {1}"; }
+        public static string GetEntry331() { return "..."; }
+        public static string GetEntry332() { return "CardNumber"; }
+        public static string GetEntry333() { return "yyyy-MM-dd"; }
         public static string GetEntry334() { return "Duration report failed: {0}"; }
         public static string GetEntry335() { return "yyyy-MM-dd HH:mm"; }
         public static string GetEntry336() { return ""; }

@@ -54,6 +54,7 @@ namespace LorvaTro.AutoExport
                 (config.Full == null) ? 0 : config.Full.Count);
 
             m_thread = new Thread(DoWork);
+            m_running = true;
             m_thread.Start();
         }
 
@@ -254,9 +255,6 @@ namespace LorvaTro.AutoExport
         private void DoWork()
         {
             m_logger.Debug("Worker thread started");
-            // Set inside the thread, so Dispose called before this line runs can be overwritten
-            // and the loop keeps going.
-            m_running = true;
             DateTime blockAll = DateTime.MinValue;
             DateTime nextLineHandling = DateTime.MinValue;
             while (m_running)
