@@ -27,5 +27,9 @@ namespace App.Configuration
         /// </summary>
         /// <param name="hasSendVisitorRenewal">a bool</param>
         void SetVisitorRenewalSent(bool hasSendVisitorRenewal);
+
+        void SetRelay2EnergizationTime(int relay2EnergizationTimeInMs);
+
+        void SetWaitForNet2(bool waitForNet2);
     }
 }

@@ -317,7 +317,7 @@ namespace LorvaTro.Logic
                 if (anprData.OverviewImage.ImageData != null)
                 {
                     m_imageStoreHandler.StoreImage(
-                        ImgTypeEnum.Overview,
+                        ImgTypeEnum.OVERVIEW,
                         anprData.DeviceName,
                         anprData.LicensePlate,
                         anprData.Time, anprData.OverviewImage.ImageData, "jpg");
@@ -345,7 +345,7 @@ namespace LorvaTro.Logic
                 if (anprData.CutoutImage.ImageData != null)
                 {
                     m_imageStoreHandler.StoreImage(
-                        ImgTypeEnum.Cutout,
+                        ImgTypeEnum.CUTOUT,
                         anprData.DeviceName,
                         anprData.LicensePlate,
                         anprData.Time,

@@ -6,6 +6,7 @@ using LorvaTro.DAO;
 using System.Threading;
 using Net2Base.DAO;
 using App.Configuration;
+using B;
 
 
 namespace LorvaTro.Logic
@@ -338,7 +339,7 @@ namespace LorvaTro.Logic
                 m_logger.FatalFormat("A fatal FPH Exception encountered {0}\n{1}.", e.Message, e);
                 // Reached after repeated failures or an exception outside the inner try. The
                 // thread is not restarted, so polling stops for good.
-                ApplicationMessenger.SendEmailAlarm("Fatal Parking_R2 application error", string.Format("Floorplan handling thread encountered a fatal exception!\n{0}\nThe application must be restarted!", e.Message));
+                ApplicationMessenger.Show("Fatal Parking_R2 application error", string.Format("Floorplan handling thread encountered a fatal exception!\n{0}\nThe application must be restarted!", e.Message));
             }
         }
 

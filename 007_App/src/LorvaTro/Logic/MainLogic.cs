@@ -2,6 +2,8 @@ using LorvaVikWebSocketClientHandling.DAOs;
 using ANPRServer;
 using App.Configuration;
 using App.Contracts;
+using A;
+using B;
 using Exporters;
 using Net2Base;
 using Net2Base.DAO;
@@ -65,7 +67,7 @@ namespace LorvaTro.Logic
                         m_waitForNet2Connection = true;
                     }
                     );
-                m_net2.StoreKey(m_settings.ApplicationName());
+                m_net2.StoreKey = m_settings.ApplicationName();
                 m_eventQueue = new EventQueue<QueuedEvent>();
 
                 GetAndShowSettings();
@@ -74,7 +76,7 @@ namespace LorvaTro.Logic
                 StartCleanupLocalDBTimer();
 
                 m_pluginHandler.SetEventQueue(m_eventQueue);
-                m_pluginHandler.SetNet2XS(m_net2XS);
+                m_pluginHandler.SetControllerProxy(m_net2XS);
                 m_pluginHandler.SetRelay2EnergizationTime(m_relay2EnergizeTimeInMs);
 
                 // The thread starts before the first events are queued. The queue holds them until
@@ -728,7 +730,7 @@ namespace LorvaTro.Logic
         private bool HasFloorplanLicence => HasProOrUltimateLicence;
         private bool HasCameraLicence => HasProOrUltimateLicence;
         private bool HasLedScreenLicence => HasProOrUltimateLicence;
-        private bool HasProOrUltimateLicence => m_licenceType == AccessLevel.ULTIMATE || m_licenceType == AccessLevel.PRO;
+        private bool HasProOrUltimateLicence => m_licenceType == a.LicenceType.ULTIMATE || m_licenceType == a.LicenceType.PRO;
 
         private void HandleTimer(object nullObject)
         {
@@ -775,7 +777,7 @@ namespace LorvaTro.Logic
                     m_logger.Info("ReportHandler created!");
                 }
 
-                m_webClientRightsHandler = new WebClientRightsHandling(m_settings, m_net2);
+                m_webClientRightsHandler = new WebClientRightsHandling(m_settings, m_net2, m_licenceType);
                 m_logger.Info("WebClientRightsHandler created!");
 
                 Dictionary<int, List<string>> dictCamerasPerParking = new Dictionary<int, List<string>>();
@@ -852,7 +854,7 @@ namespace LorvaTro.Logic
                 }
                 try
                 {
-                    m_net2.GetDepartmentNamesByIds(m_lstMonitoredACUs);
+                    m_net2.WaitForParkingAcus(m_lstMonitoredACUs);
                 }
                 catch (Exception)
                 {
@@ -1133,7 +1135,7 @@ namespace LorvaTro.Logic
                 Tuple<int, int> tupleAcuSubAddress = new Tuple<int, int>(serial, subAddress);
                 // The green flash is scheduled with a delay derived from the relay 2 energize
                 // time, so it does not start while the barrier relay is still being driven.
-                m_scheduler.AddInSeconds(m_relay2EnergizeTimeInMs + 1000,
+                m_scheduler.Schedule(m_relay2EnergizeTimeInMs + 1000,
                     (tupleObject) =>
                     {
                         Tuple<int, int> acuSubAddress = (tupleObject as Tuple<int, int>);
@@ -1212,20 +1214,20 @@ namespace LorvaTro.Logic
                         // dropped, not held back.
                         if (m_waitForNet2Connection)
                         {
-                            if (evt.EventType != 201
-                                && evt.EventType != 999
-                                && evt.EventType != 212
+                            if (evt.TypeCode() != 201
+                                && evt.TypeCode() != 999
+                                && evt.TypeCode() != 212
                                 )
                             {
-                                m_logger.Warn("Event: '" + evt.DebugString() + "' is discarded because the Net2 connection is lost!");
+                                m_logger.Warn("Event: '" + evt.Description() + "' is discarded because the Net2 connection is lost!");
                                 continue;
                             }
                         }
                         else
                         {
-                            m_logger.Debug("Handling event: '" + evt.DebugString() + "'.");
+                            m_logger.Debug("Handling event: '" + evt.Description() + "'.");
                         }
-                        switch (evt.EventType)
+                        switch (evt.TypeCode())
                         {
                             case 205: // reset parking lots
                                 HandleResetParkingLots(evt as CountReport);
@@ -2188,7 +2190,7 @@ namespace LorvaTro.Logic
                 if (m_accessHandler == null)
                 {
                     m_accessHandler = new AccessHandling(m_settings, m_net2, m_localParkingDB, m_ioHandler,
-                        m_licenceType == AccessLevel.STD);
+                        m_licenceType == a.LicenceType.STD);
                     m_accessHandler.AddParkingACUsToMonitor(m_lstMonitoredACUs);
                 }
             }

@@ -615,7 +615,7 @@ namespace LorvaTro.Logic
             if (m_addAdditionalLogging)
             {
               var logMessageText = LanguageHandling.ModifiedVisitorText(userPresenceInfo.FullName, null);
-              m_localParkingDB.AddAdditionalLogMessage(parkingIdx, DbParkingLog.LOG_EVENT_TYPE_IDS.MODIFY_VISITOR, departmentId, logMessageText, userPresenceInfo.UserId);
+              m_localParkingDB.AddAdditionalLogMessage(parkingIdx, DbParkingLog.LOG_EVENT_TYPE_IDS.MODIFY_VISITOR, departmentId, logMessageText, userPresenceInfo.UserId, 0, 0, false);
             }
             return userPresenceInfo;
           }
@@ -844,7 +844,7 @@ namespace LorvaTro.Logic
             if (m_addAdditionalLogging)
             {
               var logMessageText = LanguageHandling.UserHasAsLeftText(presenceInfo.FullName, null);
-              m_localParkingDB.AddAdditionalLogMessage(parkingIdx, DbParkingLog.LOG_EVENT_TYPE_IDS.USER_LEFT_PARKING, departmentId, logMessageText, presenceInfo.UserId);
+              m_localParkingDB.AddAdditionalLogMessage(parkingIdx, DbParkingLog.LOG_EVENT_TYPE_IDS.USER_LEFT_PARKING, departmentId, logMessageText, presenceInfo.UserId, 0, 0, false);
             }
 
             m_logger.Debug($"Oldest user: {presenceInfo} removed by Parking & Department.");
@@ -1132,7 +1132,7 @@ namespace LorvaTro.Logic
                 if (m_addAdditionalLogging)
                 {
                   var logMessageText = exitProvenance == DAO.UserExitProvenance.ADMIN_EXIT ? LanguageHandling.UserMarkedAsAbsentText(upi.FullName, null) : LanguageHandling.UserHasAsLeftText(upi.FullName, null);
-                  m_localParkingDB.AddAdditionalLogMessage(parkingIdx, DbParkingLog.LOG_EVENT_TYPE_IDS.USER_LEFT_PARKING, dpi.DepartmentId, logMessageText, userId, serial, subAddress);
+                  m_localParkingDB.AddAdditionalLogMessage(parkingIdx, DbParkingLog.LOG_EVENT_TYPE_IDS.USER_LEFT_PARKING, dpi.DepartmentId, logMessageText, userId, serial, subAddress, false);
                 }
 
                 m_logger.Debug($"UUID user: {upi} set as left in local database and removed from internal list.");

@@ -47,7 +47,7 @@ namespace LorvaTro.Logic {
                 // StopEvent gives it one more event to take, after which the loop re-reads
                 // m_running and exits.
                 m_running = false;
-                m_eventQueue.A(new StopEvent());
+                m_eventQueue.Enqueue(new StopEvent());
 
                 m_logger.Info("Waiting for the MainReportHandlingLoop to finish..");
                 // Join has no timeout. A report that is still being built delays Stop until that
@@ -68,11 +68,11 @@ namespace LorvaTro.Logic {
                 // loop reads it.
                 while (m_running) {
                     try {
-                        QueuedEvent rEvent = m_eventQueue.B();
+                        QueuedEvent rEvent = m_eventQueue.Dequeue();
 
-                        m_logger.DebugFormat("(ReportHandler) event: '{0}' seen.", rEvent.a());
+                        m_logger.DebugFormat("(ReportHandler) event: '{0}' seen.", rEvent.Description());
 
-                        switch (rEvent.A()) {
+                        switch (rEvent.TypeCode()) {
                             case B.bb.reportRequestEvent:
                                 HandleReportRequest((ReportRequest)rEvent);
                                 break;
@@ -153,7 +153,7 @@ namespace LorvaTro.Logic {
                 AppLog.B("A create report caused an exception!. The error message was: '" + e.Message + "'");
                 // The failure notice carries a name with the .err extension, built from the report
                 // id. For example, id 3 gives "Report_with_ID_3.err".
-                m_webClientEventQueue.A(new NamedReport(clientUuid, $"Report_with_ID_{crr.reportId}.err"));
+                m_webClientEventQueue.Enqueue(new NamedReport(clientUuid, $"Report_with_ID_{crr.reportId}.err"));
 
                 m_logger.Error(e);
             }
@@ -187,13 +187,13 @@ namespace LorvaTro.Logic {
             // A null path means the export did not produce a file. The client still gets a
             // NamedReport under the same report name so that it can show the failure.
             if (path != null) {
-                m_webClientEventQueue.A(new HistoryReport(path, ((TitledReportBase)rtbEvent).Title(), reportName));
+                m_webClientEventQueue.Enqueue(new HistoryReport(path, ((TitledReportBase)rtbEvent).Title(), reportName));
             }
             else {
                 AppLog.B("The application failed to create report: '" + reportName + "' with "
                                 + string.Format("dates between: {0} and {1}",
                                     rtbEvent.FromDate(), rtbEvent.ToDate()));
-                m_webClientEventQueue.A(new NamedReport(((TitledReportBase)rtbEvent).Title(), reportName));
+                m_webClientEventQueue.Enqueue(new NamedReport(((TitledReportBase)rtbEvent).Title(), reportName));
             }
         }
 
@@ -209,13 +209,13 @@ namespace LorvaTro.Logic {
             if (path != null) {
                 // A CSV result is sent as a FilteredReport, while the PDF variant is sent as a
                 // HistoryReport.
-                m_webClientEventQueue.A(new FilteredReport(path, ((TitledReportBase)rtbEvent).Title(), reportName));
+                m_webClientEventQueue.Enqueue(new FilteredReport(path, ((TitledReportBase)rtbEvent).Title(), reportName));
             }
             else {
                 AppLog.B("The application failed to create report: '" + reportName + "' with "
                                 + string.Format("dates between: {0} and {1}", 
                                     rtbEvent.FromDate(), rtbEvent.ToDate()));
-                m_webClientEventQueue.A(new NamedReport(((TitledReportBase)rtbEvent).Title(), reportName));
+                m_webClientEventQueue.Enqueue(new NamedReport(((TitledReportBase)rtbEvent).Title(), reportName));
             }
         }
 
@@ -233,13 +233,13 @@ namespace LorvaTro.Logic {
                 string reportName = LanguageHandling.CsvUserEventsReport(crr.language) + string.Format(dateFormat, crr.time);
                 string path = cuer.BuildReport(crr.timePeriod.start, crr.timePeriod.end, crr.language, crr.user);
                 if (path != null) {
-                    m_webClientEventQueue.A(new FilteredReport(path, uuid, reportName));
+                    m_webClientEventQueue.Enqueue(new FilteredReport(path, uuid, reportName));
                 }
                 else {
                     AppLog.B("The application failed to create report: " + reportName + "' with " +
                             string.Format("the dates between: {0} and {1}", crr.timePeriod.start, crr.timePeriod.end));
 
-                    m_webClientEventQueue.A(new NamedReport(uuid, reportName));
+                    m_webClientEventQueue.Enqueue(new NamedReport(uuid, reportName));
                 }
             }
             else {
@@ -265,13 +265,13 @@ namespace LorvaTro.Logic {
 
                     string path = crpr.Render(crr.timePeriod.start, crr.timePeriod.end, crr.parking[0], parkingName, crr.department, crr.dateFormat, crr.language);
                     if (path != null) {
-                        m_webClientEventQueue.A(new FilteredReport(path, uuid, reportName));
+                        m_webClientEventQueue.Enqueue(new FilteredReport(path, uuid, reportName));
                     }
                     else {
                         AppLog.B("The application failed to create report: '" + reportName + "' for parking: '" + parkingName + "' with " +
                                 string.Format("the dates between: {0} and {1}", crr.timePeriod.start, crr.timePeriod.end));
 
-                        m_webClientEventQueue.A(new NamedReport(uuid, reportName));
+                        m_webClientEventQueue.Enqueue(new NamedReport(uuid, reportName));
                     }
                 }
                 else {
@@ -301,13 +301,13 @@ namespace LorvaTro.Logic {
                     // name.
                     string path = cor.Render(crr.time, crr.parking[0], parkingName, crr.department, crr.dateFormat, crr.language);
                     if (path != null) {
-                        m_webClientEventQueue.A(new FilteredReport(path, uuid, reportName));
+                        m_webClientEventQueue.Enqueue(new FilteredReport(path, uuid, reportName));
                     }
                     else {
                         AppLog.B("The application failed to create report: '" + reportName + "' for parking: '" + parkingName + "' with " +
                                 string.Format("the dates between: {0} and {1}", crr.timePeriod.start, crr.timePeriod.end));
 
-                        m_webClientEventQueue.A(new NamedReport(uuid, reportName));
+                        m_webClientEventQueue.Enqueue(new NamedReport(uuid, reportName));
                     }
                 }
                 else {
@@ -335,13 +335,13 @@ namespace LorvaTro.Logic {
                     string reportName = LanguageHandling.PdfOccupancyReportName(crr.language);
 
                     if (path != null) {
-                        m_webClientEventQueue.A(new FilteredReport(path, uuid, reportName));
+                        m_webClientEventQueue.Enqueue(new FilteredReport(path, uuid, reportName));
                     }
                     else {
                         AppLog.B("The application failed to create report: '" + reportName + "' for parking: '" + parkingName + "' with " +
                                 string.Format("the dates between: {0} and {1}", crr.timePeriod.start, crr.timePeriod.end));
 
-                        m_webClientEventQueue.A(new NamedReport(uuid, reportName));
+                        m_webClientEventQueue.Enqueue(new NamedReport(uuid, reportName));
                     }
                 }
                 else {
@@ -367,13 +367,13 @@ namespace LorvaTro.Logic {
                 // The name has no date suffix, so repeated requests receive the same report name.
                 string reportName = LanguageHandling.CsvDurationReportName(crr.language);
                 if (path != null) {
-                    m_webClientEventQueue.A(new FilteredReport(path, uuid, reportName));
+                    m_webClientEventQueue.Enqueue(new FilteredReport(path, uuid, reportName));
                 }
                 else {
                     AppLog.B("The application failed to create report: '" + reportName + "' for parking: '" + parkingName + "' with " +
                             string.Format("the dates between: {0} and {1}", crr.timePeriod.start, crr.timePeriod.end));
 
-                    m_webClientEventQueue.A(new NamedReport(uuid, reportName));
+                    m_webClientEventQueue.Enqueue(new NamedReport(uuid, reportName));
                 }
             }
             else {
@@ -394,13 +394,13 @@ namespace LorvaTro.Logic {
                 string reportName = LanguageHandling.PdfDurationReportName(crr.language);
 
                 if (path != null) {
-                    m_webClientEventQueue.A(new HistoryReport(path, uuid, reportName));
+                    m_webClientEventQueue.Enqueue(new HistoryReport(path, uuid, reportName));
                 }
                 else {
                     AppLog.B("The application failed to create report: '" + reportName + "' for parking: '" + parkingName + "' with " +
                             string.Format("the dates between: {0} and {1}", crr.timePeriod.start, crr.timePeriod.end));
 
-                    m_webClientEventQueue.A(new NamedReport(uuid, reportName));
+                    m_webClientEventQueue.Enqueue(new NamedReport(uuid, reportName));
                 }
             }
             else {

@@ -425,7 +425,7 @@ namespace LorvaTro.Logic
                 foreach (Net2LogRecord nlr in lstToSend)
                     lstClones.Add(nlr.GetClone());
                 lstClones.Sort(DescLogDateTimeComparer);
-                m_webClientHandleEventQueue.add(new EventLogReport(lstClones));
+                m_webClientHandleEventQueue.Enqueue(new EventLogReport(lstClones));
             }
 
             try

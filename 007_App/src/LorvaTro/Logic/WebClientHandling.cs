@@ -11,6 +11,7 @@ using log4net;
 using Newtonsoft.Json;
 
 using B;
+using ClientPackets;
 using Net2Base;
 using ImageStore;
 using ImageStore.DAO;
@@ -92,7 +93,7 @@ namespace LorvaTro.Logic
 
     private I_FetchImages m_imageFetcher;
 
-    private bo<ParkingInitializationData> m_lorvavikWebSocketClient;
+    private ProxyWebSocketClient<LorvaVikWebSocketClientHandling.DAOs.InitializationData> m_lorvavikWebSocketClient;
 
     /// <summary>
     /// Shared sequence number for server-initiated messages; it is incremented with ++ outside any
@@ -195,10 +196,10 @@ namespace LorvaTro.Logic
 
       m_mainThread = new Thread(MainWebClientHandlingLoop);
 
-      m_lorvavikWebSocketClient = new bo<ParkingInitializationData>((IServerEndpoint)settings, m_webClientEventQueue, false);
+      m_lorvavikWebSocketClient = new ProxyWebSocketClient<LorvaVikWebSocketClientHandling.DAOs.InitializationData>((IServerEndpoint)settings, m_webClientEventQueue, false);
       // The client calls back into GetWebParkingInitializationData to build its init message on
       // each connect.
-      m_lorvavikWebSocketClient.A(new bN<ParkingInitializationData>(GetWebParkingInitializationData));
+      m_lorvavikWebSocketClient.AddInitializationHandler(new PrepareInitialization<LorvaVikWebSocketClientHandling.DAOs.InitializationData>(GetWebParkingInitializationData));
 
       m_dictAccIdNames = net2R2.GetAccessLevelNames();
       m_dictDepIdNames = net2R2.GetDepartmentNames();
@@ -212,7 +213,7 @@ namespace LorvaTro.Logic
       // The worker thread is started before the websocket client so connection events already have
       // a consumer.
       m_mainThread.Start();
-      ((bm)m_lorvavikWebSocketClient).a();
+      ((WebSocketClientBase)m_lorvavikWebSocketClient).Connect();
       m_tickerBoxHandler.Start();
     }
 
@@ -235,14 +236,14 @@ namespace LorvaTro.Logic
 
         // The worker blocks on the queue, so clearing m_running alone would not wake it; the stop
         // event makes the blocking read return.
-        m_webClientEventQueue.A(new StopEvent());
+        m_webClientEventQueue.Enqueue(new StopEvent());
 
         m_logger.Info("Waiting for web client thread to finish..");
         m_mainThread?.Join();
       }
       m_logger.Info("Web client-loop joined..");
 
-      ((bm)m_lorvavikWebSocketClient)?.Dispose();
+      ((WebSocketClientBase)m_lorvavikWebSocketClient)?.Dispose();
       m_lorvavikWebSocketClient = null;
     }
 
@@ -287,7 +288,7 @@ namespace LorvaTro.Logic
         {
           Stop();
         }
-        ((bm)m_lorvavikWebSocketClient)?.Dispose();
+        ((WebSocketClientBase)m_lorvavikWebSocketClient)?.Dispose();
         m_lorvavikWebSocketClient = null;
       }
     }
@@ -302,7 +303,7 @@ namespace LorvaTro.Logic
     /// While waiting for Net2, sends a zero version triple and "en" instead of querying the
     /// disconnected system.
     /// </summary>
-    private ParkingInitializationData GetWebParkingInitializationData()
+    private LorvaVikWebSocketClientHandling.DAOs.InitializationData GetWebParkingInitializationData()
     {
       int[] net2Versions = null;
       if (m_waitForNet2)
@@ -314,8 +315,8 @@ namespace LorvaTro.Logic
         net2Versions = m_net2R2.GetAllPeripheralIds();
       }
 
-      ParkingInitializationData backEndInitializeMessage = 
-        new ParkingInitializationData()
+      LorvaVikWebSocketClientHandling.DAOs.InitializationData backEndInitializeMessage = 
+        new LorvaVikWebSocketClientHandling.DAOs.InitializationData()
       {
         net2Language = m_waitForNet2 ? "en" : m_net2R2.ConnectionDescription(),
         net2Version = new LorvaVikWebSocketClientHandling.DAOs.Net2Version(net2Versions)
@@ -361,12 +362,12 @@ namespace LorvaTro.Logic
     /// request type and turns a non-zero result or any exception into an error reply with the
     /// request's seq.
     /// </summary>
-    void HandleParkingClientRequestEvent(bq icre)
+    void HandleParkingClientRequestEvent(MessageRequestPacket icre)
     {
-      string uuid = icre.B().Originator;
-      int loggedInOperatorRoleId = icre.B().OperatorRoleId;
+      string uuid = icre.MessageRequest().Originator;
+      int loggedInOperatorRoleId = icre.MessageRequest().OperatorRoleId;
 
-      LorvaVikWebSocketClientHandling.DAOs.WebClientRequestContainer wcre = JsonConvert.DeserializeObject<LorvaVikWebSocketClientHandling.DAOs.WebClientRequestContainer>(icre.B().JsonData);
+      LorvaVikWebSocketClientHandling.DAOs.WebClientRequestContainer wcre = JsonConvert.DeserializeObject<LorvaVikWebSocketClientHandling.DAOs.WebClientRequestContainer>(icre.MessageRequest().JsonData);
       int replySeq = wcre.seq;
       int webUserId = 0;
       // "TEST" skips the client lookup, so webUserId stays 0 for it.
@@ -1241,18 +1242,18 @@ namespace LorvaTro.Logic
             FullReport req = new FullReport(uuid);
             req.IncludeArchived(request.reportId == 6);
             req.Entries(entries);
-            req.Entries(request.parking);
+            req.Subtitle(request.parking);
             req.FromLabel(request.language);
             req.ToLabel(request.dateFormat);
             req.FromDate(request.timePeriod.start);
             req.ToDate(request.timePeriod.end);
             // Reports run on another queue; the result returns later as a report event carrying
             // this uuid.
-            m_reportEventQueue?.A(req);
+            m_reportEventQueue?.Enqueue(req);
           }
           else
           {
-            m_reportEventQueue?.A(new ReportRequest(request, uuid));
+            m_reportEventQueue?.Enqueue(new ReportRequest(request, uuid));
           }
           return ErrorMessages.NO_ERROR;
         }
@@ -1386,16 +1387,16 @@ namespace LorvaTro.Logic
         {
           try
           {
-            QueuedEvent evt = m_webClientEventQueue.B();
-            m_logger.DebugFormat("(WebClient) event: '{0}' seen.", evt.a());
-            switch (evt.A())
+            QueuedEvent evt = m_webClientEventQueue.Dequeue();
+            m_logger.DebugFormat("(WebClient) event: '{0}' seen.", evt.Description());
+            switch (evt.TypeCode())
             {
               case 101:
-                HandleWebClientNotification((bQ)evt);
+                HandleWebClientNotification((AuthenticationPacket)evt);
                 break;
 
               case 100:
-                HandleParkingClientRequestEvent((bq)evt);
+                HandleParkingClientRequestEvent((MessageRequestPacket)evt);
                 break;
 
               case 2:
@@ -1403,7 +1404,7 @@ namespace LorvaTro.Logic
                 break;
 
               case 6:
-                HandleConnectionWithWebServerLost((bS)evt);
+                HandleConnectionWithWebServerLost((ChannelPacket)evt);
                 break;
 
               case 207:
@@ -1451,7 +1452,7 @@ namespace LorvaTro.Logic
       catch (Exception e)
       {
         m_logger.FatalFormat("A fatal WCH Exception encountered {0}\n{1}.", e.Message, e);
-        ApplicationMessenger.A("Fatal Parking_R2 application error", string.Format("WebClient handling thread encountered a fatal exception!\n{0}\nThe application must be restarted!", e.Message));
+        ApplicationMessenger.Show("Fatal Parking_R2 application error", string.Format("WebClient handling thread encountered a fatal exception!\n{0}\nThe application must be restarted!", e.Message));
       }
     }
 
@@ -1459,13 +1460,13 @@ namespace LorvaTro.Logic
     /// Connect registers the client (once per uuid) and sends the backend init message; disconnect
     /// forgets it.
     /// </summary>
-    public void HandleWebClientNotification(bQ acne)
+    public void HandleWebClientNotification(AuthenticationPacket acne)
     {
       void HandleNewWebClient()
       {
-        if (!m_dictUuidWebClientInfo.ContainsKey(acne.b()))
+        if (!m_dictUuidWebClientInfo.ContainsKey(acne.Token()))
         {
-          m_dictUuidWebClientInfo.Add(acne.b(), new WebClientInfo(acne.C()));
+          m_dictUuidWebClientInfo.Add(acne.Token(), new WebClientInfo(acne.Timeout()));
         }
 
         SendBackendInitialize();
@@ -1473,35 +1474,35 @@ namespace LorvaTro.Logic
         // A client connecting after a fatal error is told at once with error 100.
         if (FatalExceptionEncountered)
         {
-          SendErrorMessage(100, acne.b());
+          SendErrorMessage(100, acne.Token());
         }
       }
 
       void HandleWebClientDisconnected()
       {
-        if (m_dictUuidWebClientInfo.ContainsKey(acne.b()))
+        if (m_dictUuidWebClientInfo.ContainsKey(acne.Token()))
         {
-          m_dictUuidWebClientInfo.Remove(acne.b());
+          m_dictUuidWebClientInfo.Remove(acne.Token());
         }
       }
 
       void SendBackendInitialize()
       {
-        BackEndInitializeAnswer tmr = m_accessHandler.GetBackendInitializeMessage(acne.C(), acne.b(), m_wsSeq++);
+        BackEndInitializeAnswer tmr = m_accessHandler.GetBackendInitializeMessage(acne.Timeout(), acne.Token(), m_wsSeq++);
 
         LorvaVikWebSocketClientHandling.DAOs.WebSocketMessageAnswerContainer wsc = new LorvaVikWebSocketClientHandling.DAOs.WebSocketMessageAnswerContainer()
         {
           JsonData = JsonConvert.SerializeObject(tmr),
-          Originator = acne.b()
+          Originator = acne.Token()
         };
 
         lock (m_lock)
         {
-          m_lorvavikWebSocketClient.A(wsc);
+          m_lorvavikWebSocketClient.SendMessageAnswer(wsc);
         }
       }
 
-      if (acne.B() == true)
+      if (acne.IsAuthorized() == true)
       {
         HandleNewWebClient();
       }
@@ -1522,12 +1523,12 @@ namespace LorvaTro.Logic
     /// Every failure schedules a reconnect; the delay doubles up to 64 seconds while a timer is not
     /// already pending.
     /// </summary>
-    private void HandleConnectionWithWebServerLost(bS wscEvent)
+    private void HandleConnectionWithWebServerLost(ChannelPacket wscEvent)
     {
       switch (m_webSocketState)
       {
         case WebSocketState.RUNNING:
-          m_logger.ErrorFormat("Connection with the web server is lost!! Websocket closing reason: '{0}'", wscEvent.B());
+          m_logger.ErrorFormat("Connection with the web server is lost!! Websocket closing reason: '{0}'", wscEvent.Channel());
           m_webSocketState = WebSocketState.CONNECTION_LOST;
           // Every browser client is gone with the server link, so they must announce themselves
           // again after reconnecting.
@@ -1535,12 +1536,12 @@ namespace LorvaTro.Logic
           break;
 
         case WebSocketState.NOT_STARTED:
-          m_logger.WarnFormat("Connection with the web server could not be setup!! Websocket closing reason: '{0}'", wscEvent.B());
+          m_logger.WarnFormat("Connection with the web server could not be setup!! Websocket closing reason: '{0}'", wscEvent.Channel());
           m_webSocketState = WebSocketState.CONNECTION_LOST;
           break;
 
         case WebSocketState.CONNECTION_LOST:
-          m_logger.WarnFormat("Connection is still not setup. Websocket closing reason: '{0}'", wscEvent.B());
+          m_logger.WarnFormat("Connection is still not setup. Websocket closing reason: '{0}'", wscEvent.Channel());
           break;
       }
 
@@ -1569,7 +1570,7 @@ namespace LorvaTro.Logic
     {
       if (m_connectToWebServerTimer == null || !m_connectToWebServerTimer.Enabled)
       {
-        m_connectToWebServerTimer = m_scheduler.a(m_connectTimerDelayFactor * 1000, new ScheduledActions.ScheduledAction((o) =>
+        m_connectToWebServerTimer = m_scheduler.Schedule(m_connectTimerDelayFactor * 1000, new ScheduledActions.ScheduledAction((o) =>
         {
           // No reconnect after Stop() has cleared m_running.
           if (m_running)
@@ -1577,7 +1578,7 @@ namespace LorvaTro.Logic
             m_logger.Debug("Starting the websocket client..");
             lock(m_lock)
             {
-              ((bm)m_lorvavikWebSocketClient).a();
+              ((WebSocketClientBase)m_lorvavikWebSocketClient).Connect();
             }
           }
           // Clearing the field lets the next connection failure schedule a fresh attempt.
@@ -1621,7 +1622,7 @@ namespace LorvaTro.Logic
     private void HandleReportCreationFailed(NamedReport crfe)
     {
       // Report failures carry seq 0 because the original request seq is not kept with the event.
-      SendError((int)ErrorMessages.REPORT_CREATION_FAILED, 0, crfe.Title(), crfe.Subtitle());
+      SendError((int)ErrorMessages.REPORT_GENERATION_FAILED, 0, crfe.Title(), crfe.Subtitle());
     }
 
     private void SendPdfReport(HistoryReport prre)
@@ -1651,7 +1652,7 @@ namespace LorvaTro.Logic
 
       lock (m_lock)
       {
-        m_lorvavikWebSocketClient.A(nt);
+        m_lorvavikWebSocketClient.SendMessageAnswer(nt);
       }
 
       BroadcastParkingDetailsInfoToAll(lstPCI);
@@ -1683,7 +1684,7 @@ namespace LorvaTro.Logic
 
       lock (m_lock)
       {
-        m_lorvavikWebSocketClient.A(nt);
+        m_lorvavikWebSocketClient.SendMessageAnswer(nt);
       }
     }
 
@@ -1711,7 +1712,7 @@ namespace LorvaTro.Logic
 
       lock (m_lock)
       {
-        m_lorvavikWebSocketClient.A(nt);
+        m_lorvavikWebSocketClient.SendMessageAnswer(nt);
       }
     }
 
@@ -1766,9 +1767,9 @@ namespace LorvaTro.Logic
         };
         lock (m_lock)
         {
-          if (m_lorvavikWebSocketClient != null && ((bm)m_lorvavikWebSocketClient).A())
+          if (m_lorvavikWebSocketClient != null && ((WebSocketClientBase)m_lorvavikWebSocketClient).IsConnected())
           {
-            m_lorvavikWebSocketClient.A(ac);
+            m_lorvavikWebSocketClient.SendMessageAnswer(ac);
           }
         }
       }
@@ -1787,7 +1788,7 @@ namespace LorvaTro.Logic
 
       lock (m_lock)
       {
-        m_lorvavikWebSocketClient?.A(wsc);
+        m_lorvavikWebSocketClient?.SendMessageAnswer(wsc);
       }
     }
 

@@ -21,6 +21,7 @@ namespace LorvaTro.Logic
 
         private IUserQueries m_net2;
         private IParkingAccessPolicy m_settings;
+        private a.LicenceType m_licenceType;
         private List<Parking> m_lstParkings;
 
         private Dictionary<int, List<DepartmentRights>> m_dictOperatorDepartmentRights;
@@ -30,10 +31,11 @@ namespace LorvaTro.Logic
         /// The order matters: access level names must be loaded before the car park list is built,
         /// because each department's access levels are named from that dictionary.
         /// </summary>
-        public WebClientRightsHandling(IParkingAccessPolicy settings, IUserQueries net2R2)
+        public WebClientRightsHandling(IParkingAccessPolicy settings, IUserQueries net2R2, a.LicenceType licenceType)
         {
             m_net2 = net2R2;
             m_settings = settings;
+            m_licenceType = licenceType;
             m_dictAlNameById = net2R2.GetAccessLevelNames();
 
             GetParkingsSource();
@@ -170,7 +172,7 @@ namespace LorvaTro.Logic
 
             List<DepartmentRights> lstDepRights = null;
 
-            var isProFeatureActive = m_settings.UseSecureChannel() == AccessLevel.PRO_FEATURES;
+            var isProFeatureActive = m_licenceType == a.LicenceType.PRO;
 
             foreach (var tickBoxRight in tickerBoxRights)
             {
@@ -265,8 +267,8 @@ namespace LorvaTro.Logic
 
         public bool UserHasProOrUltimateRight(int userId)
         {
-            return m_settings.UseSecureChannel() == AccessLevel.PRO_FEATURES ||
-                   m_settings.UseSecureChannel() == AccessLevel.ULTIMATE;
+            return m_licenceType == a.LicenceType.PRO ||
+                   m_licenceType == a.LicenceType.ULTIMATE;
         }
 
         /// <summary>

@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Threading;
 using App.Configuration;
 using App.Contracts;
+using A;
+using B;
 using Exporters;
 
 namespace LorvaTro.Logic
@@ -404,7 +406,7 @@ namespace LorvaTro.Logic
                 m_logger.FatalFormat("A fatal IOH Exception encountered {0}\n{1}.", e.Message, e);
 
                 // Warn administrator!
-                ApplicationMessenger.AddMessage(
+                ApplicationMessenger.Show(
                     "Fatal Parking_R2 application error",
                     string.Format("I/O handling thread encountered a fatal exception!\n{0}\nThe application must be restarted!", e.Message));
             }
@@ -597,7 +599,7 @@ namespace LorvaTro.Logic
             // constructor.
             m_lstAllIOBoards = m_net2.GetAllAcus();
             m_dictParkingDictDepIOBoards = new Dictionary<int, Dictionary<int, IOBoardInfo>>();
-            var fullParkingIndexKeys = settings.NotificationSettings;
+            var fullParkingIndexKeys = settings.NotificationSettings();
             foreach (var currFullParkingIndexDict in fullParkingIndexKeys)
             {
                 // The key is split on underscores. Field 1 is the parking index, field 2 the board
@@ -665,7 +667,7 @@ namespace LorvaTro.Logic
             m_lstAccessIOBoardsArr[0] = new List<AccessIOBoard>();
             m_lstAccessIOBoardsArr[1] = new List<AccessIOBoard>();
             m_currAccessIOBoardListIdx = 0;
-            var dict = settings.DisplaySettings;
+            var dict = settings.DisplaySettings();
             foreach (var currIndexDict in dict)
             {
                 // The key fields are department id, MAC, board index, detect input index,
@@ -721,7 +723,7 @@ namespace LorvaTro.Logic
         /// <param name="settings">The settings object</param>
         private void ReadZallerenLoopIOBoardInfo(ParkingR2Settings settings)
         {
-            var dict = settings.SecuritySettings;
+            var dict = settings.SecuritySettings();
             m_lstLoopIOBoardsArr = new List<LoopIOBoard>[2];
             m_lstLoopIOBoardsArr[0] = new List<LoopIOBoard>();
             m_lstLoopIOBoardsArr[1] = new List<LoopIOBoard>();
