@@ -1,6 +1,6 @@
 // Stand-in for the maker's service framework: the program side of a service. It keeps the service's identity
 // and logic (C.ServerContext) and runs the logic as a console service on the data folder given as first
-// argument until Ctrl+C, end of input or SIGTERM; under the Windows service manager it runs the assembly's
+// argument until Ctrl+C (SIGINT), end of input or SIGTERM; under the Windows service manager it runs the assembly's
 // b.ServiceBase class instead.
 using System;
 using System.IO;
@@ -76,7 +76,7 @@ namespace Net2SrvBase
             });
             input.IsBackground = true;
             input.Start();
-            WatchSigterm(stop);
+            WatchSignals(stop);
 
             BaseLogic logic = Context.Logic;
             logic.StopRequested = () => stop.Set();
@@ -95,29 +95,32 @@ namespace Net2SrvBase
             logic.Stop();
         }
 
-        /// <summary>Under Mono, SIGTERM is seen through Mono.Posix's UnixSignal, which the runtime ships.</summary>
-        private static void WatchSigterm(ManualResetEvent stop)
+        /// <summary>Under Mono, Ctrl+C (SIGINT) and SIGTERM are seen through Mono.Posix's UnixSignal, which the runtime ships.</summary>
+        private static void WatchSignals(ManualResetEvent stop)
         {
             const string posix = ", Mono.Posix, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756";
-            try
+            Type signalType = Type.GetType("Mono.Unix.UnixSignal" + posix);
+            Type signumType = Type.GetType("Mono.Unix.Native.Signum" + posix);
+            if (signalType == null || signumType == null)
+                return;
+            foreach (string name in new[] { "SIGINT", "SIGTERM" })
             {
-                Type signalType = Type.GetType("Mono.Unix.UnixSignal" + posix);
-                Type signumType = Type.GetType("Mono.Unix.Native.Signum" + posix);
-                if (signalType == null || signumType == null)
-                    return;
-                WaitHandle sigterm = (WaitHandle)Activator.CreateInstance(signalType, Enum.Parse(signumType, "SIGTERM"));
-                Thread watcher = new Thread(() =>
+                try
                 {
-                    sigterm.WaitOne();
-                    Log.Info("SIGTERM: the service stops.");
-                    stop.Set();
-                });
-                watcher.IsBackground = true;
-                watcher.Start();
-            }
-            catch (Exception exc)
-            {
-                Log.Debug("SIGTERM is not watched: " + exc.Message);
+                    WaitHandle signal = (WaitHandle)Activator.CreateInstance(signalType, Enum.Parse(signumType, name));
+                    Thread watcher = new Thread(() =>
+                    {
+                        signal.WaitOne();
+                        Log.InfoFormat("{0}: the service stops.", name);
+                        stop.Set();
+                    });
+                    watcher.IsBackground = true;
+                    watcher.Start();
+                }
+                catch (Exception exc)
+                {
+                    Log.Debug(name + " is not watched: " + exc.Message);
+                }
             }
         }
     }
