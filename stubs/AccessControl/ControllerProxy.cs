@@ -120,16 +120,21 @@ namespace B
             {
                 script = r.ReadToEnd();
             }
-            Execute(script);
+            using (SqliteConnection connection = Open(SqliteOpenMode.ReadWriteCreate))
+            using (SqliteCommand command = Command(connection, script, new object[0]))
+            {
+                command.ExecuteNonQuery();
+            }
             log.Info("access-control stand-in: created and seeded " + databaseFile);
         }
 
-        private SqliteConnection Open()
+        /// <summary>Opens the file; an open fails while the file is missing (the server is unreachable).</summary>
+        private SqliteConnection Open(SqliteOpenMode mode = SqliteOpenMode.ReadWrite)
         {
             SqliteConnection connection = new SqliteConnection(new SqliteConnectionStringBuilder
             {
                 DataSource = databaseFile,
-                Mode = SqliteOpenMode.ReadWriteCreate,
+                Mode = mode,
                 Pooling = false,
                 DefaultTimeout = 10
             }.ToString());
