@@ -17,7 +17,6 @@ CREATE TABLE ACUs (SerialNumber INTEGER PRIMARY KEY, ACUName TEXT, Online INTEGE
 CREATE TABLE Areas (AreaID INTEGER PRIMARY KEY, AreaName TEXT);
 CREATE TABLE Readers (PeripheralID INTEGER PRIMARY KEY, SerialNumber INTEGER, SubAddress INTEGER, ReaderName TEXT, Keypad INTEGER DEFAULT 0,
   AreaID INTEGER, Direction INTEGER, DefaultMode INTEGER DEFAULT 1, ReaderAction INTEGER DEFAULT 0, SignalStrength INTEGER DEFAULT 0);
-CREATE TABLE PeripheralCounters (PeripheralID INTEGER, CounterIndex INTEGER, Value INTEGER, PRIMARY KEY (PeripheralID, CounterIndex));
 CREATE TABLE Relays (SerialNumber INTEGER, RelayIndex INTEGER, State INTEGER DEFAULT 0, OpenUntil TEXT, PRIMARY KEY (SerialNumber, RelayIndex));
 CREATE TABLE Doors (SerialNumber INTEGER PRIMARY KEY, DoorClosed INTEGER DEFAULT 1, StatusKnown INTEGER DEFAULT 1, IntruderAlarm INTEGER DEFAULT 0);
 CREATE TABLE IOBoards (BoardID INTEGER PRIMARY KEY, BoardName TEXT, Address INTEGER, MacAddress TEXT, Enabled INTEGER DEFAULT 1);
@@ -34,13 +33,9 @@ CREATE TABLE PersistentItems (StoreKey TEXT, ItemName TEXT, Data BLOB, PRIMARY K
 CREATE TABLE CommandLog (ID INTEGER PRIMARY KEY AUTOINCREMENT, Time TEXT DEFAULT (datetime('now', 'localtime')), Command TEXT, Details TEXT);
 CREATE TABLE SystemInfo (Name TEXT PRIMARY KEY, Value TEXT);
 
-INSERT INTO SystemInfo VALUES ('SystemName', 'Demo site'), ('Address', '127.0.0.1'), ('Description', 'Access-control stand-in (SQLite)');
+INSERT INTO SystemInfo VALUES ('SystemName', 'Demo site'), ('Language', 'en'), ('Version', '6.6.2');
 INSERT INTO Departments VALUES (1, 'Staff'), (2, 'Visitors'), (3, 'Management');
 INSERT INTO AccessLevels VALUES (1, 'All hours'), (2, 'Working hours'), (3, 'Parking free exit');
-INSERT INTO AccessLevelDetail SELECT 1, SerialNumber, SubAddress, '00:00:00', '23:59:59' FROM (SELECT 1000001 AS SerialNumber, 1 AS SubAddress
-  UNION ALL SELECT 1000002, 1 UNION ALL SELECT 1000003, 1 UNION ALL SELECT 1000004, 1 UNION ALL SELECT 1000005, 1);
-INSERT INTO AccessLevelDetail SELECT 2, SerialNumber, SubAddress, '07:00:00', '19:00:00' FROM AccessLevelDetail WHERE AccessLevelID = 1;
-INSERT INTO AccessLevelDetail SELECT 3, SerialNumber, SubAddress, '00:00:00', '23:59:59' FROM AccessLevelDetail WHERE AccessLevelID = 1 AND SerialNumber IN (1000002, 1000004);
 INSERT INTO UserFields VALUES (1, 'Company'), (2, 'Notes'), (3, 'Vehicle'), (4, 'Colour'), (5, 'Badge'), (6, 'Room'), (7, 'Manager'),
   (8, 'Cost centre'), (9, 'Phone 2'), (10, 'Email'), (11, 'Guest'), (12, 'Licence plate'), (13, 'Memo'), (14, 'Parking');
 INSERT INTO Users (UserID, UserGUID, FirstName, MiddleName, Surname, AccessLevelID, DepartmentID, Telephone, PIN, ActivationDate, ExpiryDate,
@@ -61,8 +56,9 @@ INSERT INTO Readers (PeripheralID, SerialNumber, SubAddress, ReaderName, AreaID,
   (5, 1000003, 1, 'Parking B entrance reader', 3, 1), (6, 1000003, 2, 'Parking B entrance reader 2', 1, 0),
   (7, 1000004, 1, 'Parking B exit reader', 1, 1), (8, 1000004, 2, 'Parking B exit reader 2', 3, 0),
   (9, 1000005, 1, 'Office door reader', 4, 1), (10, 1000005, 2, 'Office door exit reader', 1, 0);
-INSERT INTO PeripheralCounters SELECT PeripheralID, 0, 0 FROM Readers;
-INSERT INTO PeripheralCounters SELECT PeripheralID, 1, 0 FROM Readers;
+INSERT INTO AccessLevelDetail SELECT 1, SerialNumber, SubAddress, '00:00:00', '23:59:59' FROM Readers;
+INSERT INTO AccessLevelDetail SELECT 2, SerialNumber, SubAddress, '07:00:00', '19:00:00' FROM AccessLevelDetail WHERE AccessLevelID = 1;
+INSERT INTO AccessLevelDetail SELECT 3, SerialNumber, SubAddress, '00:00:00', '23:59:59' FROM AccessLevelDetail WHERE AccessLevelID = 1 AND SerialNumber IN (1000002, 1000004);
 INSERT INTO Relays (SerialNumber, RelayIndex) SELECT SerialNumber, 0 FROM ACUs;
 INSERT INTO Relays (SerialNumber, RelayIndex) SELECT SerialNumber, 1 FROM ACUs;
 INSERT INTO Doors (SerialNumber) SELECT SerialNumber FROM ACUs;

@@ -1,4 +1,4 @@
-// Stand-in for the access-control server's client library: ACUs, readers, relays and doors, counters, I/O boards.
+// Stand-in for the access-control server's client library: ACUs, readers, relays and doors, I/O boards.
 // Relay functions: 0 closes, 1 opens for the given time (ms; 5 s when none), 2 holds open. A door is open while one
 // of its ACU's relays is open.
 using System;
@@ -100,29 +100,22 @@ namespace B
             return Convert.ToInt32(Scalar("SELECT Accessible FROM ACUs WHERE SerialNumber = @p0", serial) ?? 0) != 0;
         }
 
-        /// <summary>All reader (peripheral) ids.</summary>
+        /// <summary>Version of the server: major, minor, build.</summary>
         public int[] b()
         {
-            List<int> ids = new List<int>();
-            DataSet dataSet = Query("SELECT PeripheralID FROM Readers ORDER BY PeripheralID");
-            if (dataSet != null)
-            {
-                foreach (DataRow row in dataSet.Tables[0].Rows) { ids.Add(DataRowReader.A(row, 0, 0)); }
-            }
-            return ids.ToArray();
+            return Array.ConvertAll(SystemInfo("Version").Split('.'), int.Parse);
         }
 
-        /// <summary>Reads a reader's counter.</summary>
-        public int A(int peripheralId)
+        /// <summary>The role of an operator (web user) of the server, -1 when there is none.</summary>
+        public int A(int operatorId)
         {
-            return Convert.ToInt32(Scalar("SELECT Value FROM PeripheralCounters WHERE PeripheralID = @p0 AND CounterIndex = 0", peripheralId) ?? 0);
+            return Convert.ToInt32(Scalar("SELECT RoleID FROM Operators WHERE OperatorID = @p0", operatorId) ?? -1);
         }
 
-        /// <summary>Resets a reader's counters.</summary>
-        public void a(int peripheralId)
+        /// <summary>Resets a user's anti-passback state.</summary>
+        public void a(int userId)
         {
-            Execute("UPDATE PeripheralCounters SET Value = 0 WHERE PeripheralID = @p0", peripheralId);
-            LogCommand("ResetCounter", "peripheral=" + peripheralId);
+            LogCommand("ResetAntipassback", "user=" + userId);
         }
 
         /// <summary>I/O board inputs: rows (index, name, state).</summary>

@@ -87,11 +87,11 @@ namespace B
         /// <summary>Parking (anti-passback) support of the server.</summary>
         public bool aG() { return true; }
 
-        /// <summary>Description of the connection.</summary>
-        public string c() { return SystemInfo("Description") + " " + databaseFile; }
+        /// <summary>Language of the server.</summary>
+        public string c() { return SystemInfo("Language"); }
 
-        /// <summary>Address of the server.</summary>
-        public string q() { return SystemInfo("Address"); }
+        /// <summary>Language of the server (the service reads it under this name too).</summary>
+        public string q() { return SystemInfo("Language"); }
 
         /// <summary>Name of the system.</summary>
         public string N() { return SystemInfo("SystemName"); }
