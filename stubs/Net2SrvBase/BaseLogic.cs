@@ -69,6 +69,7 @@ namespace Net2SrvBase
                     Log.InfoFormat("Access-control server connected ('{0}').", Path.Combine(folder, AccessControlDbFileName));
                 }
                 TestLicence();
+                m_settings.LicenceLevel = m_licenceType;
                 Log.InfoFormat("Licence level: {0}.", m_licenceType);
 
                 m_scheduler = new ScheduledActions();

@@ -77,11 +77,11 @@ namespace LorvaTro.Logic
         {
             // Each field takes the setting assigned to it here, whatever the setting's name. Keep
             // the pairing in mind when changing either side.
-            m_freeExitAccessLevelId = settings.OpenSimulationMinutes;
-            m_guestField = settings.GuestMarker;
-            m_guestMarker = settings.GuestField;
-            m_net2EntryTimeoutInSec = settings.HoldoffSeconds;
-            m_licencePlateTimeoutInSec = settings.UserHoldoffSeconds;
+            m_freeExitAccessLevelId = settings.OpenSimulationMinutes();
+            m_guestField = settings.GuestMarker();
+            m_guestMarker = settings.GuestField();
+            m_net2EntryTimeoutInSec = settings.HoldoffSeconds();
+            m_licencePlateTimeoutInSec = settings.UserHoldoffSeconds();
             m_net2 = net2Handler;
             // The value returned here is used only to choose the visitor surname prefix in
             // GetVisitorSurname.

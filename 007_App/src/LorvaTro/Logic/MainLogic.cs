@@ -777,7 +777,7 @@ namespace LorvaTro.Logic
                     m_logger.Info("ReportHandler created!");
                 }
 
-                m_webClientRightsHandler = new WebClientRightsHandling(m_settings, m_net2, m_licenceType);
+                m_webClientRightsHandler = new WebClientRightsHandling(m_settings, m_net2);
                 m_logger.Info("WebClientRightsHandler created!");
 
                 Dictionary<int, List<string>> dictCamerasPerParking = new Dictionary<int, List<string>>();

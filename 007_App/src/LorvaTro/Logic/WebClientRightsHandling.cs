@@ -21,7 +21,6 @@ namespace LorvaTro.Logic
 
         private IUserQueries m_net2;
         private IParkingAccessPolicy m_settings;
-        private a.LicenceType m_licenceType;
         private List<Parking> m_lstParkings;
 
         private Dictionary<int, List<DepartmentRights>> m_dictOperatorDepartmentRights;
@@ -31,11 +30,10 @@ namespace LorvaTro.Logic
         /// The order matters: access level names must be loaded before the car park list is built,
         /// because each department's access levels are named from that dictionary.
         /// </summary>
-        public WebClientRightsHandling(IParkingAccessPolicy settings, IUserQueries net2R2, a.LicenceType licenceType)
+        public WebClientRightsHandling(IParkingAccessPolicy settings, IUserQueries net2R2)
         {
             m_net2 = net2R2;
             m_settings = settings;
-            m_licenceType = licenceType;
             m_dictAlNameById = net2R2.GetAccessLevelNames();
 
             GetParkingsSource();
@@ -172,7 +170,7 @@ namespace LorvaTro.Logic
 
             List<DepartmentRights> lstDepRights = null;
 
-            var isProFeatureActive = m_licenceType == a.LicenceType.PRO;
+            var isProFeatureActive = m_settings.UseSecureChannel() == a.LicenceType.PRO;
 
             foreach (var tickBoxRight in tickerBoxRights)
             {
@@ -267,8 +265,8 @@ namespace LorvaTro.Logic
 
         public bool UserHasProOrUltimateRight(int userId)
         {
-            return m_licenceType == a.LicenceType.PRO ||
-                   m_licenceType == a.LicenceType.ULTIMATE;
+            return m_settings.UseSecureChannel() == a.LicenceType.PRO ||
+                   m_settings.UseSecureChannel() == a.LicenceType.ULTIMATE;
         }
 
         /// <summary>
