@@ -87,11 +87,11 @@ namespace B
         /// <summary>Parking (anti-passback) support of the server.</summary>
         public bool aG() { return true; }
 
-        /// <summary>Description of the connection.</summary>
-        public string c() { return SystemInfo("Description") + " " + databaseFile; }
+        /// <summary>Language of the server.</summary>
+        public string c() { return SystemInfo("Language"); }
 
-        /// <summary>Address of the server.</summary>
-        public string q() { return SystemInfo("Address"); }
+        /// <summary>Language of the server (the service reads it under this name too).</summary>
+        public string q() { return SystemInfo("Language"); }
 
         /// <summary>Name of the system.</summary>
         public string N() { return SystemInfo("SystemName"); }
@@ -120,16 +120,21 @@ namespace B
             {
                 script = r.ReadToEnd();
             }
-            Execute(script);
+            using (SqliteConnection connection = Open(SqliteOpenMode.ReadWriteCreate))
+            using (SqliteCommand command = Command(connection, script, new object[0]))
+            {
+                command.ExecuteNonQuery();
+            }
             log.Info("access-control stand-in: created and seeded " + databaseFile);
         }
 
-        private SqliteConnection Open()
+        /// <summary>Opens the file; an open fails while the file is missing (the server is unreachable).</summary>
+        private SqliteConnection Open(SqliteOpenMode mode = SqliteOpenMode.ReadWrite)
         {
             SqliteConnection connection = new SqliteConnection(new SqliteConnectionStringBuilder
             {
                 DataSource = databaseFile,
-                Mode = SqliteOpenMode.ReadWriteCreate,
+                Mode = mode,
                 Pooling = false,
                 DefaultTimeout = 10
             }.ToString());
