@@ -60,6 +60,7 @@ namespace Parking.Tests
                 Assert.Equal(42, entry.ZallerenUserId);
                 Assert.True(entry.IsEntrance);
                 Assert.True(db.IsUserAlreadyPresent(42, 0));
+                Assert.Equal("5", db.GetDepartmentIdByZallerenUserID(43));
 
                 AllParkingPresenceInfo all = db.GetAllParkingPresenceInfo();
                 Assert.Equal(2, all.LstAllParkingPresenceInfo.Count);

@@ -186,7 +186,7 @@ namespace System.Data.SqlServerCe
         {
             Match top = Top.Match(sql);
             if (top.Success)
-                sql = "SELECT" + sql.Substring(top.Length) + " LIMIT " + top.Groups[1].Value;
+                sql = "SELECT " + sql.Substring(top.Length) + " LIMIT " + top.Groups[1].Value;
             sql = SchemaTables.Replace(sql, "sqlite_master WHERE type='table' AND name=");
             sql = GetDate.Replace(sql, "datetime('now','localtime')");
             StringBuilder sb = new StringBuilder();
