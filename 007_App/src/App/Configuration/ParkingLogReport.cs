@@ -187,8 +187,7 @@ namespace App.Configuration
                         item.Details = LanguageHandling.UserRemovedAdministratively(Language);
                         break;
                     case DbParkingLog.LOG_EVENT_TYPE_IDS.MODIFY_VISITOR:
-                        // The language passed here is null, unlike the other visitor cases.
-                        item.Details = ((title != null) ? LanguageHandling.ModifiedVisitorText(title.BuildDisplayTitle(), null) : LanguageHandling.GuestModified(Language));
+                        item.Details = ((title != null) ? LanguageHandling.ModifiedVisitorText(title.BuildDisplayTitle(), Language) : LanguageHandling.GuestModified(Language));
                         break;
                     case DbParkingLog.LOG_EVENT_TYPE_IDS.ADMINISTRATIVE_ENTRANCE:
                         item.Details = LanguageHandling.AdministrativeEntrance(Language);
