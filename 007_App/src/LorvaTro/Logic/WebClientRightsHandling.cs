@@ -170,7 +170,7 @@ namespace LorvaTro.Logic
 
             List<DepartmentRights> lstDepRights = null;
 
-            var isProFeatureActive = m_settings.UseSecureChannel() == AccessLevel.PRO_FEATURES;
+            var isProFeatureActive = m_settings.UseSecureChannel() == a.LicenceType.PRO;
 
             foreach (var tickBoxRight in tickerBoxRights)
             {
@@ -265,8 +265,8 @@ namespace LorvaTro.Logic
 
         public bool UserHasProOrUltimateRight(int userId)
         {
-            return m_settings.UseSecureChannel() == AccessLevel.PRO_FEATURES ||
-                   m_settings.UseSecureChannel() == AccessLevel.ULTIMATE;
+            return m_settings.UseSecureChannel() == a.LicenceType.PRO ||
+                   m_settings.UseSecureChannel() == a.LicenceType.ULTIMATE;
         }
 
         /// <summary>
