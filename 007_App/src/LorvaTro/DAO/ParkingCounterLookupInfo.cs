@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace LorvaTro.DAO
 {
     /// <summary>
@@ -10,6 +12,7 @@ namespace LorvaTro.DAO
         public int PeripheralId { get; set; }
         public int Serial { get; set; }
         public int SubAddress { get; set; }
+        public List<ParkingCounterInfo> LstParkingCounterInfo { get; set; } = new List<ParkingCounterInfo>();
 
         public override string ToString()
         {
