@@ -10,7 +10,7 @@ namespace Bridge
 	/// <summary>
 	///     /webclients backend processing
 	/// </summary>
-	internal class ClientSocketBehavior : Net2Base.WebSocket.Server.WebSocketBehavior
+	internal class ClientSocketBehavior : WebSocketSharp.Server.WebSocketBehavior
     {
         /// <summary>
         ///     Global logger
@@ -69,7 +69,7 @@ namespace Bridge
         /// <summary>
         ///     incoming requests
         /// </summary>
-        protected override void OnMessage(Net2Base.WebSocket.MessageEventArgs e)
+        protected override void OnMessage(WebSocketSharp.MessageEventArgs e)
         {
             // Pings carry no request, so they never reach the handler and get no reply.
             if (e.IsPing)
@@ -79,7 +79,7 @@ namespace Bridge
 
             // The query string is normalized once per message, so the handler only sees key/value
             // pairs.
-            var query_string = RequestHelper.A(Context.QueryString);
+            var query_string = RequestHelper.ToKeyValues(Context.QueryString);
 
             m_webclient_processing.HandleRequest(SendToGui, e.Data, Context.Host, query_string, Context.CookieCollection);
         }
@@ -98,7 +98,7 @@ namespace Bridge
         /// <summary>
         ///     connection death
         /// </summary>
-        protected override void OnClose(Net2Base.WebSocket.CloseEventArgs e)
+        protected override void OnClose(WebSocketSharp.CloseEventArgs e)
         {
             m_webclient_processing.UnregisterClient();
         }
@@ -106,7 +106,7 @@ namespace Bridge
         /// <summary>
         ///     error reporting
         /// </summary>
-        protected override void OnError(Net2Base.WebSocket.ErrorEventArgs e)
+        protected override void OnError(WebSocketSharp.ErrorEventArgs e)
         {
             _log.Error(string.Format(StringTable.StringSlot197(), e.Message, e.Exception));
         }
@@ -168,11 +168,11 @@ namespace Bridge
 		/// <param name="clientFQDN">client host name as fqdn from which requests are received, null if the fdqn is not available</param>
 		/// <param name="query_string">value of query_string of request</param>
 		/// <param name="cookieCollection">the cookies of the message, they do have - according to rfc6265 - unique names</param>
-		internal void HandleRequest(SendHandler dispatchMessageToGui, string data, string clientFQDN, List<KeyValue> query_string, Net2Base.WebSocket.Net.CookieCollection cookieCollection)
+		internal void HandleRequest(SendHandler dispatchMessageToGui, string data, string clientFQDN, List<KeyValue> query_string, WebSocketSharp.Net.CookieCollection cookieCollection)
 		{
 			// Bit 2 of connectionFlags turns on logging of every incoming request. The data goes
 			// through ForLog, so password-bearing requests are masked.
-			if ((RequestHelper.connectionFlags & 2) == 2)
+			if ((RequestHelper.DebugFlags & 2) == 2)
 			{
 				_log.DebugFormat(StringTable.StringSlot199(), ForLog(data));
 			}
@@ -185,7 +185,7 @@ namespace Bridge
 			{
 				// A null result means the data cannot be parsed. It and a null deserialization end
 				// the request silently, and the client gets no answer.
-				string normalized_data = RequestHelper.A(data);
+				string normalized_data = RequestHelper.RewriteJsonBody(data);
 
 				WebClientRequestContainer webClientRequestObj = null;
 				if (normalized_data != null)
@@ -201,10 +201,10 @@ namespace Bridge
 				// A certificate from the query string is kept only if it passes the check.
 				// Otherwise it is reset to null, so SendRepository falls back to the list of all
 				// unblocked accesses.
-				if (query_string != null && RequestHelper.A(query_string, StringTable.StringSlot069(), out queryStringCertificate))
+				if (query_string != null && RequestHelper.TryGetKeyValue(query_string, StringTable.StringSlot069(), out queryStringCertificate))
 				{
-					queryStringCertificate = RequestHelper.b(queryStringCertificate);
-					if (!RequestHelper.B(queryStringCertificate))
+					queryStringCertificate = RequestHelper.NormalizeRoutePath(queryStringCertificate);
+					if (!RequestHelper.HasBackend(queryStringCertificate))
 					{
 						_log.InfoFormat(StringTable.StringSlot200(), queryStringCertificate);
 						queryStringCertificate = null;
@@ -219,13 +219,13 @@ namespace Bridge
 					// Cookies are handed to the service before the login itself.
 					if (cookieCollection != null)
 					{
-						AuthenticationService.D().B(cookieCollection);
+						WebHost.GetInstance().ClearSession(cookieCollection);
 					}
 
 					AuthenticationContainer authenticationObj = JsonConvert.DeserializeObject<AuthenticationContainer>(data);
 					// An empty token means the login failed. It is still sent, so the client
 					// always learns the outcome.
-					string responseToken = AuthenticationService.D().A(authenticationObj.payLoad.user, authenticationObj.payLoad.password);
+					string responseToken = WebHost.GetInstance().Login(authenticationObj.payLoad.user, authenticationObj.payLoad.password);
 
 					// send authenticated message to gui.
 					SendAuthToken(responseToken);
@@ -242,7 +242,7 @@ namespace Bridge
 				else if (request_type == StringTable.StringSlot202())
 				{
 					// the repo is only provided to a webclient authenticated through the cookie
-					if (AuthenticationService.D().c(cookieCollection))
+					if (WebHost.GetInstance().HasValidOperator(cookieCollection))
 					{
 						SendRepository(queryStringCertificate);
 					}
@@ -256,7 +256,7 @@ namespace Bridge
 				else if (request_type == StringTable.StringSlot203())
 				{
 					// if webclient authenticated through the cookie, we provide the repo!
-					if (AuthenticationService.D().c(cookieCollection))
+					if (WebHost.GetInstance().HasValidOperator(cookieCollection))
 					{
 						SendRepository(queryStringCertificate);
 					}
@@ -322,7 +322,7 @@ namespace Bridge
 			{
 				// An identity that is set but fails the check sends an empty list. It never falls
 				// back to the other accesses.
-				if (RequestHelper.B(GetIdentity()))
+				if (RequestHelper.HasBackend(GetIdentity()))
 				{
 					_log.DebugFormat(StringTable.StringSlot209(), GetIdentity());
 					allowedAccesses.payLoad.Add(GetIdentity());
@@ -330,10 +330,10 @@ namespace Bridge
 				_log.DebugFormat(StringTable.StringSlot210(), GetIdentity());
             }
 			// no valid certificate of the query string: provide all accesses that are not blocked
-			else if ((string.IsNullOrEmpty(certificateId) || !RequestHelper.B(certificateId)))
+			else if ((string.IsNullOrEmpty(certificateId) || !RequestHelper.HasBackend(certificateId)))
 			{
 				// Only entries whose state reports A() as false are offered.
-				foreach (KeyValuePair<string, ClientState> keyValuePair in AuthenticationService.D().JQ)
+				foreach (KeyValuePair<string, WebSocketSession> keyValuePair in WebHost.GetInstance().Services)
 				{
 					if (!keyValuePair.Value.A())
 					{
@@ -389,7 +389,7 @@ namespace Bridge
 
 			// The reply lists every entry returned by d(). An empty sequence still sends a message
 			// with an empty payload.
-			foreach (string entry in AuthenticationService.D().d())
+			foreach (string entry in WebHost.GetInstance().GetOperatorNames())
 			{
 				webClientResponseObj.payLoad.Add(entry);
 			}

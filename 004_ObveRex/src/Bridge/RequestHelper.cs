@@ -158,16 +158,16 @@ namespace Bridge
         /// <summary>
         /// Only cookies whose key equals proto are copied; a null list yields an empty collection.
         /// </summary>
-        internal static Net2Base.WebSocket.Net.CookieCollection GetCookies(List<WebProxyCookie> s, string proto)
+        internal static WebSocketSharp.Net.CookieCollection GetCookies(List<WebProxyCookie> s, string proto)
         {
-            Net2Base.WebSocket.Net.CookieCollection coll = new Net2Base.WebSocket.Net.CookieCollection();
+            WebSocketSharp.Net.CookieCollection coll = new WebSocketSharp.Net.CookieCollection();
             if (s != null)
             {
                 foreach (var cookie in s)
                 {
                     if (proto.Equals(cookie.key))
                     {
-                        coll.Add(new Net2Base.WebSocket.Net.Cookie(cookie.key, cookie.value));
+                        coll.Add(new WebSocketSharp.Net.Cookie(cookie.key, cookie.value));
                     }
                 }
             }

@@ -20,12 +20,12 @@ namespace Bridge
 		/// <summary>
 		///     server for the apps / infoterminals
 		/// </summary>
-		private HttpServer m_appServer;
+		private WebServerHost m_appServer;
 
 		/// <summary>
 		///     websocket server for the webclients
 		/// </summary>
-		private AuthenticationService m_webClientServer;
+		private WebHost m_webClientServer;
 
 		/// <summary>
 		///     helper class
@@ -35,7 +35,7 @@ namespace Bridge
 		/// <summary>
 		///     registered modules
 		/// </summary>
-		private Dictionary<string, ModuleRegistry> sm_app = new Dictionary<string, ModuleRegistry>();
+		private Dictionary<string, WebSocketSession2> sm_app = new Dictionary<string, WebSocketSession2>();
 
 		private NetworkGateway shared_service_controller;
 
@@ -173,7 +173,7 @@ namespace Bridge
                 // new server read the flag.
                 if (m_settings.am())
 				{
-					ModuleRegistry.A(true);
+					WebSocketSession2.SetIgnoreExtensions(true);
 					ClientSocketBehavior.SetIgnoreExtensions(true);
 				}
 
@@ -216,12 +216,12 @@ namespace Bridge
 				// the separate checks.
 				if (m_webClientServer != null)
 				{
-					m_webClientServer.C();
+					m_webClientServer.Stop();
 				}
 
 				if (m_appServer != null)
 				{
-					m_appServer.a();
+					m_appServer.Stop();
 				}
 
 				if (m_configWatcher != null)
@@ -298,19 +298,19 @@ namespace Bridge
 				{
 					throw new Exception(StringTable.StringSlot249() + m_settings.aI() + StringTable.StringSlot250());
 				}
-				m_webClientServer = new AuthenticationService(m_settings.v(), m_settings.ae(), shared_service_controller, cert, m_settings.aG(), 0, null, null);
+				m_webClientServer = new WebHost(m_settings.v(), m_settings.ae(), shared_service_controller, cert, m_settings.aG(), 0, null, null);
 			}
 			else
 			{
-				m_webClientServer = new AuthenticationService(m_settings.v(), m_settings.ae(), shared_service_controller);
+				m_webClientServer = new WebHost(m_settings.v(), m_settings.ae(), shared_service_controller);
 			}
 
-            m_webClientServer.A(m_settings.al());
+            m_webClientServer.SetHideOperatorNames(m_settings.al());
 
-            m_webClientServer.A(m_settings.aM());
+            m_webClientServer.SetExcludedOperatorIds(m_settings.aM());
 
 			// Read by RequestHandler.HandleRequest for its request-logging bit.
-			RequestHelper.connectionFlags = m_settings.C();
+			RequestHelper.DebugFlags = m_settings.C();
 
             if (m_settings.aj())
 			{
@@ -318,16 +318,16 @@ namespace Bridge
 				// e() is called.
 				if (m_settings.ak() < 0)
 				{
-					m_webClientServer.a(m_settings.aL());
+					m_webClientServer.SetRoleId(m_settings.aL());
 				}
 				else
 				{
-					m_webClientServer.A(m_settings.ak());
-					m_webClientServer.e();
+					m_webClientServer.SetOperatorId(m_settings.ak());
+					m_webClientServer.RefreshOperator();
 				}
 			}
 
-			if (m_webClientServer.b())
+			if (m_webClientServer.Start())
 			{
 				if (m_settings.ad())
 				{
@@ -354,14 +354,14 @@ namespace Bridge
 			if (m_settings.aE())
 			{
 				System.Security.Cryptography.X509Certificates.X509Certificate2 cert = global::B.CertificateLoader.A(m_settings.ag(), m_settings.ah());
-				this.m_appServer = new HttpServer(m_settings.aJ(), StringTable.StringSlot141(), cert, m_settings.aD(), m_settings.o());
+				this.m_appServer = new WebServerHost(m_settings.aJ(), StringTable.StringSlot141(), cert, m_settings.aD(), m_settings.o());
 			}
 			else
 			{
-				this.m_appServer = new HttpServer(m_settings.aJ(), StringTable.StringSlot141(), m_settings.aD(), m_settings.o());
+				this.m_appServer = new WebServerHost(m_settings.aJ(), StringTable.StringSlot141(), m_settings.aD(), m_settings.o());
 			}
 
-			if (m_appServer.A())
+			if (m_appServer.Start())
 			{
 				if (m_settings.aE())
 				{

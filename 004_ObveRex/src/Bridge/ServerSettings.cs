@@ -1,9 +1,7 @@
 using Newtonsoft.Json;
 using Net2;
-using Net2.Drawing;
 using ObveRex;
 using log4net;
-using Net2.AutoUpdate;
 using Microsoft.Win32;
 using System.Security.Authentication;
 using A;
@@ -37,17 +35,17 @@ namespace Bridge
         private const string ProxyM2mDisabledKey = "proxyM2mDisabled";
         private const string ProxyLoginDisabledKey = "proxyLoginDisabled";
         private const string GuestAllowedKey = "guestAllowed";
-        private const string GuestOperatorKey = "guestOperator";
-        private const string GuestRoleKey = "guestRole";
+        protected const string GuestOperatorKey = "guestOperator";
+        protected const string GuestRoleKey = "guestRole";
         private const string RemoteGuestAllowedKey = "remoteGuestAllowed";
         private const string ManualUserNameKey = "manualUserName";
-        private const string DisabledOperatorsKey = "disabledOperators";
+        protected const string DisabledOperatorsKey = "disabledOperators";
         private const string ProxyEnabledKey = "proxyEnabled";
         private const string ProxyAddressKey = "proxyAddress";
         private const string ProxyPortKey = "proxyPort";
         private const string ProxySecretKey = "proxySecret";
         private const string ProxySecureKey = "proxySecure";
-        private const string WebSocketIgnoreExtensionsKey = "webSocketIgnoreExtensions";
+        protected const string WebSocketIgnoreExtensionsKey = "webSocketIgnoreExtensions";
         /// <summary>
         /// These defaults are not read by the getters below, which carry their own fallbacks, so
         /// changing one here has no effect on them.
@@ -65,14 +63,14 @@ namespace Bridge
         private const string DefaultNet2OperatorName = "System engineer";
         private const string DefaultDocumentRoot = "../../DocumentRoot";
         private const bool DefaultProxyM2mDisabled = false;
-        private const int DefaultGuestOperator = -1;
+        protected const int DefaultGuestOperator = -1;
         private const int DefaultConnectionLimit = 40;
         private const bool DefaultProxyLoginDisabled = false;
         private const bool DefaultRemoteGuestAllowed = false;
         private const int DefaultFrontendPort = 443;
         private const bool DefaultProxySecure = true;
         private const string DefaultProxySecret = "";
-        private const bool DefaultWebSocketIgnoreExtensions = false;
+        protected const bool DefaultWebSocketIgnoreExtensions = false;
 
         public override string ReadApplicationName
         {
@@ -187,7 +185,7 @@ namespace Bridge
                 {
                     // The stored value is encrypted; decryption failure gives the same result as
                     // an unset secret.
-                    return PasswordMasker.Decrypt(GetSetting(StringTable.StringSlot333()));
+                    return PasswordCipher.a(GetSetting(StringTable.StringSlot333()));
                 }
                 catch
                 {
@@ -197,7 +195,7 @@ namespace Bridge
             set
             {
                 // The setter encrypts, so the stored text never matches what the getter returns.
-                SetSetting(StringTable.StringSlot333(), PasswordMasker.Encrypt(value, true));
+                SetSetting(StringTable.StringSlot333(), PasswordCipher.A(value, true));
             }
         }
 
@@ -382,14 +380,14 @@ namespace Bridge
                 try
                 {
                     // Decryption failure yields the same fallback as a missing value.
-                    return PasswordMasker.Decrypt(GetSetting(StringTable.StringSlot346()));
+                    return PasswordCipher.a(GetSetting(StringTable.StringSlot346()));
                 }
                 catch
                 {
                     return StringTable.StringSlot040();
                 }
             }
-            set { SetSetting(StringTable.StringSlot346(), PasswordMasker.Encrypt(value, true)); }
+            set { SetSetting(StringTable.StringSlot346(), PasswordCipher.A(value, true)); }
         }
 
         public string BackendCertificatePassword
@@ -398,7 +396,7 @@ namespace Bridge
             {
                 try
                 {
-                    return PasswordMasker.Decrypt(GetSetting(StringTable.StringSlot347()));
+                    return PasswordCipher.a(GetSetting(StringTable.StringSlot347()));
                 }
                 catch
                 {
@@ -406,7 +404,7 @@ namespace Bridge
                     return StringTable.StringSlot348();
                 }
             }
-            set { SetSetting(StringTable.StringSlot347(), PasswordMasker.Encrypt(value, true)); }
+            set { SetSetting(StringTable.StringSlot347(), PasswordCipher.A(value, true)); }
         }
 
         public string ManualUserName

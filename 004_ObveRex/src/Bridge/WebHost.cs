@@ -1,6 +1,8 @@
+using ClientPackets;
 using ObveRex.DAOs;
-using Net2Base.WebSocket.Net;
-using Net2Base.WebSocket.Server;
+using WebSocketSharp;
+using WebSocketSharp.Net;
+using WebSocketSharp.Server;
 using log4net;
 using Newtonsoft.Json;
 using System;
@@ -164,7 +166,7 @@ namespace Bridge
 
             if ((RequestHelper.DebugFlags & 0x20) == 0x20)
             {
-                httpServer.Log.Level = Net2Base.WebSocket.LogLevel.Trace;
+                httpServer.Log.Level = WebSocketSharp.LogLevel.Trace;
                 httpServer.Log.Output = OnServerLog;
             }
 
@@ -180,7 +182,7 @@ namespace Bridge
             httpServer.Start();
             httpServer.AddWebSocketService<ClientSocketBehavior>(Resources.Strings.StringTable.StringSlot147());
 
-            bool bresult = archive.ValidateFile();
+            bool bresult = archive.ArchiveExists();
             if (bresult)
             {
                 archiveEntries = archive.ListEntries();
@@ -197,23 +199,23 @@ namespace Bridge
             }
         }
 
-        private void OnServerLog(Net2Base.WebSocket.LogData data, string message)
+        private void OnServerLog(WebSocketSharp.LogData data, string message)
         {
             if (data != null)
             {
                 string messageData = Resources.Strings.StringTable.StringSlot056() + data.Message;
                 switch (data.Level)
                 {
-                    case Net2Base.WebSocket.LogLevel.Info:
+                    case WebSocketSharp.LogLevel.Info:
                         log.Info(messageData);
                         break;
-                    case Net2Base.WebSocket.LogLevel.Warn:
+                    case WebSocketSharp.LogLevel.Warn:
                         log.Warn(messageData);
                         break;
-                    case Net2Base.WebSocket.LogLevel.Error:
+                    case WebSocketSharp.LogLevel.Error:
                         log.Error(messageData);
                         break;
-                    case Net2Base.WebSocket.LogLevel.Fatal:
+                    case WebSocketSharp.LogLevel.Fatal:
                         log.Fatal(messageData);
                         break;
                     default:
@@ -347,7 +349,7 @@ namespace Bridge
 
         private void ForwardPost(string path, string project, HttpRequestEventArgs e, int sessionOperatorId)
         {
-            WebSocketSession service = FindService(path);
+            WebSocketSession service = FindService(project);
             if (service == null)
             {
                 log.WarnFormat(Resources.Strings.StringTable.StringSlot161(), project);
@@ -439,7 +441,7 @@ namespace Bridge
                 log.WarnFormat(Resources.Strings.StringTable.StringSlot167(), name);
                 return null;
             }
-            return archive.ExtractEntry(name);
+            return archive.ReadEntry(name);
         }
 
         internal string ReadFileText(string name)
@@ -449,7 +451,7 @@ namespace Bridge
                 log.WarnFormat(Resources.Strings.StringTable.StringSlot167(), name);
                 return null;
             }
-            return Encoding.Default.GetString(archive.ExtractEntry(name));
+            return Encoding.Default.GetString(archive.ReadEntry(name));
         }
         private void ServeFile(string fileName, HttpRequestEventArgs e) {
             HttpListenerResponse response = e.Response;
@@ -467,7 +469,7 @@ namespace Bridge
             }
             else {
                 FileInfo info = new FileInfo(path);
-                response.ContentType = global::B.MimeTypes.A(info.Extension);
+                response.ContentType = global::B.MimeTypes.GetMimeType(info.Extension);
                 response.WriteContent(content);
             }
         }

@@ -1,8 +1,8 @@
 using a;
 using log4net;
-using Net2Base.WebSocket;
-using Net2Base.WebSocket.Net;
-using Net2Base.WebSocket.Server;
+using WebSocketSharp;
+using WebSocketSharp.Net;
+using WebSocketSharp.Server;
 using Resources.Strings;
 using System.Security.Authentication;
 using System.Security.Cryptography.X509Certificates;
@@ -17,7 +17,7 @@ namespace Bridge
     {
         private static readonly ILog Logger = LogManager.GetLogger(StringTable.StringSlot142());
 
-        private Net2Base.WebSocket.Server.HttpServer server;
+        private WebSocketSharp.Server.HttpServer server;
         private System.Security.Cryptography.X509Certificates.X509Certificate2 certificate;
         private string address;
         private string userName;
@@ -50,7 +50,7 @@ namespace Bridge
                     string.Format(StringTable.StringSlot138(), port) : // wss - secure
                     string.Format(StringTable.StringSlot137(), port);
             // Start the HTTP server
-            server = new Net2Base.WebSocket.Server.HttpServer(socket);
+            server = new WebSocketSharp.Server.HttpServer(socket);
 
             // Bit 16 of the debug flags routes the server's internal log into log4net.
             if ((RequestHelper.DebugFlags & 16) == 16) {

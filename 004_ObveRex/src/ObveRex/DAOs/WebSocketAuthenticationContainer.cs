@@ -1,8 +1,4 @@
 #nullable enable
-using Net2;
-using Net2.Stateless;
-using Net2.WebServer;
-using Net2.WebServerBase;
 using Newtonsoft.Json;
 using System.Net.WebSockets;
 

@@ -1,11 +1,6 @@
 #nullable enable
 using Newtonsoft.Json;
-using Net2;
 using System.Net.WebSockets;
-using Net2.WebServer;
-using Net2.WebServerBase;
-using Net2.WebServer.Handler.WebSocket;
-using Net2.Stateless;
 
 using System.Collections.Generic;
 using ObveRex;

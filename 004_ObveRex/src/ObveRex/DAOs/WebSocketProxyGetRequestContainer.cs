@@ -1,4 +1,3 @@
-using Net2.WebServerBase;
 using System.Collections.Generic;
 
 // Server -> Client

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Net2.WebServerBase;
 
 #nullable enable
 // Client -> Server

@@ -1,10 +1,6 @@
 #nullable enable
 using Newtonsoft.Json;
 using System.Net.WebSockets;
-using Net2.WebServer;
-using Net2.WebServerBase;
-using Net2;
-using Net2.Stateless;
 using System.Collections.Generic;
 using ObveRex;
 
