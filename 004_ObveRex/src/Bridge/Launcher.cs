@@ -1,3 +1,5 @@
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Parking.Tests")]
+
 namespace Bridge
 {
     using Net2SrvBase;
