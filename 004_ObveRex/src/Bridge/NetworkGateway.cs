@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Data;
 using ObveRex.DAOs;
 
 namespace Bridge
@@ -15,9 +17,9 @@ namespace Bridge
         public List<Operator> GetOperators()
         {
             List<Operator> operators = new List<Operator>();
-            foreach (int id in OperatorIds())
+            foreach (DataRow row in OperatorRows().Tables[0].Rows)
             {
-                operators.Add(new Operator { OperatorId = id, OperatorName = OperatorName(id), OperatorRoleId = GetOperatorCode(id) });
+                operators.Add(new Operator { OperatorId = Convert.ToInt32(row[0]), OperatorName = Convert.ToString(row[1]), OperatorRoleId = Convert.ToInt32(row[2]) });
             }
             return operators;
         }
