@@ -7,7 +7,7 @@ namespace Net2Base.DAO
     public class Time : IComparable<Time>
     {
         public int Hour { get; }
-        public int Minute { get; }
+        public int Min { get; }
         public int Second { get; }
 
         public Time(int hour) : this(hour, 0, 0)
@@ -21,7 +21,7 @@ namespace Net2Base.DAO
         public Time(int hour, int minute, int second)
         {
             Hour = hour;
-            Minute = minute;
+            Min = minute;
             Second = second;
         }
 
@@ -36,18 +36,18 @@ namespace Net2Base.DAO
         public DateTime GetNextEventDT()
         {
             DateTime now = DateTime.Now;
-            DateTime next = now.Date.Add(new TimeSpan(Hour, Minute, Second));
+            DateTime next = now.Date.Add(new TimeSpan(Hour, Min, Second));
             return next > now ? next : next.AddDays(1);
         }
 
         public int CompareTo(Time other)
         {
-            return (Hour * 3600 + Minute * 60 + Second).CompareTo(other.Hour * 3600 + other.Minute * 60 + other.Second);
+            return (Hour * 3600 + Min * 60 + Second).CompareTo(other.Hour * 3600 + other.Min * 60 + other.Second);
         }
 
         public override string ToString()
         {
-            return string.Format("{0:D2}:{1:D2}:{2:D2}", Hour, Minute, Second);
+            return string.Format("{0:D2}:{1:D2}:{2:D2}", Hour, Min, Second);
         }
     }
 }
