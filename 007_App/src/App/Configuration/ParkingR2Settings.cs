@@ -280,7 +280,7 @@ namespace App.Configuration {
 		}
 
 		public string ScheduleText() {
-			return StringTable.GetEntry115();
+			return System.IO.Path.Combine(DataFolder ?? StringTable.GetEntry4(), StringTable.GetEntry115());
 		}
 
 		public int ProcessableImageCount() {
