@@ -7,6 +7,24 @@ namespace Net2Base.DAO
         public string DoorName { get; set; }
         public bool IsNet2NanoDevice { get; set; }
 
+        /// <summary>Kind of controller of the area a reader direction leads into (the setup program's reader sides).</summary>
+        public enum ControllerType { Standard, ParkingController }
+
+        public bool ToDirectionIsUsed { get; set; }
+        public string ToReaderName { get; set; }
+        public int ToAreaId { get; set; }
+        public string ToAreaName { get; set; }
+        public int ToReaderId { get; set; }
+        public ControllerType ToAreaControllerType { get; set; }
+        public bool ToOutsideWorld { get; set; }
+        public bool FromDirectionIsUsed { get; set; }
+        public string FromReaderName { get; set; }
+        public int FromAreaId { get; set; }
+        public string FromAreaName { get; set; }
+        public int FromReaderId { get; set; }
+        public ControllerType FromAreaControllerType { get; set; }
+        public bool FromOutsideWorld { get; set; }
+
         public DeviceRecord()
         {
         }
@@ -16,6 +34,26 @@ namespace Net2Base.DAO
             SerialNumber = serialNumber;
             DoorName = doorName;
             IsNet2NanoDevice = isNet2NanoDevice;
+        }
+
+        /// <summary>The reader of the "to" direction and the area it leads into.</summary>
+        public void SetToArea(int areaId, int readerId, int defaultMode, int readerAction, int signal, string readerName, string areaName)
+        {
+            ToDirectionIsUsed = true;
+            ToAreaId = areaId;
+            ToReaderId = readerId;
+            ToReaderName = readerName;
+            ToAreaName = areaName;
+        }
+
+        /// <summary>The reader of the "from" direction and the area it leads into.</summary>
+        public void SetFromArea(int areaId, int readerId, int defaultMode, int readerAction, int signal, string readerName, string areaName)
+        {
+            FromDirectionIsUsed = true;
+            FromAreaId = areaId;
+            FromReaderId = readerId;
+            FromReaderName = readerName;
+            FromAreaName = areaName;
         }
 
         public T GetClone<T>() where T : DeviceRecord
