@@ -425,7 +425,8 @@ namespace ParkingControls {
                         App.Resources.StringTable.GetString38(),
                         App.Resources.StringTable.GetString39(),
                         App.Resources.StringTable.GetString40(),
-                        App.Resources.StringTable.GetString41()});
+                        App.Resources.StringTable.GetString41(),
+                        "Test"});
             this.cmbCameraBrand.Location = new System.Drawing.Point(135, 13);
             this.cmbCameraBrand.Name = App.Resources.StringTable.GetString42();
             this.cmbCameraBrand.Size = new System.Drawing.Size(296, 27);

@@ -58,7 +58,7 @@ namespace ParkingControls
             Color textColor;
             // Items for which neither C() nor b() holds fall through to the greyed style on a
             // WhiteSmoke background.
-            if (item.C())
+            if (item.GetDirectionRole())
             {
                 state = CheckBoxState.CheckedNormal;
                 textColor = GetCheckedTextColor();
@@ -67,7 +67,7 @@ namespace ParkingControls
                     e.Graphics.FillRectangle(brush, e.Bounds);
                 }
             }
-            else if (item.b())
+            else if (item.Enabled)
             {
                 state = CheckBoxState.UncheckedNormal;
                 textColor = GetUncheckedTextColor();

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using log4net;
 using LorvaTro.DAO;
+using B;
 using Resources = Parking_R2_Mgr.Resources;
 
 namespace ParkingControls

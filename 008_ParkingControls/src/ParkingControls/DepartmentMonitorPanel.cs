@@ -191,7 +191,7 @@ namespace ParkingControls
                     }
                 }
                 PictureBox pictureBox = new PictureBox();
-                pictureBox.Image = (Image)((cp.MonitorId == 0) ? null : (flagError ? ImageResources.Bitmap03() : ImageResources.Bitmap04()));
+                pictureBox.Image = (Image)((cp.MonitorId == 0) ? null : (flagError ? ImageResources.Bitmap03 : ImageResources.Bitmap04));
                 pictureBox.Location = new Point(need - 99, 2);
                 pictureBox.Size = new Size(27, 27);
                 pictureBox.SizeMode = PictureBoxSizeMode.StretchImage;
@@ -233,11 +233,11 @@ namespace ParkingControls
             }
             else if (IsDuplicate(num))
             {
-                monitorPictures[numericUpDown].Image = ImageResources.Bitmap03();
+                monitorPictures[numericUpDown].Image = ImageResources.Bitmap03;
             }
             else
             {
-                monitorPictures[numericUpDown].Image = ImageResources.Bitmap04();
+                monitorPictures[numericUpDown].Image = ImageResources.Bitmap04;
             }
             // Listeners are told about every value edit, with no old or new value passed.
             monitorChanged?.Invoke(this, EventArgs.Empty);
@@ -383,7 +383,7 @@ namespace ParkingControls
             firstRowPanel.Name = "panelEmbeddingCompanyFirst";
             firstRowPanel.Size = new System.Drawing.Size(563, 32);
             firstRowPanel.TabIndex = 0;
-            firstRowPictureBox.Image = (System.Drawing.Image)ImageResources.Bitmap04();
+            firstRowPictureBox.Image = (System.Drawing.Image)ImageResources.Bitmap04;
             firstRowPictureBox.Location = new System.Drawing.Point(442, 2);
             firstRowPictureBox.Name = "pictureBox26";
             firstRowPictureBox.Size = new System.Drawing.Size(27, 27);

@@ -224,7 +224,7 @@ namespace ParkingControls
             // lblSelDelete
             // 
             this.lblSelDelete.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
-            this.lblSelDelete.BackgroundImage = global::ParkingControls.ImageResources.Bitmap09();
+            this.lblSelDelete.BackgroundImage = global::ParkingControls.ImageResources.Bitmap09;
             this.lblSelDelete.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
             this.lblSelDelete.Location = new System.Drawing.Point(523, 2);
             this.lblSelDelete.Name = "lblSelDelete";

@@ -226,7 +226,7 @@ namespace ParkingControls
             selPortNum.Anchor = ( AnchorStyles.Right | AnchorStyles.Top );
 
             Button btnDel = new Button();
-            btnDel.BackgroundImage = ImageResources.Bitmap09();
+            btnDel.BackgroundImage = ImageResources.Bitmap09;
             btnDel.BackgroundImageLayout = ImageLayout.Stretch;
             btnDel.Location = new System.Drawing.Point(523, 2);
             btnDel.Size = new System.Drawing.Size(32, 32);

@@ -248,7 +248,7 @@ namespace ParkingControls {
       ParkingNameDialog dialog = new ParkingNameDialog(parkingGroups[num].AreaName);
       DialogResult dialogResult = dialog.ShowDialog();
       if(dialogResult == DialogResult.OK) {
-        string text = dialog.EnteredName();
+        string text = dialog.EnteredName;
         parkingGroups[num].AreaName=text;
         RenameGroupBox(num,text);
       }
@@ -470,7 +470,7 @@ namespace ParkingControls {
     }
     private Button CreateRemoveButton(Point location) {
       Button button = CreateButton(location);
-      button.BackgroundImage=ImageResources.Bitmap09();
+      button.BackgroundImage=ImageResources.Bitmap09;
       button.Click += OnRemoveButtonClick;
       toolTip.SetToolTip((Control)button,Lang.removeParking);
       return button;
@@ -478,7 +478,7 @@ namespace ParkingControls {
     private Button CreateEditButton(int parkingIndex, Point location) {
       Button button = CreateButton(location);
       button.Tag=parkingIndex;
-      button.BackgroundImage=ImageResources.Bitmap02();
+      button.BackgroundImage=ImageResources.Bitmap02;
       button.Click += OnEditButtonClick;
       toolTip.SetToolTip((Control)button,Lang.editParkingName);
       return button;
@@ -807,7 +807,7 @@ namespace ParkingControls {
       addInfoLabel.Size=new System.Drawing.Size(215,40);
       addInfoLabel.TabIndex=2;
       addInfoLabel.Text="infoLabel";
-      editParkingButton.BackgroundImage=ImageResources.Bitmap02();
+      editParkingButton.BackgroundImage=ImageResources.Bitmap02;
       editParkingButton.BackgroundImageLayout=System.Windows.Forms.ImageLayout.Stretch;
       editParkingButton.Cursor=System.Windows.Forms.Cursors.Hand;
       editParkingButton.Location=new System.Drawing.Point(489,1);
@@ -815,7 +815,7 @@ namespace ParkingControls {
       editParkingButton.Size=new System.Drawing.Size(23,23);
       editParkingButton.TabIndex=2;
       editParkingButton.UseVisualStyleBackColor=true;
-      removeParkingButton.BackgroundImage=ImageResources.Bitmap09();
+      removeParkingButton.BackgroundImage=ImageResources.Bitmap09;
       removeParkingButton.BackgroundImageLayout=System.Windows.Forms.ImageLayout.Stretch;
       removeParkingButton.Cursor=System.Windows.Forms.Cursors.Hand;
       removeParkingButton.Location=new System.Drawing.Point(518,1);

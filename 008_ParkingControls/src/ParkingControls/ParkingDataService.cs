@@ -16,6 +16,10 @@ namespace ParkingControls
     /// </summary>
     public class ParkingDataService : DatabaseAccessBase
     {
+        public ParkingDataService(string databaseFile) : base(databaseFile)
+        {
+        }
+
         public DictParkingCounterInfo GetParkingCounterInfo(string asCounterName)
         {
             // Never returns null. An unknown counter name gives back a new, empty

@@ -61,7 +61,7 @@ namespace Parking_R2_Mgr.Controller
             m_panel = new LedScreenConfigEditor(tooltip);
             baseForm.Controls.Add(m_panel);
             m_baseForm = baseForm;
-            m_panel.AddConfigChanged(HandleOnChange);
+            m_panel.ConfigChanged += HandleOnChange;
             m_panel.Location = new Point(38, 68);
             m_panel.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             m_panel.Visible = false;

@@ -243,7 +243,7 @@ namespace Parking_R2_Mgr.Controller
             m_numParkings = dictCompanies.Count;
             Dictionary<int, List<DepartmentTimeManagement>> dictDtmByParkingIdx = AddInitialCompanies(dictCompanies);
 
-            m_panel.SetRowTitles(dictDtmByParkingIdx);
+            m_panel.Rows = dictDtmByParkingIdx;
             if (OnActivityStartStop != null)
             {
                 OnActivityStartStop(this, false);

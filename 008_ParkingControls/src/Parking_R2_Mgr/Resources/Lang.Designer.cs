@@ -1824,5 +1824,14 @@ namespace Parking_R2_Mgr.Resources {
                 return ResourceManager.GetString("userName", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Spoqa Han Sans Neo.
+        /// </summary>
+        internal static string spoqaHanSansNEORegular {
+            get {
+                return ResourceManager.GetString("spoqaHanSansNEORegular", resourceCulture);
+            }
+        }
     }
 }
