@@ -26,6 +26,13 @@ namespace B
         {
             foreach (Control child in control.Controls)
             {
+                // a size set while the layout was held counts from here on as the distance kept to the parent's edge
+                AnchorStyles anchor = child.Anchor;
+                if ((anchor & (AnchorStyles.Right | AnchorStyles.Bottom)) != 0)
+                {
+                    child.Anchor = AnchorStyles.Top | AnchorStyles.Left;
+                    child.Anchor = anchor;
+                }
                 ResumeDrawing(child);
             }
             control.ResumeLayout(true);

@@ -41,20 +41,19 @@ namespace Parking_R2_Mgr.Controller
         {
             m_form = new Form();
             m_form.Text = Lang.applicationText;
-            m_form.ClientSize = new Size(900, 520);
-            m_form.MinimumSize = new Size(666, 519);
+            m_form.ClientSize = new Size(900, 620);
             m_toolTip = new ToolTip();
             m_settings = new SettingsStore(DataFolder);
             m_net2 = new ParkingDataService(Path.Combine(DataFolder, "accesscontrol.db"));
 
             FlowLayoutPanel menu = new FlowLayoutPanel();
-            menu.Location = new Point(38, 4);
-            menu.Size = new Size(824, 62);
+            menu.Location = new Point(4, 4);
+            menu.Size = new Size(892, 60);
             menu.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             m_form.Controls.Add(menu);
             m_btnSave = new Button();
             m_btnSave.Text = "Save";
-            m_btnSave.Location = new Point(787, 490);
+            m_btnSave.Location = new Point(787, 591);
             m_btnSave.Size = new Size(75, 23);
             m_btnSave.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             m_btnSave.Click += (s, e) => Save();
@@ -121,6 +120,8 @@ namespace Parking_R2_Mgr.Controller
             Button button = new Button();
             button.Text = title;
             button.AutoSize = true;
+            button.Font = new Font(button.Font.FontFamily, 7.5f);
+            button.Margin = new Padding(2);
             button.Click += (s, e) => ShowPage(index);
             menu.Controls.Add(button);
             m_pageButtons.Add(button);
