@@ -40,6 +40,7 @@ namespace A
             return SerialNumber;
         }
 
+        public string B() { return FriendlyName; }
         public int a()
         {
             return Address;
