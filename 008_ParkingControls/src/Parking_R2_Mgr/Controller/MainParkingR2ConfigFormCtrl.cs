@@ -31,6 +31,7 @@ namespace Parking_R2_Mgr.Controller
         readonly List<I_Controller> m_pages = new List<I_Controller>();
         readonly List<Button> m_pageButtons = new List<Button>();
         readonly Button m_btnSave;
+        readonly bool m_hasPro;
         I_Controller m_current;
 
         public Form MainForm { get { return m_form; } }
@@ -45,6 +46,8 @@ namespace Parking_R2_Mgr.Controller
             m_toolTip = new ToolTip();
             m_settings = new SettingsStore(DataFolder);
             m_net2 = new ParkingDataService(Path.Combine(DataFolder, "accesscontrol.db"));
+            a.LicenceType licence = m_net2.GetLicenceType();
+            m_hasPro = licence == a.LicenceType.PRO || licence == a.LicenceType.ULTIMATE;
 
             FlowLayoutPanel menu = new FlowLayoutPanel();
             menu.Location = new Point(4, 4);
@@ -101,9 +104,10 @@ namespace Parking_R2_Mgr.Controller
             time.HandleNet2Connected();
             AddPage(menu, time, Lang.hdrTimemanagementSetup, false);
 
-            foreach (I_Controller page in m_pages)
+            for (int i = 0; i < m_pages.Count; i++)
             {
-                page.Init();
+                m_pages[i].Init();
+                PanelOf(i).Enabled = !m_pages[i].MustBeConcealed;
             }
             ShowPage(0);
         }
@@ -113,8 +117,7 @@ namespace Parking_R2_Mgr.Controller
         /// </summary>
         void AddPage(FlowLayoutPanel menu, I_Controller page, string title, bool needsPro)
         {
-            a.LicenceType licence = m_net2.GetLicenceType();
-            page.MustBeConcealed = needsPro && licence != a.LicenceType.PRO && licence != a.LicenceType.ULTIMATE;
+            page.MustBeConcealed = needsPro && !m_hasPro;
             int index = m_pages.Count;
             m_pages.Add(page);
             Button button = new Button();
@@ -143,7 +146,6 @@ namespace Parking_R2_Mgr.Controller
             }
             m_current = m_pages[index];
             m_current.Activate();
-            PanelOf(index).Enabled = !m_current.MustBeConcealed;
             for (int i = 0; i < m_pageButtons.Count; i++)
             {
                 m_pageButtons[i].Font = new Font(m_pageButtons[i].Font, i == index ? FontStyle.Bold : FontStyle.Regular);
