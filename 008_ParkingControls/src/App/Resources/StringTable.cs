@@ -11,7 +11,7 @@ namespace App.Resources
 		public static string GetString5() { return "Bitmap01"; }
 		public static string GetString6() { return "Bitmap02"; }
 		public static string GetString7() { return "Bitmap03"; }
-		public static string GetString8() { return "Bitmap04"; }
+		public static string GetString8() { return "OK"; }
 		public static string GetString9() { return "Bitmap05"; }
 		public static string GetString10() { return "Bitmap06"; }
 		public static string GetString11() { return "Bitmap07"; }
