@@ -57,14 +57,7 @@ namespace ParkingControls
             return L(DalSection).Where(e => !string.IsNullOrEmpty(e.Value));
         }
 
-        public void SetDataMap(Dictionary<string, string> values)
-        {
-            k(DalSection);
-            foreach (KeyValuePair<string, string> entry in values)
-            {
-                A(entry.Key, entry.Value);
-            }
-        }
+        public void SetDataMap(Dictionary<string, string> values) { ReplaceSection(DalSection, values); }
 
         // Guests and licence plates: the marker value, the user field that holds it and the free-exit access level
         public string GuestMarkerValue { get { return GuestField(); } set { GuestField(value); } }
@@ -80,14 +73,7 @@ namespace ParkingControls
         public void SetIcpConUsed(bool value) { AntiPassbackExit(value); }
         public Dictionary<string, string> GetIcpConConfiguredList() { return L(IcpModSection); }
 
-        public void SetIcpConConfiguredList(Dictionary<string, string> values)
-        {
-            k(IcpModSection);
-            foreach (KeyValuePair<string, string> entry in values)
-            {
-                A(entry.Key, entry.Value);
-            }
-        }
+        public void SetIcpConConfiguredList(Dictionary<string, string> values) { ReplaceSection(IcpModSection, values); }
 
         // LED screens per parking
         public LedScreenConfigType ledScreenConfig(int parkingIdx) { return LedScreenConfig(parkingIdx); }
@@ -101,6 +87,16 @@ namespace ParkingControls
         public void setReportCreationPeriod(int value) { ExitHoldoffSeconds(value); }
         public Net2Base.DAO.Time getReportEmailDailyTime() { return OpenTime(); }
         public void setReportEmailDailyTime(Net2Base.DAO.Time value) { OpenTime(value); }
+
+        /// <summary>The section then holds exactly the given entries (their keys carry the section prefix).</summary>
+        void ReplaceSection(string section, Dictionary<string, string> values)
+        {
+            k(section);
+            foreach (KeyValuePair<string, string> entry in values)
+            {
+                A(entry.Key, entry.Value);
+            }
+        }
 
         /// <summary>Parking index to name, for every parking the service counts.</summary>
         public Dictionary<int, string> GetParkingNames()

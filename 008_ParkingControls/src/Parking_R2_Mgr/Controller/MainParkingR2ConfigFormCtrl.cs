@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
@@ -35,8 +34,6 @@ namespace Parking_R2_Mgr.Controller
         I_Controller m_current;
 
         public Form MainForm { get { return m_form; } }
-        public SettingsStore Settings { get { return m_settings; } }
-        public IList<I_Controller> Pages { get { return m_pages; } }
 
         public MainParkingR2ConfigFormCtrl()
         {
