@@ -101,7 +101,8 @@ namespace Parking.Tests
             service.StoreKey = "ParkingTest";
             ParkingCounterInfo read = service.LoadParkingCounterByStoreKey()[1].Single();
             Assert.Equal(new object[] { 1, 2, "Visitors", 5, 3 }, new object[] { read.ParkingIdx, read.DepartmentId, read.DepartmentName, read.MaxAllowed, read.CurrentlyPresent });
-            Assert.Empty(service.LoadParkingCounter());
+            service.StoreKey = "OtherService";
+            Assert.Empty(service.LoadParkingCounterByStoreKey());
         }
     }
 }

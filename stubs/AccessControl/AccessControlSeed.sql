@@ -29,7 +29,7 @@ CREATE TABLE EventLog (EventID INTEGER PRIMARY KEY AUTOINCREMENT, EventTime TEXT
 CREATE TABLE PendingEvents (ID INTEGER PRIMARY KEY AUTOINCREMENT, EventTime TEXT DEFAULT (datetime('now', 'localtime')),
   EventType INTEGER, EventSubType INTEGER DEFAULT 0, SerialNumber INTEGER, SubAddress INTEGER DEFAULT 1, UserID INTEGER DEFAULT 0,
   CardNumber INTEGER DEFAULT 0, EventDetails TEXT);
-CREATE TABLE PersistentItems (StoreKey TEXT, ItemName TEXT, Data BLOB, PRIMARY KEY (StoreKey, ItemName));
+CREATE TABLE PersistentItems (StoreKey TEXT, ItemName TEXT, Data TEXT, PRIMARY KEY (StoreKey, ItemName));
 CREATE TABLE CommandLog (ID INTEGER PRIMARY KEY AUTOINCREMENT, Time TEXT DEFAULT (datetime('now', 'localtime')), Command TEXT, Details TEXT);
 CREATE TABLE SystemInfo (Name TEXT PRIMARY KEY, Value TEXT);
 
@@ -76,3 +76,7 @@ INSERT INTO EventTypes VALUES (15, 'Access permitted (PIN)'), (20, 'Access permi
 INSERT INTO EventLog (EventTime, EventType, EventSubType, SerialNumber, SubAddress, UserID, CardNumber, EventDescription, EventDetails)
   VALUES (datetime('now', 'localtime', '-1 day'), 20, 0, 1000001, 1, 1, 1001, 'Access permitted', ''),
   (datetime('now', 'localtime', '-1 day', '+8 hours'), 20, 0, 1000002, 1, 1, 1001, 'Access permitted', '');
+-- the department counters and limits of each parking, as the setup program stores them (key: the service's name)
+INSERT INTO PersistentItems VALUES ('Parking_R2', 'DictParkingCounterInfo', '{"$type":"LorvaTro.DAO.DictParkingCounterInfo, App",'
+  || '"0":[{"ParkingIdx":0,"DepartmentId":1,"DepartmentName":"Staff","MaxAllowed":10},{"ParkingIdx":0,"DepartmentId":2,"DepartmentName":"Visitors","MaxAllowed":5}],'
+  || '"1":[{"ParkingIdx":1,"DepartmentId":1,"DepartmentName":"Staff","MaxAllowed":8},{"ParkingIdx":1,"DepartmentId":3,"DepartmentName":"Management","MaxAllowed":4}]}');

@@ -4,12 +4,14 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.IO;
-using System.Runtime.Serialization.Formatters.Binary;
+using Newtonsoft.Json;
 
 namespace B
 {
     public partial class ControllerProxy
     {
+        private static readonly JsonSerializerSettings StoreFormat = new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto };
+
         private static readonly string[] FieldColumns = { "Field1_100", "Field2_100", "Field3_50", "Field4_50", "Field5_50", "Field6_50", "Field7_50",
             "Field8_50", "Field9_50", "Field10_50", "Field11_50", "Field12_50", "Field13_Memo", "Field14_50" };
 
@@ -150,14 +152,11 @@ namespace B
             LogCommand("DeleteToken", "token=" + token);
         }
 
-        /// <summary>Stores an object under a key and a name.</summary>
+        /// <summary>Stores an object under a key and a name (as JSON text that names its type).</summary>
         public void A(string key, string name, object item)
         {
-            using (MemoryStream stream = new MemoryStream())
-            {
-                new BinaryFormatter().Serialize(stream, item);
-                Execute("INSERT OR REPLACE INTO PersistentItems (StoreKey, ItemName, Data) VALUES (@p0, @p1, @p2)", key, name, stream.ToArray());
-            }
+            Execute("INSERT OR REPLACE INTO PersistentItems (StoreKey, ItemName, Data) VALUES (@p0, @p1, @p2)", key, name,
+                JsonConvert.SerializeObject(item, typeof(object), StoreFormat));
             LogCommand("SetPersistentItem", string.Format("key={0} name={1}", key, name));
         }
 
@@ -175,12 +174,8 @@ namespace B
         /// <summary>The object stored under a key and a name, null when none.</summary>
         public object b(string key, string name)
         {
-            byte[] data = Scalar("SELECT Data FROM PersistentItems WHERE StoreKey = @p0 AND ItemName = @p1", key, name) as byte[];
-            if (data == null) { return null; }
-            using (MemoryStream stream = new MemoryStream(data))
-            {
-                return new BinaryFormatter().Deserialize(stream);
-            }
+            string data = Scalar("SELECT Data FROM PersistentItems WHERE StoreKey = @p0 AND ItemName = @p1", key, name) as string;
+            return data == null ? null : JsonConvert.DeserializeObject(data, StoreFormat);
         }
 
         public T B<T>(string key, string name)
