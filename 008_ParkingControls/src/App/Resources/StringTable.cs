@@ -250,7 +250,7 @@ namespace App.Resources
 		public static string GetString412() { return "Reading the reader keypad failed: {0}"; }
 		public static string GetString413() { return "SELECT AlarmInput FROM ACUs WHERE SerialNumber = {0}"; }
 		public static string GetString414() { return "Reading the alarm integration failed: {0}"; }
-		public static string GetString415() { return "SELECT r.AreaID, r.ReaderName, r.SerialNumber, r.Direction, r.PeripheralID, r.DefaultMode, r.ReaderAction, r.SignalStrength, a.AreaName, CASE WHEN c.IsNano = 1 THEN 1 ELSE -1 END FROM Readers r LEFT JOIN Areas a ON a.AreaID = r.AreaID LEFT JOIN ACUs c ON c.SerialNumber = r.SerialNumber ORDER BY r.SerialNumber, r.SubAddress"; }
+		public static string GetString415() { return "SELECT r.AreaID, r.ReaderName, r.SerialNumber, r.Direction, r.PeripheralID, r.DefaultMode, r.ReaderAction, r.SignalStrength, ar.AreaName, CASE WHEN a.IsNano = 1 THEN 1 ELSE -1 END FROM Readers r JOIN ACUs a ON a.SerialNumber = r.SerialNumber LEFT JOIN Areas ar ON ar.AreaID = r.AreaID ORDER BY r.SerialNumber, r.SubAddress"; }
 		public static string GetString416() { return "Reading the readers failed"; }
 		public static string GetString417() { return "ACU"; }
 	}
