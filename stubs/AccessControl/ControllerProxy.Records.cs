@@ -45,28 +45,28 @@ namespace B
             return boards;
         }
 
-        /// <summary>Event log rows between two times.</summary>
-        public List<Net2LogRecord> A(DateTime from, DateTime to, bool newestFirst)
+        /// <summary>Event log rows between two times, oldest first.</summary>
+        public List<Net2LogRecord> A(DateTime from, DateTime to, bool withDetails)
         {
-            return LogRecords("WHERE e.EventTime BETWEEN @p0 AND @p1", newestFirst, Stamp(from), Stamp(to));
+            return LogRecords("WHERE e.EventTime BETWEEN @p0 AND @p1", Stamp(from), Stamp(to));
         }
 
-        /// <summary>Event log rows after a time.</summary>
-        public List<Net2LogRecord> A(DateTime from, bool newestFirst)
+        /// <summary>Event log rows after a time, oldest first.</summary>
+        public List<Net2LogRecord> A(DateTime from, bool withDetails)
         {
-            return LogRecords("WHERE e.EventTime > @p0", newestFirst, Stamp(from));
+            return LogRecords("WHERE e.EventTime > @p0", Stamp(from));
         }
 
-        /// <summary>Event log rows of a user.</summary>
-        public List<Net2LogRecord> a(int userId, bool newestFirst)
+        /// <summary>Event log rows after an event id, oldest first (the ticker box reads on from the last id it saw).</summary>
+        public List<Net2LogRecord> a(int lastEventId, bool withDetails)
         {
-            return LogRecords("WHERE e.UserID = @p0", newestFirst, userId);
+            return LogRecords("WHERE e.EventID > @p0", lastEventId);
         }
 
-        private List<Net2LogRecord> LogRecords(string where, bool newestFirst, params object[] args)
+        private List<Net2LogRecord> LogRecords(string where, params object[] args)
         {
             List<Net2LogRecord> records = new List<Net2LogRecord>();
-            DataSet dataSet = Query(LogSelect + where + (newestFirst ? " ORDER BY e.EventID DESC" : " ORDER BY e.EventID"), args);
+            DataSet dataSet = Query(LogSelect + where + " ORDER BY e.EventID", args);
             if (dataSet == null) { return records; }
             foreach (DataRow row in dataSet.Tables[0].Rows)
             {
