@@ -11,6 +11,10 @@ namespace Net2Base.DAO
         public static readonly DateTime SMALLEST_START_DATE = new DateTime(1900, 1, 1);
         public static readonly DateTime NEVER_EXPIRES_DATE = new DateTime(9999, 12, 31);
 
+        public Net2UserInfo()
+        {
+        }
+
         public Net2UserInfo(int userId)
         {
             UserId = userId;

@@ -10,6 +10,7 @@ namespace LorvaTro.DAO
         public int PeripheralId { get; set; }
         public int Serial { get; set; }
         public int SubAddress { get; set; }
+        public System.Collections.Generic.List<ParkingCounterInfo> LstParkingCounterInfo { get; set; } = new System.Collections.Generic.List<ParkingCounterInfo>();
 
         public override string ToString()
         {

@@ -318,7 +318,7 @@ namespace LorvaTro.Logic
       LorvaVikWebSocketClientHandling.DAOs.InitializationData backEndInitializeMessage = 
         new LorvaVikWebSocketClientHandling.DAOs.InitializationData()
       {
-        net2Language = m_waitForNet2 ? "en" : m_net2R2.ConnectionDescription(),
+        net2Language = m_waitForNet2 ? "en" : m_net2R2.ConnectionDescription,
         net2Version = new LorvaVikWebSocketClientHandling.DAOs.Net2Version(net2Versions)
       };
 
@@ -770,7 +770,7 @@ namespace LorvaTro.Logic
 
       if (lstImgData.Count > 0)
       {
-        payload.image = "data:image/jpg;base64," + BinaryEncoder.A(lstImgData[0].Image);
+        payload.image = "data:image/jpg;base64," + BinaryEncoder.Encode(lstImgData[0].Image);
       }
 
       return payload;
@@ -783,7 +783,7 @@ namespace LorvaTro.Logic
     {
       ANPRIMageFlexAnswerPayload payload = new ANPRIMageFlexAnswerPayload()
       {
-        image = "data:image/jpg;base64," + BinaryEncoder.A(lstImgData[lstImgData.Count-1].Image)
+        image = "data:image/jpg;base64," + BinaryEncoder.Encode(lstImgData[lstImgData.Count-1].Image)
       };
 
       return payload;

@@ -88,7 +88,7 @@ namespace LorvaTro.Logic
 
             m_lstParkings = new List<Parking>();
             DictParkingCounterInfo dictParkingsInfo = m_net2.LoadParkingCounterByStoreKey();
-            Dictionary<int, string> departmentsById = m_net2.GetDepartmentNamesById();
+            Dictionary<int, string> departmentsById = m_net2.GetDepartmentNames();
 
             foreach (var parkIdx in dictParkingsInfo)
             {
