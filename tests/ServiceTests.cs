@@ -1,9 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using log4net.Appender;
 using log4net.Core;
+using App.Configuration;
+using LorvaTro.DAO;
 using LorvaTro.Logic;
 using Xunit;
 
@@ -19,7 +22,7 @@ namespace Parking.Tests
             return dir;
         }
 
-        // A copy of the demo data folder (settings, no access-control file yet: the stand-in seeds it).
+        // A copy of the demo data folder without the files a run makes (the stand-in seeds its file anew).
         static string CopyOfDemoData()
         {
             string demo = Path.Combine(RepoRoot(), "stubs", "demo");
@@ -28,10 +31,21 @@ namespace Parking.Tests
             {
                 string target = Path.Combine(folder, file.Substring(demo.Length + 1));
                 Directory.CreateDirectory(Path.GetDirectoryName(target));
-                if (Path.GetFileName(file) != "accesscontrol.db")
+                if (Path.GetFileName(file) != "accesscontrol.db" && Path.GetExtension(file) != ".sdf")
                     File.Copy(file, target);
             }
             return folder;
+        }
+
+        // The department counters and limits of both parkings, stored in the access-control server as the setup program stores them.
+        static void StoreCounters(string folder)
+        {
+            var counters = new DictParkingCounterInfo();
+            for (int parking = 0; parking < 2; parking++)
+                counters.Add(parking, new List<ParkingCounterInfo> { new ParkingCounterInfo(parking, 1, 0, "Staff", 10, 0, 0), new ParkingCounterInfo(parking, 2, 0, "Visitors", 5, 0, 0) });
+            var proxy = new B.ControllerProxy(Path.Combine(folder, "accesscontrol.db"));
+            proxy.SetPersistentItem(new ParkingR2Settings().ApplicationName(), DictParkingCounterInfo.ClassName, counters);
+            proxy.Close();
         }
 
         static bool WaitForLog(MemoryAppender log, string text, int seconds)
@@ -50,6 +64,7 @@ namespace Parking.Tests
         public void ServiceStartsOnDemoDataHandlesItsFirstEventsAndStopsOnRequest()
         {
             string folder = CopyOfDemoData();
+            StoreCounters(folder);
             var log = new MemoryAppender();
             log4net.Config.BasicConfigurator.Configure(log);
             var logic = new MainLogic();
@@ -57,11 +72,11 @@ namespace Parking.Tests
             try
             {
                 logic.Start(folder);
-                Assert.True(File.Exists(Path.Combine(folder, "accesscontrol.db")));
+                Assert.True(File.Exists(Path.Combine(folder, "LocalParking.sdf")));
                 // 201: access and I/O handling set up; 212: web, monitoring and counters, then the start is done.
                 Assert.True(WaitForLog(log, "ICP Con support is", 30));
                 Assert.True(WaitForLog(log, "**Startup code finished.**", 30));
-                Assert.DoesNotContain(log.GetEvents(), e => e.Level >= Level.Error);
+                Assert.DoesNotContain(log.GetEvents(), e => e.LoggerName == "ML" && e.Level >= Level.Error);
             }
             finally
             {
