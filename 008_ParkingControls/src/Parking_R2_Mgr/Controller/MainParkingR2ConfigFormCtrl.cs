@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
@@ -31,30 +30,30 @@ namespace Parking_R2_Mgr.Controller
         readonly List<I_Controller> m_pages = new List<I_Controller>();
         readonly List<Button> m_pageButtons = new List<Button>();
         readonly Button m_btnSave;
+        readonly bool m_hasPro;
         I_Controller m_current;
 
         public Form MainForm { get { return m_form; } }
-        public SettingsStore Settings { get { return m_settings; } }
-        public IList<I_Controller> Pages { get { return m_pages; } }
 
         public MainParkingR2ConfigFormCtrl()
         {
             m_form = new Form();
             m_form.Text = Lang.applicationText;
-            m_form.ClientSize = new Size(900, 520);
-            m_form.MinimumSize = new Size(666, 519);
+            m_form.ClientSize = new Size(900, 620);
             m_toolTip = new ToolTip();
             m_settings = new SettingsStore(DataFolder);
             m_net2 = new ParkingDataService(Path.Combine(DataFolder, "accesscontrol.db"));
+            a.LicenceType licence = m_net2.GetLicenceType();
+            m_hasPro = licence == a.LicenceType.PRO || licence == a.LicenceType.ULTIMATE;
 
             FlowLayoutPanel menu = new FlowLayoutPanel();
-            menu.Location = new Point(38, 4);
-            menu.Size = new Size(824, 62);
+            menu.Location = new Point(4, 4);
+            menu.Size = new Size(892, 60);
             menu.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             m_form.Controls.Add(menu);
             m_btnSave = new Button();
             m_btnSave.Text = "Save";
-            m_btnSave.Location = new Point(787, 490);
+            m_btnSave.Location = new Point(787, 591);
             m_btnSave.Size = new Size(75, 23);
             m_btnSave.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             m_btnSave.Click += (s, e) => Save();
@@ -102,9 +101,10 @@ namespace Parking_R2_Mgr.Controller
             time.HandleNet2Connected();
             AddPage(menu, time, Lang.hdrTimemanagementSetup, false);
 
-            foreach (I_Controller page in m_pages)
+            for (int i = 0; i < m_pages.Count; i++)
             {
-                page.Init();
+                m_pages[i].Init();
+                PanelOf(i).Enabled = !m_pages[i].MustBeConcealed;
             }
             ShowPage(0);
         }
@@ -114,13 +114,14 @@ namespace Parking_R2_Mgr.Controller
         /// </summary>
         void AddPage(FlowLayoutPanel menu, I_Controller page, string title, bool needsPro)
         {
-            a.LicenceType licence = m_net2.GetLicenceType();
-            page.MustBeConcealed = needsPro && licence != a.LicenceType.PRO && licence != a.LicenceType.ULTIMATE;
+            page.MustBeConcealed = needsPro && !m_hasPro;
             int index = m_pages.Count;
             m_pages.Add(page);
             Button button = new Button();
             button.Text = title;
             button.AutoSize = true;
+            button.Font = new Font(button.Font.FontFamily, 7.5f);
+            button.Margin = new Padding(2);
             button.Click += (s, e) => ShowPage(index);
             menu.Controls.Add(button);
             m_pageButtons.Add(button);
@@ -142,7 +143,6 @@ namespace Parking_R2_Mgr.Controller
             }
             m_current = m_pages[index];
             m_current.Activate();
-            PanelOf(index).Enabled = !m_current.MustBeConcealed;
             for (int i = 0; i < m_pageButtons.Count; i++)
             {
                 m_pageButtons[i].Font = new Font(m_pageButtons[i].Font, i == index ? FontStyle.Bold : FontStyle.Regular);
