@@ -1,12 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using log4net.Appender;
 using log4net.Core;
-using App.Configuration;
-using LorvaTro.DAO;
 using LorvaTro.Logic;
 using Xunit;
 
@@ -37,17 +34,6 @@ namespace Parking.Tests
             return folder;
         }
 
-        // The department counters and limits of both parkings, stored in the access-control server as the setup program stores them.
-        static void StoreCounters(string folder)
-        {
-            var counters = new DictParkingCounterInfo();
-            for (int parking = 0; parking < 2; parking++)
-                counters.Add(parking, new List<ParkingCounterInfo> { new ParkingCounterInfo(parking, 1, 0, "Staff", 10, 0, 0), new ParkingCounterInfo(parking, 2, 0, "Visitors", 5, 0, 0) });
-            var proxy = new B.ControllerProxy(Path.Combine(folder, "accesscontrol.db"));
-            proxy.SetPersistentItem(new ParkingR2Settings().ApplicationName(), DictParkingCounterInfo.ClassName, counters);
-            proxy.Close();
-        }
-
         static bool WaitForLog(MemoryAppender log, string text, int seconds)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
@@ -64,7 +50,6 @@ namespace Parking.Tests
         public void ServiceStartsOnDemoDataHandlesItsFirstEventsAndStopsOnRequest()
         {
             string folder = CopyOfDemoData();
-            StoreCounters(folder);
             var log = new MemoryAppender();
             log4net.Config.BasicConfigurator.Configure(log);
             var logic = new MainLogic();
