@@ -33,7 +33,8 @@ CREATE TABLE PersistentItems (StoreKey TEXT, ItemName TEXT, Data TEXT, PRIMARY K
 CREATE TABLE CommandLog (ID INTEGER PRIMARY KEY AUTOINCREMENT, Time TEXT DEFAULT (datetime('now', 'localtime')), Command TEXT, Details TEXT);
 CREATE TABLE SystemInfo (Name TEXT PRIMARY KEY, Value TEXT);
 
-INSERT INTO SystemInfo VALUES ('SystemName', 'Demo site'), ('Language', 'en'), ('Version', '6.6.2');
+INSERT INTO SystemInfo VALUES ('SystemName', 'Demo site'), ('Language', 'en'), ('Version', '6.6.2'), ('PinLength', '4'),
+  ('DuplicatePinsAllowed', '0');
 INSERT INTO Departments VALUES (1, 'Staff'), (2, 'Visitors'), (3, 'Management');
 INSERT INTO AccessLevels VALUES (1, 'All hours'), (2, 'Working hours'), (3, 'Parking free exit');
 INSERT INTO UserFields VALUES (1, 'Company'), (2, 'Notes'), (3, 'Vehicle'), (4, 'Colour'), (5, 'Badge'), (6, 'Room'), (7, 'Manager'),

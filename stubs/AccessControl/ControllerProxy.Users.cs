@@ -15,10 +15,10 @@ namespace B
         private static readonly string[] FieldColumns = { "Field1_100", "Field2_100", "Field3_50", "Field4_50", "Field5_50", "Field6_50", "Field7_50",
             "Field8_50", "Field9_50", "Field10_50", "Field11_50", "Field12_50", "Field13_Memo", "Field14_50" };
 
-        /// <summary>Number of users.</summary>
+        /// <summary>Length of the PINs the server hands out.</summary>
         public int ag()
         {
-            return Convert.ToInt32(Scalar("SELECT COUNT(*) FROM Users"));
+            return int.Parse(SystemInfo("PinLength"));
         }
 
         /// <summary>Adds a user; returns the new id (0 on failure).</summary>
@@ -116,10 +116,11 @@ namespace B
             return Query("SELECT CardNumber, CardLost, TokenType FROM Cards WHERE UserID = @p0 ORDER BY TokenType, CardNumber", userId);
         }
 
-        /// <summary>Assigns a token to a user (taking it from another owner).</summary>
-        public void A(string token, int userId, int tokenType, bool replace)
+        /// <summary>Marks a token as lost (or found).</summary>
+        public void A(string token, int userId, int tokenType, bool lost)
         {
-            A(token, tokenType, userId);
+            Execute("UPDATE Cards SET CardLost = @p2 WHERE CardNumber = @p0 AND TokenType = @p1", token, tokenType, lost ? 1 : 0);
+            LogCommand("TokenLost", string.Format("token={0} type={1} user={2} lost={3}", token, tokenType, userId, lost));
         }
 
         /// <summary>The user id owning a token, as text; empty when the token is free.</summary>

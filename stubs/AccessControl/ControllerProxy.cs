@@ -81,8 +81,8 @@ namespace B
         /// <summary>Ready: the file is there and the proxy is open.</summary>
         public bool F() { return IsValid(); }
 
-        /// <summary>Connected to the server.</summary>
-        public bool af() { return IsValid(); }
+        /// <summary>Whether the server lets two users have the same PIN.</summary>
+        public bool af() { return SystemInfo("DuplicatePinsAllowed") == "1"; }
 
         /// <summary>Parking (anti-passback) support of the server.</summary>
         public bool aG() { return true; }

@@ -14,7 +14,7 @@ namespace B
 
         public bool IsConnected()
         {
-            return af();
+            return IsValid();
         }
 
         /// <summary>Name of a reader (by peripheral id); throws when there is none.</summary>
