@@ -196,7 +196,7 @@ namespace App.Keys
         public static string GetEntry209() { return "Remote I/O access: ACU {0} entrance {1} reader {2}"; }
         public static string GetEntry210() { return "Web access request"; }
         public static string GetEntry211() { return "Web access request: {0} {1} {2} {3} {4} {5} {6} {7}"; }
-        public static string GetEntry212() { return "SELECT UserID FROM Users WHERE {0} = '{1}' AND Active <> 0 AND (ExpiryDate IS NULL OR ExpiryDate > '{2:yyyy-MM-dd HH:mm:ss}')"; }
+        public static string GetEntry212() { return "SELECT UserID FROM Users WHERE {0} = '{1}' AND ExpiryDate < '{2:yyyy-MM-dd HH:mm:ss}'"; }
         public static string GetEntry213() { return "Finding users failed: "; }
         public static string GetEntry214() { return "SELECT ReaderName FROM Readers WHERE SerialNumber = {0} AND SubAddress = {1}"; }
         public static string GetEntry215() { return "No reader at ACU {0}, sub-address {1}"; }
@@ -207,11 +207,11 @@ namespace App.Keys
         public static string GetEntry220() { return "SELECT UserGUID FROM Users "; }
         public static string GetEntry221() { return "WHERE UserID = {0}"; }
         public static string GetEntry222() { return "Reading the user's GUID failed: "; }
-        public static string GetEntry223() { return "SELECT UserID, UserGUID FROM Users"; }
+        public static string GetEntry223() { return "SELECT UserID, UserGUID FROM Users ORDER BY UserID"; }
         public static string GetEntry224() { return "Reading the users' GUIDs failed: "; }
         public static string GetEntry225() { return "SELECT UserID FROM Users WHERE UserGUID = '{0}'"; }
         public static string GetEntry226() { return "Finding the user failed: "; }
-        public static string GetEntry227() { return "SELECT FieldNumber, FieldName FROM UserFields"; }
+        public static string GetEntry227() { return "SELECT FieldNumber, FieldName FROM UserFields ORDER BY FieldNumber"; }
         public static string GetEntry228() { return "SELECT d.StartTime, d.EndTime FROM Users u JOIN AccessLevelDetail d ON d.AccessLevelID = u.AccessLevelID WHERE u.UserID = {0} AND d.SerialNumber = {1} AND d.SubAddress = {2}"; }
         public static string GetEntry229() { return "Reading the access rights of user {0} failed: {1}"; }
         public static string GetEntry230() { return "User {0} has no access at ACU {1}, sub-address {2}"; }
@@ -226,7 +226,7 @@ namespace App.Keys
         public static string GetEntry239() { return "Waiting for ACU {0}"; }
         public static string GetEntry240() { return "ACU not online yet (attempt {0})"; }
         public static string GetEntry241() { return "ACU {0} is not online: {1}"; }
-        public static string GetEntry242() { return "SELECT DepartmentID, DepartmentName FROM Departments ORDER BY DepartmentName"; }
+        public static string GetEntry242() { return "SELECT DepartmentID, DepartmentName FROM Departments ORDER BY DepartmentID"; }
         public static string GetEntry243() { return "Reading the departments failed: {0}"; }
         public static string GetEntry244() { return ""; }
         public static string GetEntry245() { return "SELECT u.UserID, u.UserGUID, u.FirstName, u.MiddleName, u.Surname, u.{0}, c.CardNumber FROM Users u LEFT JOIN Cards c ON c.UserID = u.UserID AND c.TokenType = 7 WHERE u.{0} = '{1}'"; }
@@ -241,7 +241,7 @@ namespace App.Keys
         public static string GetEntry254() { return " ORDER BY EventTime DESC, EventID DESC"; }
         public static string GetEntry255() { return "Reading the event log failed"; }
         public static string GetEntry256() { return "SELECT UserID FROM Users WHERE UserID = "; }
-        public static string GetEntry257() { return ""; }
+        public static string GetEntry257() { return " AND Active = 1"; }
         public static string GetEntry258() { return "Logging event {0} failed: {1}"; }
         public static string GetEntry259() { return "Logging event {0} failed: {1}"; }
         public static string GetEntry260() { return " AND UserID <> {0}"; }
@@ -249,7 +249,7 @@ namespace App.Keys
         public static string GetEntry262() { return "Checking the PIN failed: "; }
         public static string GetEntry263() { return "Updating the user failed: {0}"; }
         public static string GetEntry264() { return "Saving the user failed: {0}"; }
-        public static string GetEntry265() { return "SELECT AccessLevelID, AccessLevelName FROM AccessLevels ORDER BY AccessLevelName"; }
+        public static string GetEntry265() { return "SELECT AccessLevelID, AccessLevelName FROM AccessLevels ORDER BY AccessLevelID"; }
         public static string GetEntry266() { return "Reading the access levels failed"; }
         public static string GetEntry267() { return "AccessLevelID"; }
         public static string GetEntry268() { return "AccessLevelName"; }
@@ -275,7 +275,7 @@ namespace App.Keys
         public static string GetEntry288() { return "SELECT u.UserID, u.FirstName, u.MiddleName, u.Surname, u.ExpiryDate, u.ActivationDate, u.PIN, a.AccessLevelName, u.DepartmentID, d.DepartmentName, u.Telephone, u.Extension, u.Fax, u.Active, u.Field1_100, u.Field2_100, u.Field3_50, u.Field4_50, u.Field5_50, u.Field6_50, u.Field7_50, u.Field8_50, u.Field9_50, u.Field10_50, u.Field11_50, u.Field12_50, u.Field13_Memo, u.Field14_50, u.AntiPassbackUser, u.AlarmUser, u.Picture, u.AccessLevelID FROM Users u LEFT JOIN AccessLevels a ON a.AccessLevelID = u.AccessLevelID LEFT JOIN Departments d ON d.DepartmentID = u.DepartmentID WHERE u.UserID = {0}"; }
         public static string GetEntry289() { return "Reading the user with image failed: "; }
         public static string GetEntry290() { return "data:image/jpeg;base64,"; }
-        public static string GetEntry291() { return "SELECT DepartmentID, DepartmentName FROM Departments"; }
+        public static string GetEntry291() { return "SELECT DepartmentID, DepartmentName FROM Departments ORDER BY DepartmentID"; }
         public static string GetEntry292() { return "Reading the department names failed"; }
         public static string GetEntry293() { return "DepartmentID"; }
         public static string GetEntry294() { return "DepartmentName"; }
@@ -293,7 +293,7 @@ namespace App.Keys
         public static string GetEntry306() { return "SELECT DepartmentID, DepartmentName FROM Departments WHERE DepartmentID IN ("; }
         public static string GetEntry307() { return ")"; }
         public static string GetEntry308() { return "Reading the department names failed: {0}"; }
-        public static string GetEntry309() { return "SELECT SerialNumber, ACUName FROM ACUs"; }
+        public static string GetEntry309() { return "SELECT SerialNumber, ACUName FROM ACUs ORDER BY SerialNumber"; }
         public static string GetEntry310() { return "Reading the ACU names failed"; }
         public static string GetEntry311() { return "SerialNumber"; }
         public static string GetEntry312() { return "ACUName"; }
@@ -310,7 +310,7 @@ namespace App.Keys
         public static string GetEntry323() { return "SELECT UserGUID FROM Users WHERE UserID = {0}"; }
         public static string GetEntry324() { return "Reading the GUID of user {0} failed: "; }
         public static string GetEntry325() { return "Removing licence plate {0} from user {1} failed: {2}"; }
-        public static string GetEntry326() { return "SELECT COUNT(*) FROM Users WHERE UserID = {0}"; }
+        public static string GetEntry326() { return "SELECT COUNT(*) FROM Cards WHERE UserID = {0} AND TokenType = 7"; }
         public static string GetEntry327() { return "Counting user {0} failed: {1}"; }
         public static string GetEntry328() { return "SELECT CardNumber FROM Cards WHERE UserID = {0} AND TokenType = 7"; }
         public static string GetEntry329() { return "CardNumber"; }
