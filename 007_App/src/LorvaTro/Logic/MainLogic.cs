@@ -534,10 +534,10 @@ namespace LorvaTro.Logic
 
             void GetAndShowAutoExport()
             {
-                string autoExportJsonFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, AUTO_EXPORT_CONFIG);
+                string autoExportJsonFilePath = Path.Combine(m_settings.DataFolder, AUTO_EXPORT_CONFIG);
                 m_logger.DebugFormat("Looking for AutoExport json file: '{0}'", autoExportJsonFilePath);
-                // Auto export needs a Pro or Ultimate licence and the JSON file next to the
-                // executable. Unreadable or invalid JSON only logs a warning and leaves export
+                // Auto export needs a Pro or Ultimate licence and the JSON file in the data
+                // folder. Unreadable or invalid JSON only logs a warning and leaves export
                 // off.
                 if (HasProOrUltimateLicence && File.Exists(autoExportJsonFilePath))
                 {
@@ -2565,6 +2565,7 @@ namespace LorvaTro.Logic
             rd6.name.nl = LanguageHandling.TickerBoxEvents("nl");
             rd6.type = "pdf";
             rd6.parameters.Add(new ReportTimePeriodSelectionType());
+            reporting.reports.Add(rd6);
 
             ReportDescription rd8 = new ReportDescription();
             rd8.id = 8;

@@ -9,6 +9,9 @@ using log4net;
 using LorvaTro.DAO;
 using LorvaTro.LocalDatabase;
 
+// the tests drive the report worker and the ticker box poller directly
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Parking.Tests")]
+
 namespace LorvaTro.Logic {
     /// <summary>
     /// Worker that owns one thread. The thread takes report requests from the report queue and
@@ -335,7 +338,7 @@ namespace LorvaTro.Logic {
                     string reportName = LanguageHandling.PdfOccupancyReportName(crr.language);
 
                     if (path != null) {
-                        m_webClientEventQueue.Enqueue(new FilteredReport(path, uuid, reportName));
+                        m_webClientEventQueue.Enqueue(new HistoryReport(path, uuid, reportName));
                     }
                     else {
                         AppLog.B("The application failed to create report: '" + reportName + "' for parking: '" + parkingName + "' with " +
