@@ -165,7 +165,7 @@ namespace Parking.Tests
         }
 
         [Fact]
-        public void AutomaticExportWritesTheOccupationOfItsDepartment()
+        public void ProServiceWritesItsAutomaticExportAndOffersEveryReport()
         {
             string folder = LedTests.CopyOfDemoData();
             string exports = Path.Combine(folder, "exports");
@@ -182,6 +182,8 @@ namespace Parking.Tests
                 string[] lines = File.ReadAllLines(file);
                 Assert.Equal("time;occupation", lines[0]);
                 Assert.EndsWith(";0", lines[1]);
+                // and a browser is offered every report kind, the ticker-box PDF (6) too
+                Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7, 8 }, logic.GetBackendInitializeMessage(3, "client-1", 1).payLoad.reporting.reports.Select(r => (int)r.id).OrderBy(id => id));
             }
             finally
             {
