@@ -56,7 +56,6 @@ namespace LorvaTro.Logic
             }
             // Bit 0x8000 of the debug flags switches on the camera server's debug output.
             m_cameraServer.SetDebug((((ConfigBase)settings).DebugFlags() & 0x8000) == 0x8000);
-            m_cameraServer.Start();
 
             m_imageStoreHandler = imageStoreHandler;
             m_sameLpImageHoldOffTimeInSec = settings.EntranceHoldoffSeconds();
@@ -69,6 +68,7 @@ namespace LorvaTro.Logic
                 m_oppositeCameraHoldOffTimeInSec, m_confidenceThreshold);
 
             m_lstAcuCameraNames = lstAcuCameraNames;
+            m_cameraServer.Start();
         }
 
         public void SetWaitForNet2(bool waitForNet2)
