@@ -165,6 +165,9 @@ namespace Parking.Tests
                 {
                     web.Headers.Add(HttpRequestHeader.Cookie, "sessionId=" + token);
                     Assert.Equal("<html>parking app</html>", web.DownloadString("http://127.0.0.1:" + bridge.FrontPort + "/SN-7/"));
+                    // a form posted below the app goes to the app, which answers class requests with 400
+                    var posted = Assert.Throws<WebException>(() => web.UploadString("http://127.0.0.1:" + bridge.FrontPort + "/SN-7/form", "a=b"));
+                    Assert.Equal(HttpStatusCode.BadRequest, ((HttpWebResponse)posted.Response).StatusCode);
                 }
 
                 using (var browser = new Browser(bridge.FrontPort, "/SN-7", token))
