@@ -97,7 +97,7 @@ namespace LorvaTro.Logic
         if (token.isLost)
         {
           m_logger.DebugFormat("Marking token: '{0}' as lost.", token.value);
-          m_net2R2.AssignToken(nui.UserId, token);
+          m_net2R2.AssignToken(userId, token);
         }
       }
             
