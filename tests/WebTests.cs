@@ -55,7 +55,8 @@ namespace Parking.Tests
             server = new HttpServer("http://127.0.0.1:" + port);
             server.AddWebSocketService<AppEndpoint>("/apps");
             server.Start();
-            File.AppendAllText(Path.Combine(Folder, "settings.cfg"), "\nDefaultPortSetting=" + port + "\n");
+            // the app endpoint's port; cameras off (their server's fixed port is for the README's start)
+            File.AppendAllText(Path.Combine(Folder, "settings.cfg"), "\nDefaultPortSetting=" + port + "\nUseSsl=False\n");
             logic = LedTests.StartService(Folder);
             for (int i = 0; i < 300 && AppEndpoint.Current == null; i++)
                 System.Threading.Thread.Sleep(100);
