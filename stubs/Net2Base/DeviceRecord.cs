@@ -56,9 +56,15 @@ namespace Net2Base.DAO
             FromAreaName = areaName;
         }
 
-        public T GetClone<T>() where T : DeviceRecord
+        /// <summary>A copy as T (a DeviceRecord or a type derived from it) with the device's and both readers' values.</summary>
+        public T GetClone<T>() where T : DeviceRecord, new()
         {
-            return (T)MemberwiseClone();
+            T clone = new T();
+            foreach (System.Reflection.PropertyInfo property in typeof(DeviceRecord).GetProperties())
+            {
+                property.SetValue(clone, property.GetValue(this));
+            }
+            return clone;
         }
     }
 }

@@ -78,7 +78,8 @@ namespace Parking_R2_Mgr.Controller
             guest.AllNet2UserFields = m_net2.GetUserFields().Where(f => f != null).Select(f => new FreeExitItem(f)).ToList();
             AddPage(menu, guest, Lang.gbxGuests, true);
 
-            AddPage(menu, new ICPConSelectionCtrl(m_form, m_settings, m_toolTip), Lang.gbxDefineICPCon, false);
+            ICPConSelectionCtrl icpCon = new ICPConSelectionCtrl(m_form, m_settings, m_toolTip);
+            AddPage(menu, icpCon, Lang.gbxDefineICPCon, false);
 
             LedScreenSetupCtrl led = new LedScreenSetupCtrl(m_form, m_settings, m_toolTip);
             led.OnValidityChanged += HandleValidityChanged;
@@ -100,6 +101,20 @@ namespace Parking_R2_Mgr.Controller
             time.ParkingServerIsRunning = false;
             time.HandleNet2Connected();
             AddPage(menu, time, Lang.hdrTimemanagementSetup, false);
+
+            // The pages after the parking page follow its parkings; the I/O pages offer the ICP CON page's modules.
+            ParkingAreaSetupCtrl areas = new ParkingAreaSetupCtrl(m_form, m_settings, m_toolTip, m_net2);
+            AddPage(menu, areas, Lang.hdrParkingAreaSetup, false);
+            CounterSettingsCtrl counters = new CounterSettingsCtrl(m_form, m_settings, m_toolTip, m_net2);
+            counters.ParkingAreas = areas;
+            AddPage(menu, counters, Lang.hdrCompanySettings, false);
+            LoopIoRelationsCtrl loops = new LoopIoRelationsCtrl(m_form, m_settings, m_toolTip, m_net2);
+            loops.ParkingAreas = areas;
+            loops.IcpCon = icpCon;
+            AddPage(menu, loops, Lang.loopIoRelHdr, false);
+            OperatorRightsCtrl operators = new OperatorRightsCtrl(m_form, m_settings, m_toolTip, m_net2);
+            operators.UserManagementAllowed = m_hasPro;
+            AddPage(menu, operators, Lang.hdrWebClientOperatorRights, false);
 
             for (int i = 0; i < m_pages.Count; i++)
             {
