@@ -10,13 +10,16 @@ using LorvaTro.Logic;
 using Microsoft.Data.Sqlite;
 using Xunit;
 
+// The licence level is one static of the access-control stand-in, set by the tests that start the service behind the
+// check: such tests must not run side by side, or one's start reads the level another has just set back.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Parking.Tests
 {
     /// <summary>
     /// Licence-plate cameras through the parking service as it starts: behind the Pro/Ultimate check (the level set
     /// by this test's own call), a camera read sent to the service's camera port reaches the access decision.
     /// </summary>
-    [Collection("Licence level")]
     public class CameraTests : IDisposable
     {
         readonly string m_folder = Path.Combine(Path.GetTempPath(), "cameras-" + Guid.NewGuid().ToString("N"));
@@ -61,7 +64,7 @@ namespace Parking.Tests
                     File.Copy(file, target);
             }
             var lines = File.ReadAllLines(Path.Combine(demo, "settings.cfg")).ToList();
-            foreach (string kv in keys.Concat(new[] { "ServerPort=" + m_port, "LogFolder=" + m_images }))
+            foreach (string kv in new[] { "UseSsl=True", "ServerPort=" + m_port, "LogFolder=" + m_images }.Concat(keys))
             {
                 lines.RemoveAll(x => x.StartsWith(kv.Substring(0, kv.IndexOf('=') + 1)));
                 lines.Add(kv);
@@ -82,16 +85,27 @@ namespace Parking.Tests
             Assert.True(WaitForLog("**Startup code finished.**"));
         }
 
-        bool WaitForLog(string text, int seconds = 30)
+        static bool WaitFor(Func<bool> done, int seconds = 30)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
             while (DateTime.Now < end)
             {
-                if (m_log.GetEvents().Any(e => e.RenderedMessage.Contains(text)))
+                if (done())
                     return true;
                 Thread.Sleep(100);
             }
             return false;
+        }
+
+        bool WaitForLog(string text)
+        {
+            return WaitFor(() => m_log.GetEvents().Any(e => e.RenderedMessage.Contains(text)));
+        }
+
+        /// <summary>The relay commands the stand-in was given (its CommandLog).</summary>
+        string RelayCommands()
+        {
+            return (string)Sql("SELECT IFNULL(group_concat(Details, ';'), '') FROM CommandLog WHERE Command = 'ControlRelay'");
         }
 
         /// <summary>The Nedap Lumo sample (the demo's camera make), its plate and confidence lines replaced when given.</summary>
@@ -125,7 +139,7 @@ namespace Parking.Tests
         {
             StartService();
             SendNedapRead();
-            Assert.True(WaitForLog("ControlRelay serial=1000001 relay=1"));
+            Assert.True(WaitFor(() => RelayCommands().Contains("serial=1000001 relay=1 ")));
             string overview = StoredImages().Single(f => f.Contains(Path.Combine("overview", "Camera1")));
             Assert.StartsWith("Camera1_AB123CD_", Path.GetFileName(overview));
             Assert.Equal(File.ReadAllBytes(Path.Combine(RepoRoot(), "stubs", "cameras", "overview.jpg")), File.ReadAllBytes(overview));
@@ -151,7 +165,7 @@ namespace Parking.Tests
             Assert.True(WaitForLog("is ignored because the confidence: 40"));
             Thread.Sleep(500);
             Assert.Empty(StoredImages());
-            Assert.DoesNotContain(m_log.GetEvents(), e => e.RenderedMessage.Contains("ControlRelay serial=1000001 relay=1"));
+            Assert.Equal("", RelayCommands());
         }
     }
 }
