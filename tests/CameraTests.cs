@@ -10,10 +10,6 @@ using LorvaTro.Logic;
 using Microsoft.Data.Sqlite;
 using Xunit;
 
-// The licence level is one static of the access-control stand-in, set by the tests that start the service behind the
-// check: such tests must not run side by side, or one's start reads the level another has just set back.
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Parking.Tests
 {
     /// <summary>
