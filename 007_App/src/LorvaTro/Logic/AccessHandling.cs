@@ -457,7 +457,7 @@ namespace LorvaTro.Logic
                         || arr == AccessRequestResult.ACCESS_ALLOWED_NOW_FULL
                         || arr == AccessRequestResult.ACCESS_ALLOWED_WAS_FULL)
                     {
-                        eventType = DbParkingLog.LOG_EVENT_TYPE_IDS.EXIT_ALLOWED_NET2ENTRY;
+                        eventType = isEntrance ? DbParkingLog.LOG_EVENT_TYPE_IDS.ENTRANCE_ALLOWED_NET2ENTRY : DbParkingLog.LOG_EVENT_TYPE_IDS.EXIT_ALLOWED_NET2ENTRY;
                     }
                     if (isError)
                     {
@@ -538,7 +538,7 @@ namespace LorvaTro.Logic
                     else if (arr == AccessRequestResult.ACCESS_DENIED_WITHIN_BLOCK_TIME)
                     {
                         isError = true;
-                        eventType = DbParkingLog.LOG_EVENT_TYPE_IDS.ENTRANCE_DENIED_TOO_MANY_EXITS;
+                        eventType = DbParkingLog.LOG_EVENT_TYPE_IDS.ENTRANCE_DENIED_WITHIN_BLOCK_TIME;
                     }
                     else if (arr == AccessRequestResult.ACCESS_ALLOWED
                         || arr == AccessRequestResult.ACCESS_ALLOWED_NOW_FULL
