@@ -143,18 +143,11 @@ namespace Parking.Tests
             }
         }
 
-        // The local database lies beside the program (the service makes its folder the current one).
-        static readonly string LocalDb = Path.Combine(Path.GetDirectoryName(typeof(MainLogic).Assembly.Location), "LocalParking.sdf");
-
-        static long LastLocalLogId()
+        // The local log's rows (ParkingLog.LogEventType) of a user at an ACU, in the data folder's local database.
+        static List<long> LocalLogTypes(Service s, int user, int serial)
         {
-            return Rows(LocalDb, "SELECT IFNULL(MAX(EventId), 0) FROM ParkingLog").Select(r => Convert.ToInt64(r[0])).FirstOrDefault();
-        }
-
-        static List<long> LocalLogTypes(long afterId, int user, int serial)
-        {
-            return Rows(LocalDb, "SELECT LogEventType FROM ParkingLog WHERE EventId > @p0 AND ZallerenUserId = @p1 AND SerialNumber = @p2 ORDER BY EventId",
-                afterId, user, serial).Select(r => Convert.ToInt64(r[0])).ToList();
+            return Rows(Path.Combine(s.Folder, "LocalParking.sdf"), "SELECT LogEventType FROM ParkingLog WHERE ZallerenUserId = @p0 AND SerialNumber = @p1 ORDER BY EventId",
+                user, serial).Select(r => Convert.ToInt64(r[0])).ToList();
         }
 
         [Fact]
@@ -162,23 +155,22 @@ namespace Parking.Tests
         {
             using (Service s = new Service(null)) // the seed's limits: parking 0 Staff 3, nobody present
             {
-                long logId = LastLocalLogId();
                 s.Card(20, 1000001, 1, 1, 1001); // Anna (Staff) at the entrance of parking A
 
                 Assert.True(Wait(() => s.Commands("ControlRelay").Count > 0, 10), "barrier relay");
                 // The card's barrier is relay 2 of the ACU (relay 1 is for camera reads), opened for the relay time.
                 Assert.Equal("serial=1000001 relay=2 function=1 timeMs=2000", s.Commands("ControlRelay").Single());
                 Assert.True(Wait(() => s.Present(0, 1) == 1, 5));
-                Assert.True(Wait(() => LocalLogTypes(logId, 1, 1000001).Count == 1, 5));
-                Assert.Equal(7L, LocalLogTypes(logId, 1, 1000001).Single()); // ENTRANCE_ALLOWED_ACU
+                Assert.True(Wait(() => LocalLogTypes(s, 1, 1000001).Count == 1, 5));
+                Assert.Equal(7L, LocalLogTypes(s, 1, 1000001).Single()); // ENTRANCE_ALLOWED_ACU
                 Assert.True(Wait(() => s.Commands("FlashAccessAllowed").Contains("serial=1000001 subAddress=1"), 10), "green flash");
 
                 Thread.Sleep(6500); // past the same-user hold-off
                 s.Card(20, 1000002, 1, 1, 1001); // and out through the exit
                 Assert.True(Wait(() => s.Commands("ControlRelay").Any(c => c.StartsWith("serial=1000002 relay=2 function=1")), 10), "exit barrier");
                 Assert.True(Wait(() => s.Present(0, 1) == 0, 5));
-                Assert.True(Wait(() => LocalLogTypes(logId, 1, 1000002).Count == 1, 5));
-                Assert.Equal(1L, LocalLogTypes(logId, 1, 1000002).Single()); // EXIT_ALLOWED_ACU
+                Assert.True(Wait(() => LocalLogTypes(s, 1, 1000002).Count == 1, 5));
+                Assert.Equal(1L, LocalLogTypes(s, 1, 1000002).Single()); // EXIT_ALLOWED_ACU
             }
         }
 
@@ -187,12 +179,11 @@ namespace Parking.Tests
         {
             using (Service s = new Service(Counters((0, 1, "Staff", 5, 0), (0, 2, "Visitors", 1, 1))))
             {
-                long logId = LastLocalLogId();
                 s.Card(20, 1000001, 1, 4, 1004); // David (Visitors, 1 of 1 present)
 
                 Assert.True(Wait(() => s.Commands("FlashAccessDenied").Contains("serial=1000001 subAddress=1"), 10), "red flash");
-                Assert.True(Wait(() => LocalLogTypes(logId, 4, 1000001).Count == 1, 5));
-                Assert.Equal(11L, LocalLogTypes(logId, 4, 1000001).Single()); // ENTRANCE_DENIED_FULL
+                Assert.True(Wait(() => LocalLogTypes(s, 4, 1000001).Count == 1, 5));
+                Assert.Equal(11L, LocalLogTypes(s, 4, 1000001).Single()); // ENTRANCE_DENIED_FULL
                 Assert.Empty(s.Commands("ControlRelay"));
                 Assert.Equal(1, s.Present(0, 2));
             }
