@@ -59,16 +59,22 @@ namespace Parking.Tests
                 if (counters != null)
                     proxy.A(StoreKey, DictParkingCounterInfo.ClassName, counters);
                 proxy.Close();
-                int started = Count("**Startup code finished.**");
+                // The service's threads carry the data folder in their log lines, so each test reads its own service's log.
+                log4net.LogicalThreadContext.Properties["folder"] = Folder;
                 logic.SetPluginHandler(new Client.ServiceHandler());
                 logic.Start(Folder);
-                Assert.True(Wait(() => Count("**Startup code finished.**") > started, 30), "service start");
+                Assert.True(Wait(() => Logged("**Startup code finished.**"), 30), "service start");
             }
 
             public void Card(int type, int serial, int subAddress, int user, int card)
             {
                 Sql(Db, "INSERT INTO PendingEvents (EventType, SerialNumber, SubAddress, UserID, CardNumber) VALUES (@p0, @p1, @p2, @p3, @p4)",
                     type, serial, subAddress, user, card);
+            }
+
+            public bool Logged(string text)
+            {
+                return Log.GetEvents().Any(e => e.RenderedMessage.Contains(text) && Folder.Equals(e.LookupProperty("folder")));
             }
 
             public List<string> Commands(string command)
@@ -88,11 +94,6 @@ namespace Parking.Tests
             {
                 logic.Stop();
             }
-        }
-
-        static int Count(string text)
-        {
-            return Log.GetEvents().Count(e => e.RenderedMessage.Contains(text));
         }
 
         static bool Wait(Func<bool> condition, int seconds)
@@ -194,11 +195,10 @@ namespace Parking.Tests
         {
             using (Service s = new Service(Counters((0, 1, "Staff", 5, 0))))
             {
-                int ignored = Count("Ignoring access event for userId: 2 ");
                 s.Card(20, 1000001, 1, 2, 1002);
                 s.Card(20, 1000001, 1, 2, 1002);
 
-                Assert.True(Wait(() => Count("Ignoring access event for userId: 2 ") > ignored, 10), "second swipe ignored");
+                Assert.True(Wait(() => s.Logged("Ignoring access event for userId: 2 "), 10), "second swipe ignored");
                 Assert.Single(s.Commands("ControlRelay"));
                 Assert.Equal(1, s.Present(0, 1));
             }
