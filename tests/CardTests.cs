@@ -154,7 +154,7 @@ namespace Parking.Tests
         [Fact]
         public void AllowedEntranceOpensTheBarrierAndCountsTheCarInAndTheExitCountsItOut()
         {
-            using (Service s = new Service(null)) // the seed's limits: parking 0 Staff 3, nobody present
+            using (Service s = new Service(null)) // the seed's limits: parking 0 Staff 10, nobody present
             {
                 s.Card(20, 1000001, 1, 1, 1001); // Anna (Staff) at the entrance of parking A
 
