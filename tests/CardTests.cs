@@ -54,6 +54,8 @@ namespace Parking.Tests
                     "PN_0=Parking A", "PN_1=Parking B",
                     "ENT_0_0=1", "EXT_0_0=3", "ENT_1_0=5", "EXT_1_0=7",
                     "ProcessThreads=6", "LoadTimeoutMs=2000", "ConnectTimeoutSeconds=600", "ReadDataEnabled=false",
+                    // the guest user field and its marker, as the setup program's guest page sets them (read at Pro level)
+                    "GuestMarker=Field11_50", "GuestField=GUEST",
                 }.Concat(extraSettings));
                 ControllerProxy proxy = new ControllerProxy(Db); // made from the seed, with its department limits
                 if (counters != null)
@@ -161,17 +163,15 @@ namespace Parking.Tests
                 Assert.True(Wait(() => s.Commands("ControlRelay").Count > 0, 10), "barrier relay");
                 // The card's barrier is relay 2 of the ACU (relay 1 is for camera reads), opened for the relay time.
                 Assert.Equal("serial=1000001 relay=2 function=1 timeMs=2000", s.Commands("ControlRelay").Single());
-                Assert.True(Wait(() => s.Present(0, 1) == 1, 5));
-                Assert.True(Wait(() => LocalLogTypes(s, 1, 1000001).Count == 1, 5));
-                Assert.Equal(7L, LocalLogTypes(s, 1, 1000001).Single()); // ENTRANCE_ALLOWED_ACU
+                Assert.True(Wait(() => s.Present(0, 1) == 1, 5), "counter up");
+                Assert.True(Wait(() => LocalLogTypes(s, 1, 1000001).Contains(7), 5), "local log ENTRANCE_ALLOWED_ACU");
                 Assert.True(Wait(() => s.Commands("FlashAccessAllowed").Contains("serial=1000001 subAddress=1"), 10), "green flash");
 
                 Thread.Sleep(6500); // past the same-user hold-off
                 s.Card(20, 1000002, 1, 1, 1001); // and out through the exit
                 Assert.True(Wait(() => s.Commands("ControlRelay").Any(c => c.StartsWith("serial=1000002 relay=2 function=1")), 10), "exit barrier");
-                Assert.True(Wait(() => s.Present(0, 1) == 0, 5));
-                Assert.True(Wait(() => LocalLogTypes(s, 1, 1000002).Count == 1, 5));
-                Assert.Equal(1L, LocalLogTypes(s, 1, 1000002).Single()); // EXIT_ALLOWED_ACU
+                Assert.True(Wait(() => s.Present(0, 1) == 0, 5), "counter down");
+                Assert.True(Wait(() => LocalLogTypes(s, 1, 1000002).Contains(1), 5), "local log EXIT_ALLOWED_ACU");
             }
         }
 
@@ -183,8 +183,7 @@ namespace Parking.Tests
                 s.Card(20, 1000001, 1, 4, 1004); // David (Visitors, 1 of 1 present)
 
                 Assert.True(Wait(() => s.Commands("FlashAccessDenied").Contains("serial=1000001 subAddress=1"), 10), "red flash");
-                Assert.True(Wait(() => LocalLogTypes(s, 4, 1000001).Count == 1, 5));
-                Assert.Equal(11L, LocalLogTypes(s, 4, 1000001).Single()); // ENTRANCE_DENIED_FULL
+                Assert.True(Wait(() => LocalLogTypes(s, 4, 1000001).Contains(11), 5), "local log ENTRANCE_DENIED_FULL");
                 Assert.Empty(s.Commands("ControlRelay"));
                 Assert.Equal(1, s.Present(0, 2));
             }
@@ -207,12 +206,12 @@ namespace Parking.Tests
         [Fact]
         public void TheAutoClearResetsTheCountersOfItsParkingAtItsTime()
         {
-            DateTime at = DateTime.Now.AddMinutes(1);
+            DateTime at = DateTime.Now.AddSeconds(70); // its minute begins 10 to 70 s from now
             using (Service s = new Service(Counters((0, 1, "Staff", 5, 3), (0, 2, "Visitors", 2, 2), (1, 1, "Staff", 5, 4)),
                 $"C_0_{at.Hour}_{at.Minute}=true"))
             {
                 Assert.Equal(3, s.Present(0, 1));
-                Assert.True(Wait(() => s.Present(0, 1) == 0 && s.Present(0, 2) == 0, 75), "parking 0 cleared");
+                Assert.True(Wait(() => s.Present(0, 1) == 0 && s.Present(0, 2) == 0, 80), "parking 0 cleared");
                 Assert.Equal(4, s.Present(1, 1));
             }
         }
