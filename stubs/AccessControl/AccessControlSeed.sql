@@ -81,5 +81,3 @@ INSERT INTO EventLog (EventTime, EventType, EventSubType, SerialNumber, SubAddre
 INSERT INTO PersistentItems VALUES ('Parking_R2', 'DictParkingCounterInfo', '{"$type":"LorvaTro.DAO.DictParkingCounterInfo, App",'
   || '"0":[{"ParkingIdx":0,"DepartmentId":1,"DepartmentName":"Staff","MaxAllowed":10},{"ParkingIdx":0,"DepartmentId":2,"DepartmentName":"Visitors","MaxAllowed":5}],'
   || '"1":[{"ParkingIdx":1,"DepartmentId":1,"DepartmentName":"Staff","MaxAllowed":8},{"ParkingIdx":1,"DepartmentId":3,"DepartmentName":"Management","MaxAllowed":4}]}');
--- parking A's Visitors have one place, so the second visitor's card shows the "parking full" refusal
-UPDATE PersistentItems SET Data = json_set(Data, '$."0"[1].MaxAllowed', 1) WHERE StoreKey = 'Parking_R2' AND ItemName = 'DictParkingCounterInfo';
