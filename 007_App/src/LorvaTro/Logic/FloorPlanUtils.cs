@@ -27,7 +27,7 @@ namespace LorvaTro.Logic
             // the scan. FP_1, FP_2 and FP_4 load only the first two.
             for (int floorPlanNr = 1; ; floorPlanNr++)
             {
-                string floorPlanWidgetsFolder = string.Format("{0}\\FP_{1}", floorPlanBaseFolder, floorPlanNr);
+                string floorPlanWidgetsFolder = string.Format("{0}/FP_{1}", floorPlanBaseFolder, floorPlanNr);
 
                 if (!CheckFolderAndFilePresence(floorPlanWidgetsFolder))
                 {
@@ -59,12 +59,12 @@ namespace LorvaTro.Logic
             {
                 foundFloorPlan = true;
 
-                if (!File.Exists(string.Format("{0}\\Floor.svg", widgetFolder)))
+                if (!File.Exists(string.Format("{0}/Floor.svg", widgetFolder)))
                 {
                     m_logger.WarnFormat("Missing file 'Floor.svg' in folder: {0}.", widgetFolder);
                     foundFloorPlan = false;
                 }
-                if (!File.Exists(string.Format("{0}\\Widgets.json", widgetFolder)))
+                if (!File.Exists(string.Format("{0}/Widgets.json", widgetFolder)))
                 {
                     m_logger.WarnFormat("Missing file 'Widgets.json in folder: {0}.", widgetFolder);
                     foundFloorPlan = false;
@@ -75,7 +75,7 @@ namespace LorvaTro.Logic
 
         private static FloorPlan ReadFloorPlan(string widgetFolder, int pageIdx)
         {
-            string fileNameWAllPath = string.Format("{0}\\Floor.svg", widgetFolder);
+            string fileNameWAllPath = string.Format("{0}/Floor.svg", widgetFolder);
             string[] filelines = File.ReadAllLines(fileNameWAllPath);
             int matchLine = -1;
             int matchPos = -1;
@@ -136,6 +136,8 @@ namespace LorvaTro.Logic
             bool svgLineFound = false; // <svg was found and all properties on the next lines are processed (embedded applications can contain similar properties).
             for (int i = 0; i < fileContent.Count; i++)
             {
+                bool isSvgLine = !svgLineFound && fileContent[i].Contains("<svg");
+                svgLineFound = svgLineFound || isSvgLine;
                 if (svgLineFound)
                 {
                     int matchPos = fileContent[i].IndexOf("width=");
@@ -157,18 +159,14 @@ namespace LorvaTro.Logic
                     }
                     else
                     {
-                        // The root tag's own line is never checked for sizes, so width and height
-                        // written on the same line as <svg are missed and the plan is rejected.
-                        if (fileContent[i].Contains("<"))
+                        // The root tag's own line is checked for sizes too; a later line that
+                        // starts a new tag ends the search.
+                        if (fileContent[i].Contains("<") && !isSvgLine)
                         {
                             // previously we bumped into new tag and so the 'width' and 'height' were not found.
                             return;
                         }
                     }
-                }
-                else
-                {
-                    svgLineFound = fileContent[i].Contains("<svg");
                 }
             }
         }
@@ -206,9 +204,9 @@ namespace LorvaTro.Logic
         private static string GetValueFromQuotedValue(string quotedValue)
         {
             int quote1 = quotedValue.IndexOf("\"");
-            // The closing quote position is computed relative to the first one. A string such as
-            // x"abc" gives the value abc.
-            int quote2 = quotedValue.Substring(quote1 + 1).IndexOf("\"") + quote1 + 1;
+            // The closing quote is searched after the first one. A string such as x"abc" gives the
+            // value abc.
+            int quote2 = quotedValue.IndexOf("\"", quote1 + 1);
             if (quote1 == -1 || quote2 == -1)
             {
                 throw new Exception();
@@ -218,7 +216,7 @@ namespace LorvaTro.Logic
 
         private static bool ReadWidgetInfoFromJsonFile(string widgetFolder, FloorPlan fp)
         {
-            string fileNameWAllPath = string.Format("{0}\\Widgets.json", widgetFolder);
+            string fileNameWAllPath = string.Format("{0}/Widgets.json", widgetFolder);
             // Null or empty JSON counts as a failure. Malformed JSON throws out of the whole load.
             List<Widget> lstWidgets = JsonConvert.DeserializeObject<List<Widget>>(File.ReadAllText(fileNameWAllPath));
             if (lstWidgets == null || lstWidgets.Count == 0)
