@@ -52,7 +52,7 @@ namespace Parking.Tests
             server = new HttpServer("http://127.0.0.1:" + port);
             server.AddWebSocketService<AppEndpoint>("/apps");
             server.Start();
-            File.AppendAllText(Path.Combine(Folder, "settings.cfg"), "\nDefaultPortSetting=" + port + "\n");
+            File.AppendAllText(Path.Combine(Folder, "settings.cfg"), "\nDefaultPortSetting=" + port + "\nServerPort=" + BridgeFixture.FreePort() + "\nNetworkEnabled=true\nBaseFolder=" + Path.Combine(Folder, "FloorPlans") + "\n");
             logic = LedTests.StartService(Folder);
             for (int i = 0; i < 300 && AppEndpoint.Current == null; i++)
                 System.Threading.Thread.Sleep(100);
@@ -117,7 +117,7 @@ namespace Parking.Tests
         }
 
         // The demo plan (size on the root <svg line) reaches the browser with its widgets; a plan whose size is on the
-        // lines after <svg is read too, one whose height is missing before the next tag is rejected.
+        // lines after <svg is read too, one whose height only comes after the next tag is rejected.
         [Fact]
         public void FloorPlanIsReadWithItsSizeAndWidgets()
         {
@@ -136,7 +136,7 @@ namespace Parking.Tests
             Assert.True(FloorPlanUtils.ReadWidgetCacheInformation(plans, folder));
             Assert.Equal(30, plans.Single().width);
             Assert.Equal(20, plans.Single().height);
-            File.WriteAllText(Path.Combine(folder, "FP_1", "Floor.svg"), "<svg width=\"30\">\n<rect height=\"20\"/>\n</svg>");
+            File.WriteAllText(Path.Combine(folder, "FP_1", "Floor.svg"), "<svg width=\"30\">\n<rect x=\"0\"/>\n  height=\"20\"\n</svg>");
             Assert.False(FloorPlanUtils.ReadWidgetCacheInformation(plans, folder));
         }
 
