@@ -113,9 +113,9 @@ namespace App.Keys
         public static string GetEntry126() { return "AntiPassbackExit"; }
         public static string GetEntry127() { return "FloorPlanSupport"; }
         public static string GetEntry128() { return "GuestField"; }
-        public static string GetEntry129() { return ""; }
+        public static string GetEntry129() { return "GUEST"; }
         public static string GetEntry130() { return "GuestMarker"; }
-        public static string GetEntry131() { return ""; }
+        public static string GetEntry131() { return "Field11_50"; }
         public static string GetEntry132() { return "UNREG_{0}"; }
         public static string GetEntry133() { return "UnregulatedAccess"; }
         public static string GetEntry134() { return "ReadDataEnabled"; }
