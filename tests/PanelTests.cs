@@ -9,6 +9,7 @@ using B;
 using ParkingDataService = Exporters.ParkingDataService;
 using LorvaTro.DAO;
 using LorvaTro.Logic;
+using ModuleDeployment = LorvaTro.DAO.ModuleDeployment;
 using ParkingControls;
 using Parking_R2_Mgr.Controller;
 using Xunit;
@@ -21,7 +22,7 @@ namespace Parking.Tests
     /// </summary>
     public class PanelTests : IDisposable
     {
-        const int Parking = 7, Counters = 8, Loops = 9, Operators = 10;
+        const int Parking = 7, Counters = 8, Loops = 9, Operators = 10, Openings = 11, Lamps = 12, Monitors = 13, Cameras = 14, FloorPlan = 15;
 
         readonly string m_folder = Path.Combine(Path.GetTempPath(), "panels-" + Guid.NewGuid().ToString("N"));
 
@@ -55,10 +56,19 @@ namespace Parking.Tests
             return settings;
         }
 
-        MainParkingR2ConfigFormCtrl OpenSetup()
+        /// <summary>Opens the setup program; Pro pages are editable only behind the licence check, set here as a test's own call.</summary>
+        MainParkingR2ConfigFormCtrl OpenSetup(a.LicenceType licence = a.LicenceType.STD)
         {
             MainParkingR2ConfigFormCtrl.DataFolder = m_folder;
-            return new MainParkingR2ConfigFormCtrl();
+            ControllerProxy.SetLicenceForTest(licence);
+            try
+            {
+                return new MainParkingR2ConfigFormCtrl();
+            }
+            finally
+            {
+                ControllerProxy.SetLicenceForTest(a.LicenceType.STD);
+            }
         }
 
         static bool VisitAndSave(MainParkingR2ConfigFormCtrl setup)
@@ -96,11 +106,13 @@ namespace Parking.Tests
             return row.Controls.OfType<CheckBox>().Where(c => c.Top == label.Top + 3).OrderBy(c => c.Left).ToArray();
         }
 
-        static object Member(object obj, string name)
+        /// <summary>The ICP CON inputs and coils the service's I/O handling reads from the settings, of one kind.</summary>
+        static IEnumerable<string> ModuleInfos(ParkingR2Settings service, ModuleDeployment kind)
         {
-            const BindingFlags all = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance;
-            FieldInfo field = obj.GetType().GetField(name, all);
-            return field != null ? field.GetValue(obj) : obj.GetType().GetProperty(name, all).GetValue(obj);
+            ICPConIOHandling io = new ICPConIOHandling(service, null, new EventQueue<App.Contracts.QueuedEvent>());
+            FieldInfo list = typeof(ICPConIOHandling).GetField("m_lstICPConModuleInfo", BindingFlags.NonPublic | BindingFlags.Instance);
+            return ((List<ICPConModuleInfo>)list.GetValue(io)).Where(i => i.DeploymentKind == kind)
+                .Select(i => string.Join(":", i.ACU, i.ParkingIndex, i.DepartmentId, i.CoilIndex, i.ToInside)).OrderBy(i => i);
         }
 
         [Fact]
@@ -158,11 +170,7 @@ namespace Parking.Tests
             Assert.True(VisitAndSave(setup));
 
             ParkingR2Settings service = ServiceSettings();
-            ICPConIOHandling io = new ICPConIOHandling(service, null, new EventQueue<App.Contracts.QueuedEvent>());
-            IEnumerable<object> loopInfos = ((System.Collections.IEnumerable)Member(io, "m_lstICPConModuleInfo")).Cast<object>()
-                .Where(i => Member(i, "DeploymentKind").ToString() == "AS_LOOP_STATUS_READER");
-            Assert.Equal(new[] { "1000002:2:False", "1000003:0:True" }, loopInfos
-                .Select(i => Member(i, "ACU") + ":" + Member(i, "CoilIndex") + ":" + Member(i, "ToInside")).OrderBy(s => s));
+            Assert.Equal(new[] { "1000002:-1:0:2:False", "1000003:-1:0:0:True" }, ModuleInfos(service, ModuleDeployment.AS_LOOP_STATUS_READER));
 
             ControllerProxy proxy = new ControllerProxy(Path.Combine(m_folder, "accesscontrol.db"));
             try
@@ -178,6 +186,60 @@ namespace Parking.Tests
             {
                 proxy.Close();
             }
+        }
+    
+        [Fact]
+        public void OpeningAndLampPages_SaveTheInputsAndLampsTheServiceParses()
+        {
+            MainParkingR2ConfigFormCtrl setup = OpenSetup();
+            IoBoardMappingPanel openings = (IoBoardMappingPanel)setup.PanelOf(Openings);
+            Assert.Equal(1, openings.GetCoilIndexFor(1, 3, "Parking B exit reader"));
+            // the module's input 3 opens parking A's entrance for Staff
+            Parking_R2_Mgr.DAO.MgrAccessIOBoard module = new Parking_R2_Mgr.DAO.MgrAccessIOBoard(new Parking_R2_Mgr.DAO.MgrIOBoard(false) { BoardName = "Module" });
+            module.AddAccessIOInfo(0, 3, 1000001, 1, 1, true);
+            openings.SelectBoard(0, module, "Parking A entrance reader");
+            // parking A's entrance lamp on the module's coil 2, lit for 30 s
+            Panel parkingA = Descendants(setup.PanelOf(Lamps)).OfType<Panel>().First(p => p.Tag is int && (int)p.Tag == 0);
+            ComboBox entranceBoard = Descendants(parkingA).OfType<ComboBox>().First(c => c.Tag == null);
+            entranceBoard.SelectedItem = entranceBoard.Items.Cast<Parking_R2_Mgr.DAO.MgrIOBoard>().First(b => b.BoardName == "Module");
+            Descendants(parkingA).OfType<NumericUpDown>().First(n => n.Tag is A.AccessLevel).Value = 2;
+            Descendants(parkingA).OfType<NumericUpDown>().First(n => n.Tag == null).Value = 30;
+            Assert.True(VisitAndSave(setup));
+
+            ParkingR2Settings service = ServiceSettings();
+            Assert.Equal(new[] { "1000001:0:1:3:True", "1000004:1:3:1:False" }, ModuleInfos(service, ModuleDeployment.AS_OPEN_DOOR_REQUEST_READER));
+            Assert.Equal(new[] { "0:1:3:0:False", "1000001:0:0:2:True" }, ModuleInfos(service, ModuleDeployment.AS_LAMP_SETTER));
+            Assert.Equal("30", service.OverrideSettings()["L_0"]);
+        }
+
+        [Fact]
+        public void MonitorCameraAndFloorPlanPages_SaveWhatTheServiceReads_AndADuplicateMonitorIsRefused()
+        {
+            MainParkingR2ConfigFormCtrl setup = OpenSetup(a.LicenceType.PRO);
+            DepartmentMonitorPanel monitors = (DepartmentMonitorPanel)setup.PanelOf(Monitors);
+            monitors.SetEnableChecked(true);
+            Descendants(monitors).OfType<NumericUpDown>().First(n => (int)n.Tag == 2).Value = 7;
+            Descendants(monitors).OfType<NumericUpDown>().First(n => (int)n.Tag == 1).Value = 7;
+            Assert.False(VisitAndSave(setup));
+            Descendants(monitors).OfType<NumericUpDown>().First(n => (int)n.Tag == 1).Value = 0;
+
+            CameraSettingsPanel cameras = (CameraSettingsPanel)setup.PanelOf(Cameras);
+            Assert.Equal("Camera1", cameras.Cameras.First(c => c.AcuSerial == 1000001).CameraName);
+            cameras.TcpPort = 9000;
+            Descendants(cameras).OfType<EntryDirectionPanel>().First(r => r.Caption == "Parking B entrance reader").Value = "Camera3";
+            FloorPlanPanel floorPlan = (FloorPlanPanel)setup.PanelOf(FloorPlan);
+            floorPlan.SetFloorPlanEnabled(true);
+            floorPlan.SetBaseFolder("/tmp/plans");
+            Assert.True(VisitAndSave(setup));
+
+            ParkingR2Settings service = ServiceSettings();
+            Assert.True(service.UnregulatedAccess());
+            Assert.Equal(new[] { "2=7" }, service.CardReaderSettings().Select(e => e.Key.Split('_')[2] + "=" + e.Value));
+            Assert.Equal(9000, service.ServerPort());
+            Assert.Equal("Camera3", service.ControllerMap()["ACR_1000003_IN_1"]);
+            Assert.Equal("Camera1", service.ControllerMap()["ACR_1000001_IN_1"]);
+            Assert.True(service.NetworkEnabled());
+            Assert.Equal("/tmp/plans", service.BaseFolder());
         }
     }
 }

@@ -28,6 +28,9 @@ namespace Parking_R2_Mgr.Controller
         /// <summary>The parking page, whose parkings this page follows.</summary>
         public ParkingAreaSetupCtrl ParkingAreas { private get; set; }
 
+        /// <summary>The departments and limits of each parking as the page now shows them.</summary>
+        public DictParkingCounterInfo ParkingCounters { get { return Shown(); } }
+
         public CounterSettingsCtrl(Form baseForm, SettingsStore settings, ToolTip tooltip, ParkingDataService net2)
         {
             m_settings = settings;

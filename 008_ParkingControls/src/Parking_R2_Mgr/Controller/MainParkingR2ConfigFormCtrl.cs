@@ -115,6 +115,23 @@ namespace Parking_R2_Mgr.Controller
             OperatorRightsCtrl operators = new OperatorRightsCtrl(m_form, m_settings, m_toolTip, m_net2);
             operators.UserManagementAllowed = m_hasPro;
             AddPage(menu, operators, Lang.hdrWebClientOperatorRights, false);
+            IoBoardMappingCtrl openings = new IoBoardMappingCtrl(m_form, m_settings, m_toolTip, m_net2);
+            openings.ParkingAreas = areas;
+            openings.Counters = counters;
+            openings.IcpCon = icpCon;
+            AddPage(menu, openings, Lang.depIoRelHdr, false);
+            LampSettingsCtrl lamps = new LampSettingsCtrl(m_form, m_settings, m_toolTip, m_net2);
+            lamps.ParkingAreas = areas;
+            lamps.Counters = counters;
+            lamps.IcpCon = icpCon;
+            AddPage(menu, lamps, Lang.hdrIOParkingFull, false);
+            DepartmentMonitorCtrl monitors = new DepartmentMonitorCtrl(m_form, m_settings, m_toolTip, m_net2);
+            monitors.OnValidityChanged += HandleValidityChanged;
+            AddPage(menu, monitors, Lang.hdrNet2EntryMonitorSettings, false);
+            CameraSettingsCtrl cameras = new CameraSettingsCtrl(m_form, m_settings, m_toolTip);
+            cameras.ParkingAreas = areas;
+            AddPage(menu, cameras, Lang.hdrANPRCameraSupport, true);
+            AddPage(menu, new FloorPlanCtrl(m_form, m_settings, m_toolTip), Lang.hdrFloorPlan, true);
 
             for (int i = 0; i < m_pages.Count; i++)
             {
