@@ -104,9 +104,10 @@ namespace B
             LogCommand("DeleteUser", "user=" + userId);
         }
 
-        /// <summary>Resets a user's anti-passback state.</summary>
+        /// <summary>Releases a user's tokens (its only caller assigns the user's tokens again right after).</summary>
         public void u(int userId)
         {
+            Execute("DELETE FROM Cards WHERE UserID = @p0", userId);
             LogCommand("ResetUserState", "user=" + userId);
         }
 
