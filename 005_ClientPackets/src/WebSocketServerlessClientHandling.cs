@@ -314,7 +314,7 @@ namespace ClientPackets
 
                         // The file bytes are encoded with BinaryPayload, and the result is
                         // serialized to JSON.
-                        container.JsonPayload = JsonConvert.SerializeObject(BinaryPayload.Encode(file));
+                        container.JsonPayload = JsonConvert.SerializeObject(BinaryEncoder.Encode(file));
                     }
                     else
                     {
