@@ -34,7 +34,18 @@ namespace Parking.Tests
                 if (Path.GetFileName(file) != "accesscontrol.db" && Path.GetExtension(file) != ".sdf" && Path.GetExtension(file) != ".csv")
                     File.Copy(file, target);
             }
+            // the cameras' port of the demo (8090) is taken by any other run: a free one
+            File.AppendAllText(Path.Combine(folder, "settings.cfg"), "\nServerPort=" + FreePort() + "\n");
             return folder;
+        }
+
+        public static int FreePort()
+        {
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            return port;
         }
 
         /// <summary>Starts the service's logic on the folder behind the licence check, at the Pro level set here.</summary>
@@ -42,14 +53,17 @@ namespace Parking.Tests
         {
             MainLogic logic = new MainLogic();
             logic.SetPluginHandler(new Client.ServiceHandler());
-            B.ControllerProxy.SetLicenceForTest(a.LicenceType.PRO);
-            try
+            lock (typeof(LedTests))
             {
-                logic.Start(folder);
-            }
-            finally
-            {
-                B.ControllerProxy.SetLicenceForTest(a.LicenceType.STD);
+                B.ControllerProxy.SetLicenceForTest(a.LicenceType.PRO);
+                try
+                {
+                    logic.Start(folder);
+                }
+                finally
+                {
+                    B.ControllerProxy.SetLicenceForTest(a.LicenceType.STD);
+                }
             }
             return logic;
         }
@@ -57,10 +71,7 @@ namespace Parking.Tests
         [Fact]
         public void CounterChangeSendsTheParkingsNewValuesToItsLedScreen()
         {
-            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
+            int port = FreePort();
             List<string> received = new List<string>();
             LedScreenStandIn screen = new LedScreenStandIn(port);
             screen.RequestLogged += line => { lock (received) received.Add(line); };
