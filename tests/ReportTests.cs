@@ -68,11 +68,11 @@ namespace Parking.Tests
             try { Directory.Delete(m_folder, true); } catch (IOException) { }
         }
 
-        private QueuedEvent Request(int reportId, List<int> users = null)
+        private QueuedEvent Request(int reportId, List<int> users = null, string language = "en")
         {
             CreateReportRequest_t request = new CreateReportRequest_t
             {
-                reportId = reportId, language = "en", dateFormat = "yyyy-MM-dd", time = DateTime.Now,
+                reportId = reportId, language = language, dateFormat = "yyyy-MM-dd", time = DateTime.Now,
                 timePeriod = new TimePeriod { start = DateTime.Now.AddDays(-2), end = DateTime.Now.AddHours(1) },
                 parking = new List<int> { 0 }, department = new List<int> { 1 }, user = users
             };
@@ -126,13 +126,16 @@ namespace Parking.Tests
         }
 
         [Fact]
-        public void UserEventsReportListsTheUsersLocalAndAccessControlLogAsCsv()
+        public void UserEventsReportListsTheUsersLocalAndAccessControlLogAsCsvInTheRequestedLanguage()
         {
-            string[] rows = Csv(Request(5, new List<int> { 1 })).Split('\n').Where(l => l.Trim().Length > 0).ToArray();
-            // the header, the local log's entrance and the two access-control events of the seed
-            Assert.Equal(4, rows.Length);
+            m_db.AddAdditionalLogMessage(0, DbParkingLog.LOG_EVENT_TYPE_IDS.MODIFY_VISITOR, 1, "visitor modified", 1, 0, 0, false);
+            string[] rows = Csv(Request(5, new List<int> { 1 }, "fr")).Split('\n').Where(l => l.Trim().Length > 0).ToArray();
+            // the header, the local log's two rows and the two access-control events of the seed
+            Assert.Equal(5, rows.Length);
             Assert.All(rows.Skip(1), row => Assert.Contains("Berg", row));
             Assert.Contains(rows, row => row.Contains("1000001"));
+            // the local log's texts in the report's language (S15: the modified visitor's too)
+            Assert.Contains(rows, row => row.Contains("Visiteur: '"));
         }
 
         [Fact]
