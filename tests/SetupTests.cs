@@ -17,6 +17,7 @@ namespace Parking.Tests
     /// The setup program on a data folder of its own: each page shows what the settings file holds, and what Save
     /// writes is what the service reads through ParkingR2Settings on its next start.
     /// </summary>
+    [Collection("Licence level")]
     public class SetupTests : IDisposable
     {
         readonly string m_folder = Path.Combine(Path.GetTempPath(), "setup-" + Guid.NewGuid().ToString("N"));
