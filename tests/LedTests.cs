@@ -53,17 +53,14 @@ namespace Parking.Tests
         {
             MainLogic logic = new MainLogic();
             logic.SetPluginHandler(new Client.ServiceHandler());
-            lock (typeof(LedTests))
+            B.ControllerProxy.SetLicenceForTest(a.LicenceType.PRO);
+            try
             {
-                B.ControllerProxy.SetLicenceForTest(a.LicenceType.PRO);
-                try
-                {
-                    logic.Start(folder);
-                }
-                finally
-                {
-                    B.ControllerProxy.SetLicenceForTest(a.LicenceType.STD);
-                }
+                logic.Start(folder);
+            }
+            finally
+            {
+                B.ControllerProxy.SetLicenceForTest(a.LicenceType.STD);
             }
             return logic;
         }
