@@ -49,6 +49,9 @@ namespace Parking_R2_Mgr.Controller
             FlowLayoutPanel menu = new FlowLayoutPanel();
             menu.Location = new Point(4, 4);
             menu.Size = new Size(892, 60);
+            // one row of page buttons, scrolled sideways when they do not fit
+            menu.WrapContents = false;
+            menu.AutoScroll = true;
             menu.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
             m_form.Controls.Add(menu);
             m_btnSave = new Button();
