@@ -137,10 +137,10 @@ namespace B
             LogCommand("SetIOBoardOutput", string.Format("address={0} output={1} value={2}", address, index + 1, value));
         }
 
-        /// <summary>I/O boards: rows (ID, Name, Address).</summary>
+        /// <summary>I/O boards: rows (ID, Name, unique address: the MAC address the service finds its boards by).</summary>
         public DataSet U()
         {
-            return Query("SELECT BoardID, BoardName, Address FROM IOBoards ORDER BY BoardID");
+            return Query("SELECT BoardID, BoardName, MacAddress FROM IOBoards ORDER BY BoardID");
         }
 
         /// <summary>ACU serial to name.</summary>
