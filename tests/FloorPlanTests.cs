@@ -1,67 +1,23 @@
 using System;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using LorvaTro.DAO;
 using LorvaTro.Logic;
 using LorvaVikWebSocketClientHandling.DAOs;
-using Microsoft.Data.Sqlite;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using WebSocketSharp;
-using WebSocketSharp.Server;
 using Xunit;
 
 namespace Parking.Tests
 {
     // The service's logic on a copy of the demo data (its floor plan FP_1: parking A's entrance barrier 1000001 and the
     // office door 1000005), at the Pro level set by the test, its web client on an app endpoint played here.
-    public class FloorPlanFixture : IDisposable
+    public class FloorPlanFixture : WebFixture
     {
-        public class AppEndpoint : WebSocketBehavior
-        {
-            public static readonly BlockingCollection<JObject> Received = new BlockingCollection<JObject>();
-            public static AppEndpoint Current;
-
-            protected override void OnOpen() { Current = this; }
-
-            protected override void OnMessage(MessageEventArgs e)
-            {
-                JObject container = JObject.Parse(e.Data);
-                if ((string)container["MessageType"] == "WebSocketMessage")
-                    Received.Add(JObject.Parse((string)container["JsonPayLoad"]));
-            }
-
-            public void SendContainer(string type, object payLoad)
-            {
-                Send(JsonConvert.SerializeObject(new WebSocketTransferContainer { MessageType = type, JsonPayLoad = JsonConvert.SerializeObject(payLoad) }));
-            }
-        }
-
-        public readonly string Folder = LedTests.CopyOfDemoData();
-        readonly HttpServer server;
-        readonly MainLogic logic;
-
         public FloorPlanFixture()
+            : base(folder => "ServerPort=" + BridgeFixture.FreePort() + "\nNetworkEnabled=true\nBaseFolder=" + Path.Combine(folder, "FloorPlans"))
         {
-            int port = BridgeFixture.FreePort();
-            server = new HttpServer("http://127.0.0.1:" + port);
-            server.AddWebSocketService<AppEndpoint>("/apps");
-            server.Start();
-            File.AppendAllText(Path.Combine(Folder, "settings.cfg"), "\nDefaultPortSetting=" + port + "\nServerPort=" + BridgeFixture.FreePort() + "\nNetworkEnabled=true\nBaseFolder=" + Path.Combine(Folder, "FloorPlans") + "\n");
-            logic = LedTests.StartService(Folder);
-            for (int i = 0; i < 300 && AppEndpoint.Current == null; i++)
-                System.Threading.Thread.Sleep(100);
-        }
-
-        public void Dispose()
-        {
-            logic.Stop();
-            server.Stop();
         }
 
         // A browser attached by the bridge (admin, operator 1): its backend initialisation.
@@ -91,19 +47,6 @@ namespace Parking.Tests
             do payLoad = (JObject)Next("", "widget_state")["payLoad"];
             while ((string)payLoad["id"] != serial.ToString());
             return (JObject)payLoad["state"];
-        }
-
-        public object Sql(string sql)
-        {
-            using (var db = new SqliteConnection("Data Source=" + Path.Combine(Folder, "accesscontrol.db") + ";Pooling=False"))
-            {
-                db.Open();
-                using (var cmd = db.CreateCommand())
-                {
-                    cmd.CommandText = sql;
-                    return cmd.ExecuteScalar();
-                }
-            }
         }
     }
 
@@ -159,11 +102,7 @@ namespace Parking.Tests
         public void ControlDoorHoldSetsTheRelayInTheStandIn()
         {
             service.Attach(out string uuid);
-            Action<int> controlDoor = function =>
-            {
-                string json = JsonConvert.SerializeObject(new { type = "control_door", seq = 3, payLoad = JsonConvert.SerializeObject(new { address = 1000001, function }) });
-                FloorPlanFixture.AppEndpoint.Current.SendContainer("WebSocketMessage", new WebSocketMessageRequestContainer { JsonData = json, Originator = uuid, OperatorRoleId = 0 });
-            };
+            Action<int> controlDoor = function => service.Request(uuid, "control_door", new { address = 1000001, function });
 
             controlDoor(2);
             Assert.True((bool)service.NextWidgetState(1000001)["heldOpen"]);

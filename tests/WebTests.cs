@@ -2,8 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using App.Configuration;
 using LorvaTro.DAO;
 using LorvaTro.Logic;
@@ -46,17 +44,19 @@ namespace Parking.Tests
         readonly HttpServer server;
         readonly MainLogic logic;
 
-        public WebFixture()
+        // cameras off (their server's fixed port is for the README's start)
+        public WebFixture() : this(folder => "UseSsl=False") { }
+
+        // settings: more settings of the copy (given its folder), appended after the app endpoint's port
+        protected WebFixture(Func<string, string> settings)
         {
-            var free = new TcpListener(IPAddress.Loopback, 0);
-            free.Start();
-            int port = ((IPEndPoint)free.LocalEndpoint).Port;
-            free.Stop();
+            int port = BridgeFixture.FreePort();
+            AppEndpoint.Current = null;
+            while (AppEndpoint.Received.TryTake(out _)) { }
             server = new HttpServer("http://127.0.0.1:" + port);
             server.AddWebSocketService<AppEndpoint>("/apps");
             server.Start();
-            // the app endpoint's port; cameras off (their server's fixed port is for the README's start)
-            File.AppendAllText(Path.Combine(Folder, "settings.cfg"), "\nDefaultPortSetting=" + port + "\nUseSsl=False\n");
+            File.AppendAllText(Path.Combine(Folder, "settings.cfg"), "\nDefaultPortSetting=" + port + "\n" + settings(Folder) + "\n");
             logic = LedTests.StartService(Folder);
             for (int i = 0; i < 300 && AppEndpoint.Current == null; i++)
                 System.Threading.Thread.Sleep(100);
