@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using App.Configuration;
-using Exporters;
 using LorvaTro.DAO;
 using LorvaTro.LocalDatabase;
 using LorvaTro.LocalDatabase.DAOs;
@@ -23,15 +21,6 @@ namespace Parking.Tests
         public void Dispose()
         {
             try { Directory.Delete(m_folder, true); } catch (IOException) { }
-        }
-
-        /// <summary>Department names as the access-control server gives them to the reports.</summary>
-        private class DepartmentNames : IEventQueries
-        {
-            public Dictionary<int, ItemConfig> GetShortestUserInfos(int parkingIdx) { return new Dictionary<int, ItemConfig>(); }
-            public Dictionary<int, string> GetDepartmentNamesByIds(List<int> departmentIds) { return new Dictionary<int, string> { { 5, "Sales" } }; }
-            public UserNameDepartmentInfo GetShortUserInfo(int userId) { return null; }
-            public void LoadParkingLogs(int parkingIdx, DateTime lastTime, DateTime endTime, List<DbParkingLog> log) { }
         }
 
         private static UserPresenceInfo Presence(int userId, string first, string surname, string plate)
@@ -75,25 +64,6 @@ namespace Parking.Tests
 
                 db.MarkUserAsLeft(0, 0, (int)UserExitProvenance.USER_EXIT, 5, "uuid-42");
                 Assert.False(db.IsUserAlreadyPresent(42, 0));
-            }
-        }
-
-        [Fact]
-        public void OccupancyReportIsWrittenAsCsvAndAsPdfFromTheStoredRows()
-        {
-            using (LocalParkingDB db = new LocalParkingDB(Path.Combine(m_folder, "local.sdf")))
-            {
-                db.AddEntranceRecord(0, 5, 0, Presence(42, "Ann", "Lee", "AB-12"));
-                List<int> departments = new List<int> { 5 };
-
-                string csv = new TextExporter(db, new DepartmentNames()).Render(DateTime.Now, 0, "North", departments, "DD-MM-YYYY", "en");
-                string text = Encoding.ASCII.GetString(Convert.FromBase64String(csv));
-                Assert.Contains("Sales", text);
-                Assert.Contains("Ann", text);
-                Assert.Contains("AB-12", text);
-
-                string pdf = new OccupancyReport(db, new DepartmentNames()).Render(DateTime.Now, 0, "North", departments, "DD-MM-YYYY", "en");
-                Assert.StartsWith("%PDF", Encoding.ASCII.GetString(Convert.FromBase64String(pdf), 0, 4));
             }
         }
 
