@@ -40,7 +40,6 @@ namespace A
             return SerialNumber;
         }
 
-        public string B() { return FriendlyName; }
         public int a()
         {
             return Address;

@@ -18,8 +18,6 @@ namespace A
             return m_first;
         }
 
-        public int A() { return m_first; }
-        public string a() { return m_second; }
         public string Get()
         {
             return m_second;

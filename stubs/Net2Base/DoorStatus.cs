@@ -11,7 +11,6 @@ namespace Net2Base.DAO
         public bool DoorIsClosed { get; set; }
         public bool DoorIsOpen { get { return IsStatusKnown && !DoorIsClosed; } }
         public bool IsStatusKnown { get; set; }
-        public bool DoorOpenCloseKnown { get { return IsStatusKnown; } set { IsStatusKnown = value; } }
         public bool DoorRelayIsEnergized { get; set; }
         public bool HasZallerenIOBoardProblem { get; set; }
         public bool HasICPConModuleProblem { get; set; }

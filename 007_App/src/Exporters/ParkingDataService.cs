@@ -473,7 +473,7 @@ namespace Exporters
 		public bool IsDoorClosed(int serial)
         {
 			DoorStatus status = this.Proxy.J(serial);
-			return status != null && (status.DoorOpenCloseKnown || status.DoorIsClosed);
+			return status != null && (status.IsStatusKnown || status.DoorIsClosed);
 		}
 
 
@@ -733,7 +733,7 @@ namespace Exporters
 
 		private bool ValidateDepartment(ParkingCounterInfo counterInfo, System.Collections.Generic.List<DepartmentEntry> departments)
 		{
-			DepartmentEntry department = departments.Find((DepartmentEntry entry) => entry.A() == counterInfo.DepartmentId);
+			DepartmentEntry department = departments.Find((DepartmentEntry entry) => entry.GetFirst() == counterInfo.DepartmentId);
 			if (department == null)
 			{
 				log.WarnFormat(StringTable.GetEntry273(), counterInfo.DepartmentName, counterInfo.DepartmentId);
@@ -741,10 +741,10 @@ namespace Exporters
 			}
 
 
-			if (department.a() != counterInfo.DepartmentName)
+			if (department.Get() != counterInfo.DepartmentName)
 			{
-				log.InfoFormat(StringTable.GetEntry274(), counterInfo.DepartmentName, counterInfo.DepartmentId, department.a());
-				counterInfo.DepartmentName = department.a();
+				log.InfoFormat(StringTable.GetEntry274(), counterInfo.DepartmentName, counterInfo.DepartmentId, department.Get());
+				counterInfo.DepartmentName = department.Get();
 			}
 
 
@@ -1081,7 +1081,7 @@ namespace Exporters
 					++index;
 				}
 			}
-			else { log.ErrorFormat(StringTable.GetEntry298(), acu.B(), acu.A()); }
+			else { log.ErrorFormat(StringTable.GetEntry298(), acu.FriendlyName, acu.A()); }
 
 
         }
@@ -1106,7 +1106,7 @@ namespace Exporters
 					++index;
 				}
 			}
-			else { log.ErrorFormat(StringTable.GetEntry300(), acu.B(), acu.A()); }
+			else { log.ErrorFormat(StringTable.GetEntry300(), acu.FriendlyName, acu.A()); }
 		}
 
 
