@@ -150,7 +150,7 @@ namespace Parking_R2_Mgr.Controller
         {
             return string.Join("|", m_panel.AnprEnabled, m_panel.CameraType, m_panel.ImageFolder, m_panel.ImageRetainTime, m_panel.TcpPort,
                 m_panel.UserName, m_panel.Password, m_panel.IgnoreTime, m_panel.OppositeIgnoreTime, m_panel.ConfidenceThreshold)
-                + "|" + string.Join("|", CameraMap().OrderBy(e => e.Key).Select(e => e.Key + "=" + e.Value));
+                + "|" + ParkingSetupData.EntriesText(CameraMap());
         }
     }
 }

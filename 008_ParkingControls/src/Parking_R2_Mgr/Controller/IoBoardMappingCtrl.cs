@@ -165,14 +165,14 @@ namespace Parking_R2_Mgr.Controller
         public void WriteSettings()
         {
             Dictionary<string, string> entries = Entries();
-            m_settings.DisplaySettings(entries.Where(e => e.Key.StartsWith("ZIO_")).ToDictionary(e => e.Key, e => e.Value));
-            m_settings.LprSettings(entries.Where(e => e.Key.StartsWith("ICPD_")).ToDictionary(e => e.Key, e => e.Value));
+            m_settings.DisplaySettings(ParkingSetupData.Section(entries, "ZIO_"));
+            m_settings.LprSettings(ParkingSetupData.Section(entries, "ICPD_"));
             m_stored = State();
         }
 
         string State()
         {
-            return string.Join("|", Entries().OrderBy(e => e.Key).Select(e => e.Key + "=" + e.Value));
+            return ParkingSetupData.EntriesText(Entries());
         }
     }
 }

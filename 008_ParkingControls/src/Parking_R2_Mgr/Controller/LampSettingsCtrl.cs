@@ -175,15 +175,15 @@ namespace Parking_R2_Mgr.Controller
         public void WriteSettings()
         {
             Dictionary<string, string> entries = Entries();
-            m_settings.NotificationSettings(entries.Where(e => e.Key.StartsWith("ZFULL_")).ToDictionary(e => e.Key, e => e.Value));
-            m_settings.EntranceSettings(entries.Where(e => e.Key.StartsWith("ICPL_")).ToDictionary(e => e.Key, e => e.Value));
-            m_settings.OverrideSettings(entries.Where(e => e.Key.StartsWith("L_")).ToDictionary(e => e.Key, e => e.Value));
+            m_settings.NotificationSettings(ParkingSetupData.Section(entries, "ZFULL_"));
+            m_settings.EntranceSettings(ParkingSetupData.Section(entries, "ICPL_"));
+            m_settings.OverrideSettings(ParkingSetupData.Section(entries, "L_"));
             m_stored = State();
         }
 
         string State()
         {
-            return string.Join("|", Entries().OrderBy(e => e.Key).Select(e => e.Key + "=" + e.Value));
+            return ParkingSetupData.EntriesText(Entries());
         }
     }
 }

@@ -147,14 +147,14 @@ namespace Parking_R2_Mgr.Controller
         public void WriteSettings()
         {
             Dictionary<string, string> entries = Entries();
-            m_settings.SecuritySettings(entries.Where(e => e.Key.StartsWith("ZLOOP_")).ToDictionary(e => e.Key, e => e.Value));
-            m_settings.ShiftSettings(entries.Where(e => e.Key.StartsWith("ICPLOOP_")).ToDictionary(e => e.Key, e => e.Value));
+            m_settings.SecuritySettings(ParkingSetupData.Section(entries, "ZLOOP_"));
+            m_settings.ShiftSettings(ParkingSetupData.Section(entries, "ICPLOOP_"));
             m_stored = State();
         }
 
         string State()
         {
-            return string.Join("|", Entries().OrderBy(e => e.Key).Select(e => e.Key + "=" + e.Value));
+            return ParkingSetupData.EntriesText(Entries());
         }
     }
 }

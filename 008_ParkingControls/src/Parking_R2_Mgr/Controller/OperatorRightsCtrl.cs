@@ -130,7 +130,7 @@ namespace Parking_R2_Mgr.Controller
 
         string State()
         {
-            return m_panel.AllowWebClients + "|" + string.Join("|", Entries().OrderBy(e => e.Key).Select(e => e.Key + "=" + e.Value));
+            return m_panel.AllowWebClients + "|" + ParkingSetupData.EntriesText(Entries());
         }
     }
 }

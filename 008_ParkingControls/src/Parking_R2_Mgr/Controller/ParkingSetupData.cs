@@ -64,5 +64,17 @@ namespace Parking_R2_Mgr.Controller
         {
             return boards.Skip(1).FirstOrDefault(b => b.UniqueAddress == address && (b.IsZallerenIOBoard || b.PortNumber == port));
         }
+
+        /// <summary>Settings entries as one text, in key order: what a page compares with what it stored.</summary>
+        public static string EntriesText(Dictionary<string, string> entries)
+        {
+            return string.Join("|", entries.OrderBy(e => e.Key).Select(e => e.Key + "=" + e.Value));
+        }
+
+        /// <summary>The entries of one settings section (the keys that start with its prefix).</summary>
+        public static Dictionary<string, string> Section(Dictionary<string, string> entries, string prefix)
+        {
+            return entries.Where(e => e.Key.StartsWith(prefix)).ToDictionary(e => e.Key, e => e.Value);
+        }
     }
 }
