@@ -105,40 +105,9 @@ namespace Exporters
         public int? AccessLevelID { get; set; }
     }
 
-    public class QueryGetNet2UserInfoImg
+    public class QueryGetNet2UserInfoImg : QueryGetNet2UserInfo
     {
-        public int? UserID { get; set; }
-        public string FirstName { get; set; }
-        public string MiddleName { get; set; }
-        public string Surname { get; set; }
-        public DateTime? ExpiryDate { get; set; }
-        public DateTime? ActivationDate { get; set; }
-        public string PIN { get; set; }
-        public string AccessLevelName { get; set; }
-        public int? DepartmentID { get; set; }
-        public string DepartmentName { get; set; }
-        public string Telephone { get; set; }
-        public string Extension { get; set; }
-        public string Fax { get; set; }
-        public bool? Active { get; set; }
-        public string Field1_100 { get; set; }
-        public string Field2_100 { get; set; }
-        public string Field3_50 { get; set; }
-        public string Field4_50 { get; set; }
-        public string Field5_50 { get; set; }
-        public string Field6_50 { get; set; }
-        public string Field7_50 { get; set; }
-        public string Field8_50 { get; set; }
-        public string Field9_50 { get; set; }
-        public string Field10_50 { get; set; }
-        public string Field11_50 { get; set; }
-        public string Field12_50 { get; set; }
-        public string Field13_Memo { get; set; }
-        public string Field14_50 { get; set; }
-        public bool? AntiPassbackUser { get; set; }
-        public bool? AlarmUser { get; set; }
         public string Picture { get; set; }
-        public int? AccessLevelID { get; set; }
     }
 
     public class QueryGetPeripheralIds
