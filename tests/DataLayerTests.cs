@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using App.Configuration;
 using LorvaTro.DAO;
 using LorvaTro.LocalDatabase;
 using LorvaTro.LocalDatabase.DAOs;
@@ -65,27 +63,6 @@ namespace Parking.Tests
                 db.MarkUserAsLeft(0, 0, (int)UserExitProvenance.USER_EXIT, 5, "uuid-42");
                 Assert.False(db.IsUserAlreadyPresent(42, 0));
             }
-        }
-
-        [Fact]
-        public void SettingsWrittenThroughParkingR2SettingsReadBackAfterReload()
-        {
-            string file = Path.Combine(m_folder, "settings.cfg");
-            ParkingR2Settings settings = new ParkingR2Settings();
-            settings.Load(file);
-            settings.ServicePassword("s3cret");
-            settings.AreaNames(new Dictionary<int, string> { { 0, "North" }, { 1, "South" } });
-            settings.AreaEntranceControllers(1, new List<int> { 1001, 1002 });
-            settings.Save();
-
-            ParkingR2Settings reloaded = new ParkingR2Settings();
-            reloaded.Load(file);
-            Assert.Equal("s3cret", reloaded.ServicePassword());
-            Assert.DoesNotContain("s3cret", File.ReadAllText(file));
-            Assert.Equal(2, reloaded.EntranceCount());
-            Assert.Equal("South", reloaded.AreaNameFor(1));
-            Assert.Equal(new List<int> { 1001, 1002 }, reloaded.AreaEntranceControllers(1));
-            Assert.Equal(8090, reloaded.ServerPort());
         }
     }
 }

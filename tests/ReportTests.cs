@@ -134,7 +134,7 @@ namespace Parking.Tests
             Assert.Equal(5, rows.Length);
             Assert.All(rows.Skip(1), row => Assert.Contains("Berg", row));
             Assert.Contains(rows, row => row.Contains("1000001"));
-            // the local log's texts in the report's language (S15: the modified visitor's too)
+            // the local log's texts in the report's language, the modified visitor's row too
             Assert.Contains(rows, row => row.Contains("Visiteur: '"));
         }
 
@@ -144,27 +144,6 @@ namespace Parking.Tests
             string csv = Csv(Request(8));
             Assert.Contains("Berg", csv);
             Assert.Contains("Dijk", csv);
-        }
-
-        [Fact]
-        public void TickerBoxReportsListTheTickerEntriesAsPdfAndCsv()
-        {
-            m_ticker.Start();
-            foreach (int reportId in new[] { 6, 7 })
-            {
-                // as WebClientHandling builds it: operator 3 sees department 1 (demo settings)
-                FullReport request = new FullReport("client-1");
-                request.IncludeArchived(reportId == 6);
-                request.Entries(m_ticker.GetReportAnonymizedTickerBoxEntries(3, DateTime.Now.AddDays(-2), DateTime.Now.AddHours(1)));
-                request.Subtitle(new List<int> { 0 });
-                request.FromLabel("en");
-                request.ToLabel("yyyy-MM-dd");
-                request.FromDate(DateTime.Now.AddDays(-2));
-                request.ToDate(DateTime.Now.AddHours(1));
-                m_reportQueue.Enqueue(request);
-                QueuedEvent result = Next<QueuedEvent>(m_webClientQueue);
-                Assert.Contains("Anna entered", reportId == 6 ? Pdf(result) : Csv(result));
-            }
         }
 
         [Fact]

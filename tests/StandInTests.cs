@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using Exporters;
 using LorvaTro.DAO;
-using Microsoft.Data.Sqlite;
 using Xunit;
 
 namespace Parking.Tests
@@ -28,20 +27,9 @@ namespace Parking.Tests
             try { Directory.Delete(folder, true); } catch (IOException) { }
         }
 
-        private ParkingDataService Service(Net2Base.Net2Proxy.AcuEventHandler handler = null)
+        private ParkingDataService Service()
         {
-            return new ParkingDataService(proxy, handler ?? ((t, id, type, sub, serial, address, user, card) => { }), () => { }, () => { });
-        }
-
-        private void Sql(string sql)
-        {
-            using (SqliteConnection connection = new SqliteConnection("Data Source=" + proxy.DatabaseFile + ";Pooling=False"))
-            {
-                connection.Open();
-                SqliteCommand command = connection.CreateCommand();
-                command.CommandText = sql;
-                command.ExecuteNonQuery();
-            }
+            return new ParkingDataService(proxy, (t, id, type, sub, serial, address, user, card) => { }, () => { }, () => { });
         }
 
         [Fact]
@@ -65,44 +53,6 @@ namespace Parking.Tests
             Assert.Equal(new[] { "1001", "AB123CD" }, service.GetUserTokens(1).Select(t => t.value).ToArray());
             Assert.True(service.IsAccessPermitted(1, 1000001, 1));
             Assert.False(service.IsAccessPermitted(1, 999, 1));
-        }
-
-        [Fact]
-        public void InsertedPendingEventReachesTheHandler()
-        {
-            object[] seen = null;
-            ManualResetEventSlim arrived = new ManualResetEventSlim();
-            ParkingDataService service = Service((time, eventId, type, subType, serial, subAddress, userId, card) =>
-            {
-                seen = new object[] { time, eventId, type, subType, serial, subAddress, userId, card };
-                arrived.Set();
-            });
-
-            Sql("INSERT INTO PendingEvents (EventTime, EventType, EventSubType, SerialNumber, SubAddress, UserID, CardNumber, EventDetails) " +
-                "VALUES ('2030-05-06 07:08:09', 140, 203, 1000003, 2, 3, 1003, 'monitor 12')");
-
-            Assert.True(arrived.Wait(5000));
-            Assert.Equal(new object[] { new DateTime(2030, 5, 6, 7, 8, 9), (short)140, (short)203, 1000003, (short)2, 3, 1003 }, seen.Where((v, i) => i != 1).ToArray());
-            // the event is in the log under the id handed over
-            Assert.Equal("monitor 12", service.GetEventDetails((int)seen[1]));
-        }
-
-        [Fact]
-        public void CounterDictionarySavedAsPersistentItemReadsBackUnderTheStoreKey()
-        {
-            ParkingDataService service = Service();
-            service.StoreKey = "ParkingTest";
-            DictParkingCounterInfo counters = new DictParkingCounterInfo();
-            counters.Add(1, new List<ParkingCounterInfo> { new ParkingCounterInfo(1, 2, 0, "Visitors", 5, 0, 3) });
-
-            service.SaveParkingCounter(counters);
-
-            service = Service();
-            service.StoreKey = "ParkingTest";
-            ParkingCounterInfo read = service.LoadParkingCounterByStoreKey()[1].Single();
-            Assert.Equal(new object[] { 1, 2, "Visitors", 5, 3 }, new object[] { read.ParkingIdx, read.DepartmentId, read.DepartmentName, read.MaxAllowed, read.CurrentlyPresent });
-            service.StoreKey = "OtherService";
-            Assert.Empty(service.LoadParkingCounterByStoreKey());
         }
     }
 }

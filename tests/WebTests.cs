@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Linq;
+using System.Text;
 using App.Configuration;
 using LorvaTro.DAO;
 using LorvaTro.Logic;
@@ -171,6 +172,30 @@ namespace Parking.Tests
             Assert.Equal(2, (int)info["payLoad"]["accessLevelId"]);
             Assert.Equal(4711, (int)info["payLoad"]["pin"]);
             Assert.Equal("7001", (string)info["payLoad"]["tokens"].Single()["value"]);
+        }
+
+        // A browser's report 7 (CSV) and 6 (PDF) of the ticker-box events: a refused card of Anna (Staff, a department of
+        // operator 1) at parking A's entrance comes back as the report answer's data.
+        [Fact]
+        public void TickerBoxReportsComeBackToTheBrowserAsCsvAndPdf()
+        {
+            string uuid = web.Attach(1);
+            web.Sql("INSERT INTO PendingEvents (EventType, SerialNumber, SubAddress, UserID, CardNumber) VALUES (23, 1000001, 1, 1, 1001)");
+            for (int i = 0; i < 100 && Convert.ToInt32(web.Sql("SELECT COUNT(*) FROM PendingEvents")) > 0; i++)
+                System.Threading.Thread.Sleep(100);
+            foreach (int reportId in new[] { 7, 6 })
+            {
+                web.Request(uuid, "report", new { reportId, language = "en", dateFormat = "yyyy-MM-dd", parking = new[] { 0 },
+                    timePeriod = new { start = DateTime.Now.AddDays(-2), end = DateTime.Now.AddHours(1) } });
+                JObject answer;
+                do answer = web.Next(uuid);
+                while ((string)answer["type"] != "report");
+                string data = (string)answer["payLoad"]["data"];
+                byte[] file = Convert.FromBase64String(data.Substring(data.IndexOf(',') + 1));
+                string text = reportId == 7 ? Encoding.UTF8.GetString(file)
+                    : Encoding.GetEncoding(1252).GetString(new iTextSharp.text.pdf.PdfReader(file).GetPageContent(1));
+                Assert.Contains("Berg", text);
+            }
         }
 
         // Rights come from the settings' operator entries (R_<operator>_<adjust>_<pass>_<manage>=<department>): admin may not

@@ -62,11 +62,6 @@ namespace A
             return index >= 0 && index < m_inputs.Count && m_inputs[index];
         }
 
-        public bool GetOutput(int index)
-        {
-            return index >= 0 && index < m_outputs.Count && m_outputs[index];
-        }
-
         public void SetOutput(int index, bool value)
         {
             Set(m_outputs, index, value);

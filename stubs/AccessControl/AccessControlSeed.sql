@@ -34,7 +34,7 @@ CREATE TABLE CommandLog (ID INTEGER PRIMARY KEY AUTOINCREMENT, Time TEXT DEFAULT
 CREATE TABLE SystemInfo (Name TEXT PRIMARY KEY, Value TEXT);
 
 INSERT INTO SystemInfo VALUES ('SystemName', 'Demo site'), ('Language', 'en'), ('Version', '6.6.2'), ('PinLength', '4'),
-  ('DuplicatePinsAllowed', '0');
+  ('DuplicatePinsAllowed', '0'), ('AntiPassbackSupported', '1');
 INSERT INTO Departments VALUES (1, 'Staff'), (2, 'Visitors'), (3, 'Management');
 INSERT INTO AccessLevels VALUES (1, 'All hours'), (2, 'Working hours'), (3, 'Parking free exit');
 INSERT INTO UserFields VALUES (1, 'Company'), (2, 'Notes'), (3, 'Vehicle'), (4, 'Colour'), (5, 'Badge'), (6, 'Room'), (7, 'Manager'),

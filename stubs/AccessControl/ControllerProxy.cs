@@ -85,7 +85,7 @@ namespace B
         public bool af() { return SystemInfo("DuplicatePinsAllowed") == "1"; }
 
         /// <summary>Parking (anti-passback) support of the server.</summary>
-        public bool aG() { return true; }
+        public bool aG() { return SystemInfo("AntiPassbackSupported") == "1"; }
 
         /// <summary>Language of the server.</summary>
         public string c() { return SystemInfo("Language"); }

@@ -8,7 +8,6 @@ namespace Resources.Strings
         internal static string StringSlot002() { return "ApplicationNotification"; }
         internal static string StringSlot003() { return "WebSocketMessage"; }
         internal static string StringSlot004() { return "NotificationQuestion"; }
-        internal static string StringSlot005() { return "ContainerRequestWithPost"; }
         internal static string StringSlot006() { return "NotificationInit"; }
         internal static string StringSlot007() { return "NotificationInitialization"; }
         internal static string StringSlot008() { return "VersionInit"; }
@@ -36,10 +35,8 @@ namespace Resources.Strings
         internal static string StringSlot034() { return "browser {0}: app {1} is gone"; }
         internal static string StringSlot040() { return ""; }
         internal static string StringSlot041() { return "startEnabled"; }
-        internal static string StringSlot042() { return "backendUser"; }
         internal static string StringSlot043() { return "backendPassword"; }
         internal static string StringSlot044() { return "hideOperatorNames"; }
-        internal static string StringSlot045() { return "debugFlags"; }
         internal static string StringSlot046() { return "notificationServer"; }
         internal static string StringSlot047() { return "notificationPort"; }
         internal static string StringSlot048() { return "notificationAddress"; }
@@ -49,7 +46,6 @@ namespace Resources.Strings
         internal static string StringSlot052() { return "notificationVerbose"; }
         internal static string StringSlot053() { return "NotificationServer"; }
         internal static string StringSlot054() { return "notification server on {0}"; }
-        internal static string StringSlot055() { return "notification server: {0}"; }
         internal static string StringSlot056() { return "websocket: "; }
         internal static string StringSlot057() { return "{0}://{1}:{2}"; }
         internal static string StringSlot058() { return "notification GET {0}: {1}"; }

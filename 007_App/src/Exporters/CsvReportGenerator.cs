@@ -138,8 +138,8 @@ namespace Exporters
 		protected string ItemsPerRow()
 		{
 			List<string> list = this.Headers();
-			// The cast calls the base-class Separator, which gives the delimiter. The override in
-			// this class builds the full export instead, so calling it here would recurse.
+			// Delimiter gives the base class's separator. This class's Separator override builds the
+			// full export instead, so calling it here would recurse.
 			return string.Join(Delimiter(), list);
 		}
 		/// <summary>

@@ -45,8 +45,8 @@ namespace Exporters
 		protected string ItemsPerRow()
 		{
 			List<string> headerLineItems = Headers();
-			// The cast selects the base class separator, not this class's override, which builds
-			// the whole report.
+			// Delimiter gives the base class separator, not this class's Separator override, which
+			// builds the whole report.
 			return string.Join(Delimiter(), headerLineItems);
 		}
 

@@ -30,7 +30,7 @@ namespace ObveRex.DAOs
 
         public override string ToString()
         {
-            return string.Format("UName: '{0}', password: '{1}', validated: {2}.", UserName, PasswordCipher.A(PassWord, true), Validated);
+            return string.Format("UName: '{0}', password: '{1}', validated: {2}.", UserName, PasswordMasker.Obfuscate(PassWord, true), Validated);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace App.Configuration
         string AreaNameFor(int departmentId);
         List<int> ExitControllers(int parkingIdx);
         /// <summary>
-        /// Access level that controls whether a secure channel is used; both readable and writable.
+        /// Access level that controls whether a secure channel is used (read only here).
         /// </summary>
         a.LicenceType UseSecureChannel();
     }

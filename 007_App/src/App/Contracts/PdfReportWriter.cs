@@ -141,20 +141,6 @@ namespace App.Contracts
         /// Scales the longer side down to IconSize and keeps the aspect ratio. A 24×12 image
         /// becomes 12×6. Transparent parts are filled in white.
         /// </summary>
-        private static byte[] OnWhitePng(System.Drawing.Image source)
-        {
-            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(source.Width, source.Height))
-            using (MemoryStream stream = new MemoryStream())
-            {
-                using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
-                {
-                    graphics.Clear(System.Drawing.Color.White);
-                    graphics.DrawImage(source, 0, 0, source.Width, source.Height);
-                }
-                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
-                return stream.ToArray();
-            }
-        }
         private iTextSharp.text.Image ToPdfImage(System.Drawing.Image source)
         {
             iTextSharp.text.Image instance = iTextSharp.text.Image.GetInstance(OnWhitePng(source));
@@ -168,6 +154,20 @@ namespace App.Contracts
                 instance.ScaleAbsolute(12f * instance.Width / instance.Height, 12f);
             }
             return instance;
+        }
+        private static byte[] OnWhitePng(System.Drawing.Image source)
+        {
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(source.Width, source.Height))
+            using (MemoryStream stream = new MemoryStream())
+            {
+                using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
+                {
+                    graphics.Clear(System.Drawing.Color.White);
+                    graphics.DrawImage(source, 0, 0, source.Width, source.Height);
+                }
+                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+                return stream.ToArray();
+            }
         }
     }
 }

@@ -1088,7 +1088,7 @@ namespace LorvaTro.Logic
                     else if (!m_disableFireDoorHandling && eventType == 86 &&
                         (eventSubType == 35 || eventSubType == 36))
                     {
-                        m_logger.DebugFormat("RAW *FireDoor* event seen for address: {0}, and eventSubTypeId: {1}, event date/time: .",
+                        m_logger.DebugFormat("RAW *FireDoor* event seen for address: {0}, and eventSubTypeId: {1}, event date/time: {2:yyyy-MM-dd HH:mm:ss}.",
                             serial, eventSubType, eventDateTime);
                         // Sub type 35 means the fire door opened and 36 means it closed.
                         // HandleFireDoorEvent holds relay 2 while the door is open.
@@ -1914,6 +1914,7 @@ namespace LorvaTro.Logic
                     ParkingCounterInfo pci = m_accessHandler.AdministerNet2EntryAccess(parkingDepartmentIdFromMonitor, siteCode);
                     m_webClientHandler?.BroadcastCounterAndOccupanceValues(pci);
                     UpdateLedDisplay();
+                    UpdateAutoExport();
                 }
             }
             if (bIsRelevantEvent)
@@ -1989,6 +1990,7 @@ namespace LorvaTro.Logic
                     ParkingCounterInfo pciOC = m_accessHandler.AdministerRemoteAccess(parkingDepartmentId, siteCode, isEntryAccess);
                     m_webClientHandler?.BroadcastCounterAndOccupanceValues(pciOC);
                     UpdateLedDisplay();
+                    UpdateAutoExport();
                 }
             }
             if (bIsRelevantEvent)
@@ -2392,6 +2394,7 @@ namespace LorvaTro.Logic
                 userUuid);
             m_webClientHandler?.BroadcastCounterAndOccupanceValues(pciOC);
             UpdateLedDisplay();
+            UpdateAutoExport();
 
             // The lamp result is derived from the counter change. With a maximum of 10, going from
             // 10 to 9 gives WAS_FULL (lamp off), going from 9 to 10 gives NOW_FULL (lamp on), and
@@ -2419,6 +2422,7 @@ namespace LorvaTro.Logic
             m_parkingPresenceHandler?.AdjustParkingPresenceData(parkingIdx, departmentId, webUserId, currentNumber, null);
             m_webClientHandler?.BroadcastCounterAndOccupanceValues(pciOC);
             UpdateLedDisplay();
+            UpdateAutoExport();
             // Same derivation as in HandleSetUserStateRequest, using the count the operator
             // entered as the new value.
             AccessRequestResult arr = (currentPresent == pciOC.MaxAllowed) ? AccessRequestResult.ACCESS_ALLOWED_WAS_FULL :

@@ -21,6 +21,7 @@ namespace Parking_R2_Mgr.Controller
         ParkingDataService m_net2;
         List<AccessLevel> m_departments;
         int m_numParkings;
+        string m_parkingNames;
         string m_stored;
 
         public bool MustBeConcealed { get; set; }
@@ -62,6 +63,7 @@ namespace Parking_R2_Mgr.Controller
                 shown.Add(i, counters.ContainsKey(i) ? counters[i] : new List<ParkingCounterInfo>());
             }
             m_numParkings = names.Count;
+            m_parkingNames = string.Join("|", names.Values);
             m_panel.BuildPanels(m_departments, shown);
             m_panel.ApplyPanelHeaders(names);
         }
@@ -78,7 +80,7 @@ namespace Parking_R2_Mgr.Controller
 
         public void Activate()
         {
-            if (ParkingAreas.ParkingNames.Count != m_numParkings)
+            if (ParkingAreas.ParkingNames.Count != m_numParkings || string.Join("|", ParkingAreas.ParkingNames.Values) != m_parkingNames)
             {
                 Build(Shown());
             }
