@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 using System.Net;
 using System.IO;
@@ -33,6 +35,7 @@ namespace ANPRServer
         private string m_userName;
         private string m_password;
         private ServerAuthEnum m_auth;
+        private readonly Dictionary<string, long> m_issuedNonces = new Dictionary<string, long>();
 
         // Other features
         private bool m_isDebug;
@@ -300,7 +303,11 @@ namespace ANPRServer
                             string hash = this.GenerateMD5Hash(ha1 + ":" + h.Nonce + ":" + h.NonceCount + ":" + h.ClientNonce + ":" + h.QualityOfProtection + ":" + ha2);
                             if (hash.Equals(h.Response))
                             {
-                                return; // Hash match - ok
+                                if (IsNonceValid(h.Nonce, h.NonceCount))
+                                {
+                                    return; // Hash match - ok
+                                }
+                                break; // Unknown or reused nonce - send new challenge
                             }
                         }
                     }
@@ -309,11 +316,36 @@ namespace ANPRServer
                 }
             }
 
-            // No authorization header - return challenge request
+            // No authorization header or unknown nonce - return challenge request
             m_logger.Debug("No (digest) authorization header found");
+            string nonce = GetNonce(32);
+            lock (m_issuedNonces)
+            {
+                m_issuedNonces[nonce] = 0;
+            }
             string wwwVal = string.Format("Digest realm=\"{0}\", qop=\"auth\"," +
-                " nonce=\"{1}\", opaque=\"{2}\"", REALM, GetNonce(32), GetNonce(32));
+                " nonce=\"{1}\", opaque=\"{2}\"", REALM, nonce, GetNonce(32));
             throw new HttpUnauthorizedException(HttpStatusCode.Unauthorized, "Unauthorized", wwwVal);
+        }
+
+        private bool IsNonceValid(string nonce, string nonceCount)
+        {
+            long count;
+            if (nonce == null || nonceCount == null
+                || !long.TryParse(nonceCount, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out count))
+            {
+                return false;
+            }
+            lock (m_issuedNonces)
+            {
+                long last;
+                if (!m_issuedNonces.TryGetValue(nonce, out last) || count <= last)
+                {
+                    return false;
+                }
+                m_issuedNonces[nonce] = count;
+                return true;
+            }
         }
 
         private string GetNonce(int length)
