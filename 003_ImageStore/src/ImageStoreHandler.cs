@@ -55,6 +55,7 @@ namespace ImageStore
             // does nothing.
             if (m_keepHours > 0 && m_cleanupTask == null)
             {
+                m_stopped = false;
                 m_cleanupTask = Task.Run(() => HandleCleanup());
             }
         }
