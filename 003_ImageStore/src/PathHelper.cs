@@ -55,8 +55,8 @@ namespace ImageStore
                          m_rootPath,
                          ImgTypeToStr(imgType),
                          Sanatize(source),
-                         time.ToString(DATE_FMT),
-                         time.ToString(HOUR_FMT)
+                         time.ToString(DATE_FMT, CultureInfo.InvariantCulture),
+                         time.ToString(HOUR_FMT, CultureInfo.InvariantCulture)
                      };
             return Path.Combine(list.ToArray());
         }
@@ -66,7 +66,7 @@ namespace ImageStore
             StringBuilder sb = new StringBuilder();
             sb.Append(Sanatize(source)).Append('_');
             sb.Append(Sanatize(identifier, true)).Append('_');
-            sb.Append(time.ToString(DATE_FMT + TIME_FMT)).Append(".");
+            sb.Append(time.ToString(DATE_FMT + TIME_FMT, CultureInfo.InvariantCulture)).Append(".");
             sb.Append(extension);
             return sb.ToString();
         }
@@ -114,12 +114,12 @@ namespace ImageStore
 
         public string GetDateStr(DateTime value)
         {
-            return value.ToString(DATE_FMT);
+            return value.ToString(DATE_FMT, CultureInfo.InvariantCulture);
         }
 
         public string GetHourStr(DateTime value)
         {
-            return value.ToString(HOUR_FMT);
+            return value.ToString(HOUR_FMT, CultureInfo.InvariantCulture);
         }
 
         public bool IsDateMatch(string value)
