@@ -31,6 +31,7 @@ namespace Bridge
         private string uuid = null;
         private int serverPort = 0;
         private bool reconnectInProgress = false;
+        private bool stopped = false;
         private WebSocket webSocket = null;
         private bool useSsl = false;
         private bool noFileServing = false;
@@ -84,6 +85,7 @@ namespace Bridge
 
         public bool Connect()
         {
+            stopped = false;
 
             try
             {
@@ -114,7 +116,7 @@ namespace Bridge
 
                 if (useSsl)
                 {
-                    webSocket.SslConfiguration.EnabledSslProtocols = SslProtocols.Tls11 | SslProtocols.Tls12 | SslProtocols.Default;
+                    webSocket.SslConfiguration.EnabledSslProtocols = SslProtocols.Tls11 | SslProtocols.Tls12;
                     webSocket.SslConfiguration.ServerCertificateValidationCallback = ServerCertificateValidationCallback;
                 }
 
@@ -912,7 +914,10 @@ namespace Bridge
                 keepAliveTimer.Enabled = false;
 
                 CloseConnectedClients();
-                ScheduleRetry();
+                if (!stopped)
+                {
+                    ScheduleRetry();
+                }
             }
 
         }
@@ -941,11 +946,17 @@ namespace Bridge
 
         public void Stop()
         {
+            stopped = true;
             CloseSocket();
         }
 
         private void Initial_WS_Connect(object state)
         {
+            if (stopped)
+            {
+                reconnectInProgress = false;
+                return;
+            }
             if (!Connect())
             {
                 // Cleared first, or ScheduleRetry would see the flag set and not schedule.
