@@ -174,8 +174,8 @@ namespace ClientPackets
         }
 
         /// <summary>
-        /// If no provider is registered, the default is cast to T. This cast throws unless T is
-        /// InitializationData itself.
+        /// If no provider is registered, the default is used as T, or copied into a new T via JSON
+        /// when T is a subclass of InitializationData.
         /// </summary>
         private T GetInitializationContainer()
         {
@@ -184,7 +184,8 @@ namespace ClientPackets
                 return this._initializationProviders();
             }
 
-            return (T) GetDefaultInitializationContainer();
+            InitializationData defaults = GetDefaultInitializationContainer();
+            return (defaults as T) ?? JsonConvert.DeserializeObject<T>(JsonConvert.SerializeObject(defaults));
         }
 
         /// <summary>
