@@ -25,7 +25,12 @@ namespace App.Configuration
             RestClientOptions restClientOptions = new RestClientOptions();
             if (config.AllowSelfSignedCert)
             {
-                restClientOptions.RemoteCertificateValidationCallback = (object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors errors) => true;
+                restClientOptions.RemoteCertificateValidationCallback = (object sender, System.Security.Cryptography.X509Certificates.X509Certificate certificate, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors errors) =>
+                    errors == System.Net.Security.SslPolicyErrors.None
+                    || ((errors & ~System.Net.Security.SslPolicyErrors.RemoteCertificateNameMismatch) == System.Net.Security.SslPolicyErrors.RemoteCertificateChainErrors
+                        && chain != null
+                        && chain.ChainElements.Count == 1
+                        && chain.ChainStatus.All(s => s.Status == System.Security.Cryptography.X509Certificates.X509ChainStatusFlags.UntrustedRoot));
             }
             if (timeoutMs >= 0)
             {
