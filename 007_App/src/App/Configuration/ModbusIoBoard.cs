@@ -129,6 +129,7 @@ namespace App.Configuration
 			{
 				bool wasConnected = IsConnected;
 				IsConnected = true;
+				CloseConnection();
 				m_tcpClient = new TcpClient(HostName, m_port);
 				m_master = ModbusIpMaster.CreateIp(m_tcpClient);
 				m_isPolling = true;
@@ -171,6 +172,20 @@ namespace App.Configuration
 			if (m_pollThread != null)
 			{
 				m_pollThread.Join();
+			}
+			CloseConnection();
+		}
+
+		private void CloseConnection()
+		{
+			lock (m_lock)
+			{
+				m_master = null;
+				if (m_tcpClient != null)
+				{
+					m_tcpClient.Close();
+					m_tcpClient = null;
+				}
 			}
 		}
 
