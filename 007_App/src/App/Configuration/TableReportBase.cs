@@ -107,7 +107,7 @@ namespace App.Configuration
         }
         protected string GetHeader(int column)
         {
-            if (column < RowCount())
+            if (column < headers.Count)
             {
                 return headers[column];
             }
