@@ -370,8 +370,8 @@ namespace LorvaTro.LocalDatabase
         }
 
         /// <summary>
-        /// Statements starting with IF EXISTS or EXEC are skipped. Only the first CLUSTERED is
-        /// removed, so the search is case-sensitive and "NONCLUSTERED" becomes "NON".
+        /// Statements starting with IF EXISTS or EXEC are skipped. Only the first CLUSTERED or
+        /// NONCLUSTERED is removed, and the search is case-sensitive.
         /// </summary>
         private string FilterInvalidCommands(string query)
         {
@@ -382,11 +382,12 @@ namespace LorvaTro.LocalDatabase
                 return null;
             }
 
-            var idx = query.IndexOf("CLUSTERED");
+            var keyword = query.Contains("NONCLUSTERED") ? "NONCLUSTERED" : "CLUSTERED";
+            var idx = query.IndexOf(keyword);
             if (idx >= 0)
             {
                 // This "keyword" are not permitted in Kompakt SQL
-                return query.Remove(idx, "CLUSTERED".Length);
+                return query.Remove(idx, keyword.Length);
             }
 
             return query;
