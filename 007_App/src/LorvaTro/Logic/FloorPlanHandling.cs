@@ -325,7 +325,7 @@ namespace LorvaTro.Logic
                         // The check comes before the increment, so the fifth exception in a row
                         // ends the thread. Each failure adds a 5 s pause, so this takes about 25
                         // s. After that the handler reports HasErrors only through m_running,
-                        // which stays true after the thread has ended.
+                        // which is cleared when the thread ends.
                         if (nrSequentialExceptions > 3)
                         {
                             throw;
@@ -336,6 +336,7 @@ namespace LorvaTro.Logic
             }
             catch (Exception e)
             {
+                m_running = false;
                 m_logger.FatalFormat("A fatal FPH Exception encountered {0}\n{1}.", e.Message, e);
                 // Reached after repeated failures or an exception outside the inner try. The
                 // thread is not restarted, so polling stops for good.
