@@ -547,10 +547,9 @@ namespace LorvaTro.Logic
         {
             lock (m_lock)
             {
-                // The lookup is by ACU only, so each ACU keeps at most one entry. A new detection
-                // overwrites the plate, time and subaddress of the previous one, even when it
-                // comes from the other subaddress.
-                var lpInfo = m_lstLPInfo.Find(x => x.AcuController == acu);
+                // The lookup is by ACU and subaddress, so each lane keeps at most one entry. A new
+                // detection overwrites the plate and time of the previous one at the same lane.
+                var lpInfo = m_lstLPInfo.Find(x => x.AcuController == acu && x.SubAddress == subAddress);
                 if (lpInfo == null)
                 {
                     lpInfo = new LicencePlateInfo
