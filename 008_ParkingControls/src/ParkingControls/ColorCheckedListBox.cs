@@ -50,6 +50,10 @@ namespace ParkingControls
         {
             // The cast yields null for any item that is not a CheckListItem, and item.C() below
             // would then throw, so only CheckListItem objects should be added.
+            if (e.Index < 0 || e.Index >= Items.Count)
+            {
+                return;
+            }
             CheckListItem item = Items[e.Index] as CheckListItem;
 
             e.Graphics.TextRenderingHint = TextRenderingHint.AntiAliasGridFit;
