@@ -374,7 +374,7 @@ namespace ParkingControls
                     // SetCoilIndex runs after SelectedIndex is set, because the selection change
                     // may disable the box or clamp its range. Setting a value outside
                     // Minimum..Maximum throws ArgumentOutOfRangeException.
-                    ioRelay.GetRows()[relayName].SetCoilIndex(bgRelay.CoilIndex);
+                    ioRelay.GetRows()[relayName].SetCoilIndex((int)Math.Min(ioRelay.GetRows()[relayName].CoilIndexBox.Maximum, bgRelay.CoilIndex));
                 }
             }
         }
