@@ -228,6 +228,15 @@ namespace ParkingControls
 				operatorRights.Departments.Clear();
 			}
 			this.operatorPanelWrapperList.Clear();
+			for (int i = this.panelOperatorList.Controls.Count - 1; i >= 0; i--)
+			{
+				var oldPanel = this.panelOperatorList.Controls[i];
+				if (oldPanel.Tag is FloorPlanState)
+				{
+					this.panelOperatorList.Controls.RemoveAt(i);
+					oldPanel.Dispose();
+				}
+			}
 			ControlHelper.DisableControl(this.panelOperatorList);
 		}
 
@@ -798,7 +807,8 @@ namespace ParkingControls
 				// View is read after it may have been forced on above, so the stored value
 				// includes that change.
 				departementWrapper.Rights.Rights.ViewValues = departementWrapper.ViewCheckBox.Checked;
-				departementWrapper.Rights.Rights.UserManagement = departementWrapper.UserManagementCheckBox.Checked;
+				if (departementWrapper.UserManagementCheckBox.Enabled)
+					departementWrapper.Rights.Rights.UserManagement = departementWrapper.UserManagementCheckBox.Checked;
 
 				// Trigger user management checker
 				if (sender == departementWrapper.UserManagementCheckBox)
