@@ -85,7 +85,18 @@ namespace ParkingControls {
       parkingGroups = new Dictionary<int, ParkingGroupEntry>();
     }
     public void AddParkingGroup(List < ParkingDeviceRecord > filteredList,int groupIndex, string currentParkingName) {
-      GetInfo();
+      if(groupIndex == 0) {
+        GetInfo();
+      }
+      else if(autoClearInfo != null) {
+        foreach(KeyValuePair<int,ParkingGroupEntry> pair in parkingGroups) {
+          ParkingAutoClearInfo currentInfo = new ParkingAutoClearInfo();
+          currentInfo.AutoClearTime=new Time((int)pair.Value.HourUpDown.Value,(int)pair.Value.MinuteUpDown.Value);
+          currentInfo.Enabled=pair.Value.AutoClearCheckBox.Checked;
+          currentInfo.ParkingIndex=pair.Key;
+          autoClearInfo[pair.Key]=currentInfo;
+        }
+      }
       // Snapshots the current hour, minute and auto-clear values into autoClearInfo before the
       // groups are rebuilt, so that ApplyAutoClearInfo at the end restores what the user had set.
       // Without this, a rebuild would reset every group to its default time.
