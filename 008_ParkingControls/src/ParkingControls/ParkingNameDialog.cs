@@ -18,9 +18,10 @@ namespace ParkingControls
             InitializeComponent();
 
             Translate();
-            // Validation runs from TextChanged, so it only runs here if this assignment actually
-            // changes the text.
+            // Validation runs from TextChanged, which only fires if this assignment actually
+            // changes the text, so it is also run explicitly afterwards.
             txtParkingName.Text = parkingName;
+            txtParkingName_TextChanged(txtParkingName, EventArgs.Empty);
         }
 
         public string EnteredName
