@@ -23,7 +23,7 @@ namespace Parking_R2_Mgr.Controller
         SettingsStore m_settings;
 
         /// <summary>
-        /// Copy of the panel selection taken when the screen is left, so it survives while the
+        /// Copy of the panel selection taken when the screen is left or reloaded, so it survives while the
         /// panel is hidden and is reused if the department list is reloaded.
         /// </summary>
         Dictionary<int, List<int>> m_dictDepAlRel;
@@ -222,6 +222,10 @@ namespace Parking_R2_Mgr.Controller
             }
             // Cloned so later changes to the caller's objects do not alter what IsSame compares
             // against.
+            if (m_panel.Visible && m_lstAls != null)
+            {
+                m_dictDepAlRel = m_panel.SelectedAccessLevels;
+            }
             m_lstAls = CloneListNI(lstAls);
             m_panel.LoadAccessLevels(lstAls);
             if (m_dictDepAlRel == null)
