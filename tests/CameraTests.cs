@@ -105,9 +105,10 @@ namespace Parking.Tests
         }
 
         /// <summary>The Nedap Lumo sample (the demo's camera make), its plate and confidence lines replaced when given.</summary>
-        void SendNedapRead(string plate = null, string confidence = null)
+        void SendNedapRead(string plate = null, string confidence = null, string camera = null)
         {
             string[] fields = File.ReadAllText(Path.Combine(RepoRoot(), "stubs", "cameras", "nedap-lumo.txt")).Split('\n');
+            fields[0] = camera ?? fields[0];
             fields[2] = plate ?? fields[2];
             fields[3] = confidence ?? fields[3];
             using (var client = new WebClient())
@@ -145,9 +146,12 @@ namespace Parking.Tests
         public void UnknownPlateWithAutomaticGuests_CreatesAGuestUserAtTheIntercomOpening()
         {
             // Intercom monitor 7 calls for department 2 (Visitors); guests carry GUEST in user field 11 (the demo's guest keys).
-            StartService("AntiPassbackEntrance=True", "UnregulatedAccess=True", "MON_0_2=7");
+            // Camera3 watches the same ACU's other reader: its later plate must not take the place of the first lane's.
+            StartService("AntiPassbackEntrance=True", "UnregulatedAccess=True", "MON_0_2=7", "ACR_1000001_IN_2=Camera3");
             SendNedapRead("XY999Z");
             Assert.True(WaitForLog("Storing LP: 'XY999Z' @ACU: 1000001"));
+            SendNedapRead("ZZ111Z", camera: "Camera3");
+            Assert.True(WaitForLog("Storing LP: 'ZZ111Z' @ACU: 1000001"));
             Sql("INSERT INTO PendingEvents (EventType, EventSubType, SerialNumber, SubAddress, EventDetails) VALUES (140, 201, 1000001, 1, 'Monitor 7')");
             Assert.True(WaitForLog("Created guest user: 'Visitor_XY999Z'"));
             Assert.Equal("GUEST", Sql("SELECT u.Field11_50 FROM Users u JOIN Cards c ON c.UserID = u.UserID WHERE c.CardNumber = 'XY999Z' AND c.TokenType = 7"));
