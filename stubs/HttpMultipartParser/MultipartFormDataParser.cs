@@ -1,5 +1,5 @@
 // Stands in for the HttpMultipartParser library (MultipartFormDataParser, FilePart), which no registry serves.
-// Written from its callers in 002_ANPRServer (Axis and Hikvision2 workers): Parse(Stream) reads a whole
+// Written from its callers in ANPRServer (Axis and Hikvision2 workers): Parse(Stream) reads a whole
 // multipart/form-data body, takes the boundary from its first line, and lists every part in Files.
 using System;
 using System.Collections.Generic;

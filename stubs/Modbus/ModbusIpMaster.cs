@@ -1,5 +1,5 @@
 // Stands in for the NModbus library (Modbus.Device.ModbusIpMaster), which no registry here serves.
-// A small Modbus TCP client with only the members the code calls (007 App/Configuration/ModbusIoBoard.cs):
+// A small Modbus TCP client with only the members the code calls (App src/App/Configuration/ModbusIoBoard.cs):
 // FC2 read discrete inputs and FC5 write single coil, framed with the MBAP header
 // (transaction id, protocol id 0, length, unit id) on the caller's connected TcpClient.
 using System;

@@ -1,5 +1,5 @@
 // The bridge's string table: the words, formats, settings keys and log texts its files call by slot.
-// Written plainly from what each caller needs; the app-link words are the same as 005's at.Messages.
+// Written plainly from what each caller needs; the app-link words are the same as ClientPackets' at.Messages.
 namespace Resources.Strings
 {
     internal static class StringTable

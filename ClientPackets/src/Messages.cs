@@ -1,6 +1,6 @@
 // The part's string table, written plainly: one member per entry the code calls.
 //
-// Wire words shared with the web bridge (004 Resources.Strings.StringTable, same values):
+// Wire words shared with the web bridge (ObveRex Resources.Strings.StringTable, same values):
 //   WebSocketPath "/apps" (slot 141); container types ApplicationNotification, WebSocketMessage,
 //   NotificationQuestion, ContainerRequestWithPost, ContainerRequestClientApplicationWebsiteClass (slots 002-005, 012);
 //   notifications NotificationInit, NotificationInitialization, VersionInit, NotificationServerInitalized,
