@@ -98,7 +98,7 @@ namespace Exporters
         }
         private string GetSubtitle()
         {
-            string arg = FileLogBase.NormalizeText(DisplayLanguage);
+            string arg = FileLogBase.NormalizeText(DateFormat);
             return string.Format(LanguageHandling.DurationReportSubTitle(LanguageCulture, arg), FromDate, ToDate);
         }
         private float[] GetColumnWidths()

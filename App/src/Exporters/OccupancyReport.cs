@@ -65,7 +65,7 @@ namespace Exporters
         }
         private string GetSubtitle()
         {
-            string arg = FileLogBase.NormalizeText(DisplayLanguage);
+            string arg = FileLogBase.NormalizeText(DateFormat);
             // The subtitle takes only the end time. It is formatted into the localized template.
             return string.Format(LanguageHandling.OccupancyReportSubTitle(Language, arg), EndTime);
         }

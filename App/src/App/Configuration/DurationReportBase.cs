@@ -18,7 +18,7 @@ namespace App.Configuration
         protected IEventQueries Lookups = null;
         protected DateTime FromDate;
         protected DateTime ToDate;
-        protected string DisplayLanguage;
+        protected string DateFormat;
         protected string LanguageCulture;
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace App.Configuration
 
         //Export report.  Return output string if done
         //Return null if not
-        public string Render(DateTime start, DateTime end, int areaId, string languageCulture, List<int> entranceIds, string analyticsAreaName, string analyticsLocationName)
+        public string Render(DateTime start, DateTime end, int parkingIndex, string parkingName, List<int> departmentIds, string dateFormat, string language)
         {
             // Any exception while building or writing is logged and turned into a null result, so
             // callers never see it thrown.
@@ -50,13 +50,12 @@ namespace App.Configuration
             {
                 FromDate = start;
                 ToDate = end;
-                // The two analytics names are stored under language fields; LanguageCulture drives
-                // every header and visitor label below.
-                DisplayLanguage = analyticsAreaName;
-                LanguageCulture = analyticsLocationName;
+                // LanguageCulture drives every header and visitor label below.
+                DateFormat = dateFormat;
+                LanguageCulture = language;
 
                 //Prepare file (headers, body)
-                this.PrepareReport(areaId, languageCulture, entranceIds);
+                this.PrepareReport(parkingIndex, parkingName, departmentIds);
 
                 // Stop before producing output if the header and row columns do not line up.
                 if (!ValidateColumns())
@@ -76,7 +75,7 @@ namespace App.Configuration
 
         //Export file to an output file.  Return true if completed
         //Return false if not
-        public bool TryRender(DateTime start, DateTime end, int areaId, string languageCulture, List<int> entranceIds, string analyticsAreaName, string analyticsLocationName)
+        public bool TryRender(DateTime start, DateTime end, int parkingIndex, string parkingName, List<int> departmentIds, string dateFormat, string language)
         {
             try
             {
@@ -84,11 +83,11 @@ namespace App.Configuration
                 // returning a string.
                 FromDate = start;
                 ToDate = end;
-                DisplayLanguage = analyticsAreaName;
-                LanguageCulture = analyticsLocationName;
+                DateFormat = dateFormat;
+                LanguageCulture = language;
 
                 //Prepare file
-                this.PrepareReport(areaId, languageCulture, entranceIds);
+                this.PrepareReport(parkingIndex, parkingName, departmentIds);
 
                 if (!ValidateColumns())
                 {
@@ -107,7 +106,7 @@ namespace App.Configuration
         }
 
         //Prepare file (headers, body)
-        private void PrepareReport(int areaId, string languageCulture, List<int> entranceIds)
+        private void PrepareReport(int parkingIndex, string parkingName, List<int> departmentIds)
         {
             // Clears the shared table state first, so a second Render on the same instance does
             // not append to the previous report.
@@ -125,10 +124,10 @@ namespace App.Configuration
             this.NormalizeText(LorvaTro.Logic.LanguageHandling.OverlappingEntriesColumnName(LanguageCulture));
 
             //Get map of area id's to area names
-            Dictionary<int, string> areas = Lookups.GetDepartmentNamesByIds(entranceIds);
+            Dictionary<int, string> areas = Lookups.GetDepartmentNamesByIds(departmentIds);
 
             //Get data
-            ReportLayout parkingDurations = ParkingDatabase.GetParkingDurationData(FromDate, ToDate, areaId, entranceIds, true);
+            ReportLayout parkingDurations = ParkingDatabase.GetParkingDurationData(FromDate, ToDate, parkingIndex, departmentIds, true);
 
             //Replace locationId with locationName
             this.SetSheetCaptions(parkingDurations, areas);

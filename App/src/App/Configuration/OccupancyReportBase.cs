@@ -18,7 +18,7 @@ namespace App.Configuration
         protected IEventQueries Lookups = null;
         protected DateTime EndTime;
         protected string Language;
-        protected string DisplayLanguage;
+        protected string DateFormat;
 
         /// <summary>
         /// Supplied by the derived class; its result is what Render returns once the table is
@@ -41,19 +41,18 @@ namespace App.Configuration
 
         //Export report.  Return output string if done
         //Return null if not
-        public string Render(DateTime dateTime, int areaId, string languageCulture, List<int> entranceIds, string analyticsAreaName, string analyticsLocationName)
+        public string Render(DateTime dateTime, int parkingIndex, string parkingName, List<int> departmentIds, string dateFormat, string language)
         {
             try
             {
                 // The query is given the moment plus one minute; for example, 10:15 becomes 10:16.
                 EndTime = dateTime.AddMinutes(1);
-                DisplayLanguage = analyticsAreaName;
-                // The analytics location name becomes the language used for every header and
-                // visitor label.
-                Language = analyticsLocationName;
+                DateFormat = dateFormat;
+                // The language is used for every header and visitor label.
+                Language = language;
 
                 //Prepare file (headers, body)
-                this.PrepareReport(areaId, languageCulture, entranceIds);
+                this.PrepareReport(parkingIndex, parkingName, departmentIds);
 
                 // Stop before producing output if the header and row columns do not line up.
                 if (!ValidateColumns())
@@ -74,17 +73,17 @@ namespace App.Configuration
 
         //Export file to an output file.  Return true if completed
         //Return false if not
-        public bool TryRender(DateTime dateTime, int areaId, string languageCulture, List<int> entranceIds, string analyticsAreaName, string analyticsLocationName)
+        public bool TryRender(DateTime dateTime, int parkingIndex, string parkingName, List<int> departmentIds, string dateFormat, string language)
         {
             try
             {
                 // Same one-minute extension as Render, so both entry points query the same moment.
                 EndTime = dateTime.AddMinutes(1);
-                DisplayLanguage = analyticsAreaName;
-                Language = analyticsLocationName;
+                DateFormat = dateFormat;
+                Language = language;
 
                 //Prepare file
-                this.PrepareReport(areaId, languageCulture, entranceIds);
+                this.PrepareReport(parkingIndex, parkingName, departmentIds);
 
                 if (!ValidateColumns())
                 {
@@ -103,7 +102,7 @@ namespace App.Configuration
         }
 
         //Prepare file (headers, body)
-        private void PrepareReport(int areaId, string languageCulture, List<int> entranceIds)
+        private void PrepareReport(int parkingIndex, string parkingName, List<int> departmentIds)
         {
             // Clears the shared table state first, so repeated calls do not append to an older
             // report.
@@ -119,10 +118,10 @@ namespace App.Configuration
             this.NormalizeText(LorvaTro.Logic.LanguageHandling.LicencePlateColumnName(Language));
 
             //Get map of area id's to area names
-            Dictionary<int, string> areas = Lookups.GetDepartmentNamesByIds(entranceIds);
+            Dictionary<int, string> areas = Lookups.GetDepartmentNamesByIds(departmentIds);
 
             //Get all parking array for data we will use
-            List<ReportTitle> parkingArrays = ParkingDatabase.GetParkingOccupancy(areaId, EndTime, entranceIds);
+            List<ReportTitle> parkingArrays = ParkingDatabase.GetParkingOccupancy(parkingIndex, EndTime, departmentIds);
 
             //Update entrance (so can be sorted by it later)
             this.SetRowLabels(parkingArrays, areas);

@@ -19,7 +19,7 @@ namespace App.Configuration
         protected IEventQueries Lookups = null;
         protected DateTime FromDate;
         protected DateTime ToDate;
-        protected string DisplayLanguage;
+        protected string DateFormat;
         protected string LanguageCulture;
 
         /// <summary>
@@ -43,20 +43,19 @@ namespace App.Configuration
 
         //Export report.  Return output string if done
         //Return null if not
-        public string Render(DateTime start, DateTime end, int areaId, string languageCulture, List<int> entranceIds, string analyticsAreaName, string analyticsLocationName)
+        public string Render(DateTime start, DateTime end, int parkingIndex, string parkingName, List<int> departmentIds, string dateFormat, string language)
         {
             // Any exception is logged and turned into a null result.
             try
             {
                 FromDate = start;
                 ToDate = end;
-                DisplayLanguage = analyticsAreaName;
-                // The analytics location name becomes the language used for every header and
-                // visitor label.
-                LanguageCulture = analyticsLocationName;
+                DateFormat = dateFormat;
+                // The language is used for every header and visitor label.
+                LanguageCulture = language;
 
                 //Prepare file (headers, body)
-                this.PrepareReport(areaId, languageCulture, entranceIds);
+                this.PrepareReport(parkingIndex, parkingName, departmentIds);
 
                 // Stop before producing output if the header and row columns do not line up.
                 if (!ValidateColumns())
@@ -76,18 +75,18 @@ namespace App.Configuration
 
         //Export file to an output file.  Return true if completed
         //Return false if not
-        public bool TryRender(DateTime start, DateTime end, int areaId, string languageCulture, List<int> entranceIds, string analyticsAreaName, string analyticsLocationName)
+        public bool TryRender(DateTime start, DateTime end, int parkingIndex, string parkingName, List<int> departmentIds, string dateFormat, string language)
         {
             try
             {
                 // Same preparation as Render; only the final step differs.
                 FromDate = start;
                 ToDate = end;
-                DisplayLanguage = analyticsAreaName;
-                LanguageCulture = analyticsLocationName;
+                DateFormat = dateFormat;
+                LanguageCulture = language;
 
                 //Prepare file
-                this.PrepareReport(areaId, languageCulture, entranceIds);
+                this.PrepareReport(parkingIndex, parkingName, departmentIds);
 
                 if (!ValidateColumns())
                 {
@@ -106,7 +105,7 @@ namespace App.Configuration
         }
 
         //Prepare file (headers, body)
-        private void PrepareReport(int areaId, string languageCulture, List<int> entranceIds)
+        private void PrepareReport(int parkingIndex, string parkingName, List<int> departmentIds)
         {
             // Clears the shared table state first, so repeated calls do not append to an older
             // report.
@@ -125,10 +124,10 @@ namespace App.Configuration
             this.NormalizeText(LorvaTro.Logic.LanguageHandling.ParkingTimeColumnName(LanguageCulture));
 
             //Get map of area id's to area names
-            Dictionary<int, string> areas = Lookups.GetDepartmentNamesByIds(entranceIds);
+            Dictionary<int, string> areas = Lookups.GetDepartmentNamesByIds(departmentIds);
 
             //Get data
-            ReportSet parkingPresences = ParkingDatabase.GetParkingPresenceData(FromDate, ToDate, areaId, entranceIds, true);
+            ReportSet parkingPresences = ParkingDatabase.GetParkingPresenceData(FromDate, ToDate, parkingIndex, departmentIds, true);
 
             //Replace locationId with locationName
             this.SetBlockCaptions(parkingPresences, areas);
