@@ -3,39 +3,39 @@ using LorvaTro.DAO;
 namespace Exporters
 {
 	/// <summary>
-	/// Record key that also carries a camera name, which takes part in key matching.
+	/// Record key that also carries a licence plate, which takes part in key matching.
 	/// </summary>
 	public class CameraRecordKey : RecordKey
 	{
-		private string cameraName;
+		private string licencePlate;
 
-		public string EndIndex()
+		public string LicencePlate()
 		{
-			return cameraName;
+			return licencePlate;
 		}
 
-		public void CameraName(string value)
+		public void LicencePlate(string value)
 		{
-			cameraName = value;
-		}
-
-		/// <summary>
-		/// True when a camera name is set, meaning one that is neither null nor whitespace.
-		/// </summary>
-		public bool StartIndex()
-		{
-			return !string.IsNullOrWhiteSpace(EndIndex());
+			licencePlate = value;
 		}
 
 		/// <summary>
-		/// Jump and Instance are fixed at 0, and the card number goes into Reference, not
-		/// ExtraValue.
+		/// True when a licence plate is set, meaning one that is neither null nor whitespace.
 		/// </summary>
-		public CameraRecordKey(int doorId, int controllerId, int dayIteration, string masId, System.DateTime time, System.Nullable<int> CardNumber = null)
-			: base(doorId, 0, controllerId, dayIteration, 0, time, default(System.Nullable<int>))
+		public bool HasLicencePlate()
 		{
-			CameraName(masId);
-			Reference(CardNumber);
+			return !string.IsNullOrWhiteSpace(LicencePlate());
+		}
+
+		/// <summary>
+		/// The card number and peripheral id are fixed at 0, and the department goes into
+		/// Reference, not DepartmentId.
+		/// </summary>
+		public CameraRecordKey(int userId, int acuSerial, int subAddress, string licencePlate, System.DateTime time, System.Nullable<int> departmentId = null)
+			: base(userId, 0, acuSerial, subAddress, 0, time, default(System.Nullable<int>))
+		{
+			LicencePlate(licencePlate);
+			Reference(departmentId);
 		}
 	}
 }

@@ -6,22 +6,22 @@ using log4net;
 namespace Exporters
 {
 	/// <summary>
-	/// Key for a controller record; the stored time, Group, ExtraValue and Reference take no part
+	/// Key for a controller record; the stored time, UserId, DepartmentId and Reference take no part
 	/// in matching.
 	/// </summary>
 	public class RecordKey : ReportIdentity
 	{
-		private readonly int endIndex;
+		private readonly int subAddress;
 
-		private readonly int startIndex;
+		private readonly int cardNumber;
 
-		private readonly int section;
+		private readonly int acuSerial;
 
-		private readonly int group;
+		private readonly int userId;
 
-		private readonly int slot;
+		private readonly int peripheralId;
 
-		private readonly System.Nullable<int> extraValue;
+		private readonly System.Nullable<int> departmentId;
 
 		/// <summary>
 		/// Reference is the only field that can change after construction.
@@ -30,34 +30,34 @@ namespace Exporters
 
 		private readonly DateTime timestamp;
 
-		public int EndIndex()
+		public int SubAddress()
 		{
-			return endIndex;
+			return subAddress;
 		}
 
-		public int StartIndex()
+		public int CardNumber()
 		{
-			return startIndex;
+			return cardNumber;
 		}
 
-		public int Section()
+		public int AcuSerial()
 		{
-			return section;
+			return acuSerial;
 		}
 
-		public int Group()
+		public int UserId()
 		{
-			return group;
+			return userId;
 		}
 
-		public int Slot()
+		public int PeripheralId()
 		{
-			return slot;
+			return peripheralId;
 		}
 
-		public System.Nullable<int> ExtraValue()
+		public System.Nullable<int> DepartmentId()
 		{
-			return extraValue;
+			return departmentId;
 		}
 
 		public System.Nullable<int> Reference()
@@ -75,19 +75,15 @@ namespace Exporters
 			return timestamp;
 		}
 
-		/// <summary>
-		/// Parameters map to differently named fields: DoorNo to EndIndex, Jump to StartIndex,
-		/// ControllerNo to Section, AxisNo to Group, Instance to Slot.
-		/// </summary>
-		public RecordKey(int AxisNo, int Jump, int ControllerNo, int DoorNo, int Instance, DateTime DebugTime, System.Nullable<int> CardNumber = null)
+		public RecordKey(int UserId, int CardNumber, int AcuSerial, int SubAddress, int PeripheralId, DateTime Timestamp, System.Nullable<int> DepartmentId = null)
 		{
-			group = AxisNo;
-			startIndex = Jump;
-			endIndex = DoorNo;
-			section = ControllerNo;
-			slot = Instance;
-			timestamp = DebugTime;
-			extraValue = CardNumber;
+			userId = UserId;
+			cardNumber = CardNumber;
+			subAddress = SubAddress;
+			acuSerial = AcuSerial;
+			peripheralId = PeripheralId;
+			timestamp = Timestamp;
+			departmentId = DepartmentId;
 		}
 
 		public override int TypeCode()
@@ -101,8 +97,8 @@ namespace Exporters
 		}
 
 		/// <summary>
-		/// A camera key only matches when this instance is also a camera key, and then its camera
-		/// name must match too.
+		/// A camera key only matches when this instance is also a camera key, and then its licence
+		/// plate must match too.
 		/// </summary>
 		public override bool IsSameKeyAs(ReportIdentity other)
 		{
@@ -110,20 +106,18 @@ namespace Exporters
 			CameraRecordKey cameraKey = other as CameraRecordKey;
 			if (cameraKey != null)
 			{
-				// The casts pick the integer EndIndex and StartIndex of RecordKey, hidden in
-				// CameraRecordKey by string and bool members.
-				return GetType() == typeof(CameraRecordKey) && ((RecordKey)cameraKey).EndIndex() == EndIndex() && ((RecordKey)cameraKey).StartIndex() == StartIndex() && cameraKey.Section() == Section() && cameraKey.Slot() == Slot() && cameraKey.EndIndex() == (this as CameraRecordKey).EndIndex();
+				return GetType() == typeof(CameraRecordKey) && cameraKey.SubAddress() == SubAddress() && cameraKey.CardNumber() == CardNumber() && cameraKey.AcuSerial() == AcuSerial() && cameraKey.PeripheralId() == PeripheralId() && cameraKey.LicencePlate() == (this as CameraRecordKey).LicencePlate();
 			}
-			return recordKey != null && recordKey.EndIndex() == EndIndex() && recordKey.StartIndex() == StartIndex() && recordKey.Section() == Section() && recordKey.Slot() == Slot();
+			return recordKey != null && recordKey.SubAddress() == SubAddress() && recordKey.CardNumber() == CardNumber() && recordKey.AcuSerial() == AcuSerial() && recordKey.PeripheralId() == PeripheralId();
 		}
 
 		public override string ToString()
 		{
 			if (GetType() == typeof(CameraRecordKey))
 			{
-				return string.Format(StringTable.GetEntry204(), Section(), EndIndex(), Group(), (this as CameraRecordKey).EndIndex());
+				return string.Format(StringTable.GetEntry204(), AcuSerial(), SubAddress(), UserId(), (this as CameraRecordKey).LicencePlate());
 			}
-			return string.Format(StringTable.GetEntry205(), Section(), EndIndex(), StartIndex(), Group(), Slot());
+			return string.Format(StringTable.GetEntry205(), AcuSerial(), SubAddress(), CardNumber(), UserId(), PeripheralId());
 		}
 	}
 }

@@ -150,11 +150,11 @@ namespace LorvaTro.Logic
         /// <returns>true if guest user was removed</returns>
         public bool HandleFinalizeAccessEvent(CameraRecordKey lpae, bool isEntrance)
         {
-            // A guest is removed only on an exit whose StartIndex flag is set. Entrances and other
+            // A guest is removed only on an exit that carries a licence plate. Entrances and other
             // exits leave the user untouched.
-            if (lpae.StartIndex() && !isEntrance)
+            if (lpae.HasLicencePlate() && !isEntrance)
             {
-                return RemoveWhenGuestUser(lpae.Group());
+                return RemoveWhenGuestUser(lpae.UserId());
             }
 
             return false;
@@ -481,7 +481,7 @@ namespace LorvaTro.Logic
                 {
                     // Find the LP info associated with the last acu
                     LicencePlateInfo lpInfo = 
-                        m_lstLPInfo.Find(x => x.AcuController == ae.Section() && x.SubAddress == ae.EndIndex());
+                        m_lstLPInfo.Find(x => x.AcuController == ae.AcuSerial() && x.SubAddress == ae.SubAddress());
 
                     // Initialize
                     var lp = "";
@@ -498,25 +498,25 @@ namespace LorvaTro.Logic
                             (!string.IsNullOrWhiteSpace(lpInfo.LicencePlate)))
                         {
                             // Remove any other LP that may already have been assigned to the user
-                            if (m_net2.HasUserCount(ae.Group()))
+                            if (m_net2.HasUserCount(ae.UserId()))
                             {
                                 m_logger.InfoFormat(
                                     "ALSLPIP() => User with ID: {0} and card: {1} already has one or more licence plate(s) assigned, they are now removed!.",
-                                    ae.Group(), ae.StartIndex());
+                                    ae.UserId(), ae.CardNumber());
 
                                 // Remove the existing LP that was assigned to the user
-                                m_net2.DeleteVehicleIndex(ae.Group());
+                                m_net2.DeleteVehicleIndex(ae.UserId());
                             }
 
                             // Assigns the LP to the LPF user field
-                            m_logger.InfoFormat("ALSLPIP() => Assigning licence plate: '{0}' to userID: {1} with cardNr: {2}", lpInfo.LicencePlate, ae.Group(), ae.StartIndex());
-                            m_net2.DeleteCardFromUser(ae.Group(), lpInfo.LicencePlate);
+                            m_logger.InfoFormat("ALSLPIP() => Assigning licence plate: '{0}' to userID: {1} with cardNr: {2}", lpInfo.LicencePlate, ae.UserId(), ae.CardNumber());
+                            m_net2.DeleteCardFromUser(ae.UserId(), lpInfo.LicencePlate);
                         }
                         else
                         {
                             m_logger.DebugFormat(
                                 "ALSLPIP() => Total seconds: {0:0.0}, timeout: {1} (too late) for licence plate: '{2}' at ACU: {3} and subAddress: {4}",
-                                elapsedTime.TotalSeconds, m_licencePlateTimeoutInSec, lpInfo.LicencePlate, ae.Section(), ae.EndIndex());
+                                elapsedTime.TotalSeconds, m_licencePlateTimeoutInSec, lpInfo.LicencePlate, ae.AcuSerial(), ae.SubAddress());
                         }
 
                         // Clear the LP it may not be used twice
@@ -530,7 +530,7 @@ namespace LorvaTro.Logic
             {
                 m_logger.ErrorFormat(
                     "ALSLPIP() failed. Acu: {0}, subAddress: {1}, userId: {2}, card: {3}.\nError: '{4}'.",
-                    ae.Section(), ae.EndIndex(), ae.Group(), ae.StartIndex(), e.Message);
+                    ae.AcuSerial(), ae.SubAddress(), ae.UserId(), ae.CardNumber(), e.Message);
             }
             // null means either no buffered plate for this ACU and subaddress, or an exception was
             // caught. The empty-string initial value is never returned.

@@ -1584,20 +1584,20 @@ namespace LorvaTro.Logic
         /// </summary>
         private void HandleAccessEvent(RecordKey accessEvent)
         {
-            if (IsUserAccessEventTimeWithinHoldOffTime(accessEvent.Timestamp(), accessEvent.Group()))
+            if (IsUserAccessEventTimeWithinHoldOffTime(accessEvent.Timestamp(), accessEvent.UserId()))
             {
                 m_logger.Info(string.Format("Ignoring access event for userId: {0} and eventDateTime: {1:yyyy-MM-dd HH:mm:ss} because it occurred within the 'same user hold off' time: {2}.",
-                        accessEvent.Group(), accessEvent.Timestamp(), m_sameUserHoldOffTimeInSec));
+                        accessEvent.UserId(), accessEvent.Timestamp(), m_sameUserHoldOffTimeInSec));
                 return;
             }
 
             // This is an exact type check, so only a CameraRecordKey itself counts as a licence
             // plate event.
             bool isLPCameraAccessEvent = accessEvent.GetType() == typeof(CameraRecordKey);
-            string licencePlate = isLPCameraAccessEvent ? ((CameraRecordKey)accessEvent).EndIndex() : null;
-            // Camera events take their department from Reference(), card events from ExtraValue().
+            string licencePlate = isLPCameraAccessEvent ? ((CameraRecordKey)accessEvent).LicencePlate() : null;
+            // Camera events take their department from Reference(), card events from DepartmentId().
             // The value is null when the local database had no department.
-            int? depId = isLPCameraAccessEvent ? accessEvent.Reference() : accessEvent.ExtraValue();
+            int? depId = isLPCameraAccessEvent ? accessEvent.Reference() : accessEvent.DepartmentId();
             string assignedLicencePlate = null;
             if (m_allowUserAddedLicencePlates && !isLPCameraAccessEvent)
             {
@@ -1612,10 +1612,10 @@ namespace LorvaTro.Logic
             {
                 // The local database holds the department the operator activated the user in. When
                 // it is set, it takes priority over the department the event carries.
-                string userDepIdString = m_localParkingDB.GetDepartmentIdByZallerenUserID(accessEvent.Group());      // In the local database we have the department in which the user is activated by the operator
+                string userDepIdString = m_localParkingDB.GetDepartmentIdByZallerenUserID(accessEvent.UserId());      // In the local database we have the department in which the user is activated by the operator
                 if (!String.IsNullOrEmpty(userDepIdString))                                                             // In case this occured we must activate the one in the local database
                 {
-                    var dataAdj = m_accessHandler.DetirmineUserAlreadyPresent_OtherDepartment(accessEvent.Group(), accessEvent.Section(), accessEvent.EndIndex(), Int32.Parse(userDepIdString), (int)depId);
+                    var dataAdj = m_accessHandler.DetirmineUserAlreadyPresent_OtherDepartment(accessEvent.UserId(), accessEvent.AcuSerial(), accessEvent.SubAddress(), Int32.Parse(userDepIdString), (int)depId);
                     if (dataAdj != null && dataAdj.Item1 != null)
                     {
                         ParkingCounterInfo parkingCntInfo = dataAdj.Item1;
@@ -1628,7 +1628,7 @@ namespace LorvaTro.Logic
                         // one to the department stored in the local database.
                         if (isUserAlreadyPresentInOtherDepartment && !isLastDoorExit && parkingHasOnlyOneDepartment)    // As we are in the one and only parking from which one can leave we need to adjust the count back to the database department
                         {
-                            string uuid = m_localParkingDB.GetUUIDByZallerenUserID(accessEvent.Group());
+                            string uuid = m_localParkingDB.GetUUIDByZallerenUserID(accessEvent.UserId());
                             m_parkingPresenceHandler?.AdjustParkingPresenceData(parkingCntInfo.ParkingIdx, Int32.Parse(userDepIdString), 0, parkingCntInfo.CurrentlyPresent - 1, uuid);
                             ParkingCounterInfo pci = m_accessHandler.AdjustAndGetParkingCounterInfo(parkingCntInfo.ParkingIdx, Int32.Parse(userDepIdString), parkingCntInfo.CurrentlyPresent, parkingCntInfo.CurrentlyPresent - 1);
                             m_webClientHandler?.BroadcastCounterAndOccupanceValues(pci);
@@ -1642,11 +1642,11 @@ namespace LorvaTro.Logic
                         }
                     }
                 }
-                arr = m_accessHandler.HandleUserAccessRequest(accessEvent.Group(), accessEvent.Section(), accessEvent.EndIndex(), (int)depId);
+                arr = m_accessHandler.HandleUserAccessRequest(accessEvent.UserId(), accessEvent.AcuSerial(), accessEvent.SubAddress(), (int)depId);
             }
             else
             {
-                arr = m_accessHandler.HandleUserAccessRequest(accessEvent.Group(), accessEvent.Section(), accessEvent.EndIndex());
+                arr = m_accessHandler.HandleUserAccessRequest(accessEvent.UserId(), accessEvent.AcuSerial(), accessEvent.SubAddress());
             }
             // A null result means the access handler did not take the event. Nothing is opened,
             // flashed or logged.
@@ -1674,50 +1674,50 @@ namespace LorvaTro.Logic
                 {
                     if (!String.IsNullOrEmpty(licencePlate))
                     {
-                        m_net2.LogEventWithType(accessEvent.Section(), accessEvent.EndIndex(), 0, LanguageHandling.LicencePlateText(licencePlate), false);
+                        m_net2.LogEventWithType(accessEvent.AcuSerial(), accessEvent.SubAddress(), 0, LanguageHandling.LicencePlateText(licencePlate), false);
                     }
 
                     // The hold-off is started only on an allowed access. A refused one clears it
                     // further down, so the user can retry at once.
-                    SetUserAccessEventTime(accessEvent.Timestamp(), accessEvent.Group());
+                    SetUserAccessEventTime(accessEvent.Timestamp(), accessEvent.UserId());
                     if (requestResult == AccessRequestResult.ACCESS_ALLOWED_ALREADY_PRESENT)
                     {
                         // The user was already counted as present. The count is reduced by one
                         // here, before the normal administration below runs for this access.
                         int newCount = departmentPresence - 1;
-                        string uuid = m_localParkingDB.GetUUIDByZallerenUserID(accessEvent.Group());
+                        string uuid = m_localParkingDB.GetUUIDByZallerenUserID(accessEvent.UserId());
 
                         if (uuid != null)
                         {
                             m_accessHandler.AdjustAndGetParkingCounterInfo(parkingIdx, departmentId, departmentPresence, newCount);
                             m_parkingPresenceHandler?.AdjustParkingPresenceData(parkingIdx, departmentId, 0, newCount, uuid);
-                            UserNameDepartmentInfo uni = m_net2.GetShortUserInfo(accessEvent.Group());
+                            UserNameDepartmentInfo uni = m_net2.GetShortUserInfo(accessEvent.UserId());
                             if (uni != null)
                             {
                                 string msg = LanguageHandling.AlreadyPresentUserEnteredAgain(uni.GetFullName());
                                 m_localParkingDB?.AddAdditionalLogMessage(parkingIdx,
                                     DbParkingLog.LOG_EVENT_TYPE_IDS.EXIT_UNKNOWN_USER,
-                                    departmentId, msg, accessEvent.Group(), accessEvent.Section(),
-                                    accessEvent.EndIndex(), false, false);
+                                    departmentId, msg, accessEvent.UserId(), accessEvent.AcuSerial(),
+                                    accessEvent.SubAddress(), false, false);
                             }
                             else
                             {
                                 // Without a matching user the count is only lowered, never below
                                 // 0, and the handler returns before the barrier opens.
-                                m_logger.Warn(string.Format("User ID: {0}. no longer existing in Zalleren. Bail out!", accessEvent.Group()));
+                                m_logger.Warn(string.Format("User ID: {0}. no longer existing in Zalleren. Bail out!", accessEvent.UserId()));
                                 m_webClientHandler?.BroadcastCounterAndOccupanceValues(
                                     m_accessHandler.AdjustAndGetParkingCounterInfo(parkingIdx, departmentId,
                                         departmentPresence, departmentPresence > 0 ? departmentPresence - 1 : 0));
                                 if (!String.IsNullOrEmpty(licencePlate))
                                 {
-                                    m_licencePlateHandler?.HandleLicencePlate(licencePlate, accessEvent.Section(), accessEvent.EndIndex());
+                                    m_licencePlateHandler?.HandleLicencePlate(licencePlate, accessEvent.AcuSerial(), accessEvent.SubAddress());
                                 }
                                 return;
                             }
                         }
                         else
                         {
-                            m_logger.Warn(string.Format("Unable to find the UUID belonging to Zalleren user ID: {0}. Bail out!", accessEvent.Group()));
+                            m_logger.Warn(string.Format("Unable to find the UUID belonging to Zalleren user ID: {0}. Bail out!", accessEvent.UserId()));
                             m_webClientHandler?.BroadcastCounterAndOccupanceValues(parkingCounterInfo);
                             return;
                         }
@@ -1725,27 +1725,27 @@ namespace LorvaTro.Logic
 
                     if (parkingCounterInfo != null)
                     {
-                        m_parkingPresenceHandler?.StoreGateAccessParkingPresenceData(parkingIdx, departmentId, accessEvent.Group(),
-                            isEntryAccessEvent, out isRelevantEvent, accessEvent.Section(), accessEvent.EndIndex(),
+                        m_parkingPresenceHandler?.StoreGateAccessParkingPresenceData(parkingIdx, departmentId, accessEvent.UserId(),
+                            isEntryAccessEvent, out isRelevantEvent, accessEvent.AcuSerial(), accessEvent.SubAddress(),
                             licencePlate);
                     }
                     m_logger.DebugFormat("A->Energizing relay 2 at serial: {0}, readerID: {1}, departmentName: {2} for: {3} seconds, for userId: {4}, with licence plate: '{5}'.",
-                        accessEvent.Section(), accessEvent.Slot(), departmentName, m_relay2EnergizeTimeInMs / 1000, accessEvent.Group(), licencePlate);
+                        accessEvent.AcuSerial(), accessEvent.PeripheralId(), departmentName, m_relay2EnergizeTimeInMs / 1000, accessEvent.UserId(), licencePlate);
                     // Relay 1 is driven only for camera events. A relay 1 time of 0 or less turns
                     // it off.
                     if (isLPCameraAccessEvent)
                     {
                         if (m_relay1EnergizeTimeInMs > 0)
                         {
-                            m_net2.ClearAccessEvent(accessEvent.Section(), m_relay1EnergizeTimeInMs);
+                            m_net2.ClearAccessEvent(accessEvent.AcuSerial(), m_relay1EnergizeTimeInMs);
                         }
                         else
                         {
                             m_logger.Info("Relay 1 is *NOT* energized due to the set relay 1 energize time! (HAE)");
                         }
                     }
-                    m_net2.TriggerAccessEvent(accessEvent.Section(), m_relay2EnergizeTimeInMs);
-                    m_floorPlanHandler?.MarkBarrierAsOpenForAccess(accessEvent.Section());
+                    m_net2.TriggerAccessEvent(accessEvent.AcuSerial(), m_relay2EnergizeTimeInMs);
+                    m_floorPlanHandler?.MarkBarrierAsOpenForAccess(accessEvent.AcuSerial());
 
 
                     accessEventHandled = true;
@@ -1757,8 +1757,8 @@ namespace LorvaTro.Logic
                         // changed.
                         if (requestResult != AccessRequestResult.ACCESS_ALLOWED_UNKNOWN_USER)
                         {
-                            ParkingCounterInfo pciOC = m_accessHandler.AdministerUserAccess(accessEvent.Group(),
-                                accessEvent.Section(), accessEvent.EndIndex(), departmentId);
+                            ParkingCounterInfo pciOC = m_accessHandler.AdministerUserAccess(accessEvent.UserId(),
+                                accessEvent.AcuSerial(), accessEvent.SubAddress(), departmentId);
                             m_webClientHandler?.BroadcastCounterAndOccupanceValues(pciOC);
                             UpdateLedDisplay();
                             UpdateAutoExport();
@@ -1767,7 +1767,7 @@ namespace LorvaTro.Logic
                         {
                             string msg = LanguageHandling.UnknownUserLeftTheParking();
                             m_localParkingDB?.AddAdditionalLogMessage(parkingIdx, DbParkingLog.LOG_EVENT_TYPE_IDS.EXIT_UNKNOWN_USER, departmentId,
-                                msg, accessEvent.Group(), accessEvent.Section(), accessEvent.EndIndex(), false, false);
+                                msg, accessEvent.UserId(), accessEvent.AcuSerial(), accessEvent.SubAddress(), false, false);
                         }
                     }
                 }
@@ -1778,49 +1778,49 @@ namespace LorvaTro.Logic
                     // request result was: Access denied
                     if (assignedLicencePlate != null)
                     {
-                        m_licencePlateHandler?.HandleLicencePlate(assignedLicencePlate, accessEvent.Section(), accessEvent.EndIndex());
+                        m_licencePlateHandler?.HandleLicencePlate(assignedLicencePlate, accessEvent.AcuSerial(), accessEvent.SubAddress());
                     }
 
                     if (!String.IsNullOrEmpty(licencePlate))
                     {
-                        m_net2.LogEventWithType(accessEvent.Section(), accessEvent.EndIndex(), accessEvent.Group(), LanguageHandling.LicencePlateText(licencePlate), true);
+                        m_net2.LogEventWithType(accessEvent.AcuSerial(), accessEvent.SubAddress(), accessEvent.UserId(), LanguageHandling.LicencePlateText(licencePlate), true);
                     }
                     // After a refusal the hold-off time is cleared, so the user's next attempt is
                     // not treated as a repeat.
-                    RemoveUserAccessEventTime(accessEvent.Group());
-                    m_logger.DebugFormat("Reset antipassback called for 'denied' user: {0}.", accessEvent.Group());
-                    m_net2.ResetCounter(accessEvent.Group());
+                    RemoveUserAccessEventTime(accessEvent.UserId());
+                    m_logger.DebugFormat("Reset antipassback called for 'denied' user: {0}.", accessEvent.UserId());
+                    m_net2.ResetCounter(accessEvent.UserId());
                 }
                 else if (requestResult == AccessRequestResult.ACCESS_DENIED_ANTIPASSBACK)
                 {
                     if (isEntryAccessEvent)
                     {
                         m_logger.WarnFormat("AntiPassBack violation detected for userId: {0} at parking idx: {1}. User attempted to gain access while already present in the parking.",
-                            accessEvent.Group(), parkingCounterInfo.ParkingIdx);
+                            accessEvent.UserId(), parkingCounterInfo.ParkingIdx);
                     }
                     else
                     {
                         m_logger.WarnFormat("AntiPassBack violation detected for userId: {0} at parking idx: {1}. User attempted to exit while not present in the parking.",
-                            accessEvent.Group(), parkingCounterInfo.ParkingIdx);
+                            accessEvent.UserId(), parkingCounterInfo.ParkingIdx);
                     }
                 }
 
                 // Camera events have no card reader to flash.
                 if (!isLPCameraAccessEvent)
                 {
-                    FlashAccessResultAtReader(requestResult, accessEvent.Section(), accessEvent.EndIndex());
+                    FlashAccessResultAtReader(requestResult, accessEvent.AcuSerial(), accessEvent.SubAddress());
                 }
                 if (parkingCounterInfo != null && isRelevantEvent)
                 {
-                    SetParkingFullLights(requestResult, parkingCounterInfo.ParkingIdx, parkingCounterInfo.DepartmentId, accessEvent.Section());
-                    CheckSetFullAutoExport(requestResult, parkingCounterInfo, accessEvent.Group(), accessEvent.Section());
+                    SetParkingFullLights(requestResult, parkingCounterInfo.ParkingIdx, parkingCounterInfo.DepartmentId, accessEvent.AcuSerial());
+                    CheckSetFullAutoExport(requestResult, parkingCounterInfo, accessEvent.UserId(), accessEvent.AcuSerial());
                 }
                 // A plate refused because the lot is full or the block time is running goes back
                 // to the licence plate handler.
                 if (isLPCameraAccessEvent &&
                     (requestResult == AccessRequestResult.ACCESS_DENIED_WITHIN_BLOCK_TIME || requestResult == AccessRequestResult.ACCESS_DENIED_PARKING_FULL))
                 {
-                    m_licencePlateHandler?.HandleLicencePlate(licencePlate, accessEvent.Section(), accessEvent.EndIndex());
+                    m_licencePlateHandler?.HandleLicencePlate(licencePlate, accessEvent.AcuSerial(), accessEvent.SubAddress());
                 }
             }
             finally
@@ -1839,9 +1839,9 @@ namespace LorvaTro.Logic
                             DbParkingLog.LOG_EVENT_TYPE_IDS.VISITOR_DELETED,
                             departmentId,
                             guestRemovedText,
-                            accessEvent.Group(),
-                            accessEvent.Section(),
-                            accessEvent.EndIndex(),
+                            accessEvent.UserId(),
+                            accessEvent.AcuSerial(),
+                            accessEvent.SubAddress(),
                             false,
                             false);
                     }
