@@ -53,37 +53,37 @@ namespace App.Configuration
             List<LedScreenDataEntryType> newEntries = new List<LedScreenDataEntryType>();
             if (entries != null)
             {
-                foreach (LedScreenDataEntryType ledScreenDataEntryType in entries)
+                foreach (LedScreenDataEntryType source in entries)
                 {
                     newEntries.Add(new LedScreenDataEntryType
                     {
-                        name = ledScreenDataEntryType.name,
-                        current = ledScreenDataEntryType.current,
-                        max = ledScreenDataEntryType.max,
-                        id = ledScreenDataEntryType.id
+                        name = source.name,
+                        current = source.current,
+                        max = source.max,
+                        id = source.id
                     });
                 }
             }
             newEntries = newEntries.OrderBy((LedScreenDataEntryType entry) => entry.name).ToList();
-            bool flag = false;
+            bool changed = false;
             if (newEntries.Count != m_entries.Count)
             {
-                flag = true;
+                changed = true;
             }
             else
             {
                 for (int i = 0; i < newEntries.Count; i++)
                 {
-                    LedScreenDataEntryType ledScreenDataEntryType2 = m_entries[i];
-                    LedScreenDataEntryType ledScreenDataEntryType3 = newEntries[i];
-                    if (!ledScreenDataEntryType2.Equals(ledScreenDataEntryType3))
+                    LedScreenDataEntryType oldEntry = m_entries[i];
+                    LedScreenDataEntryType newEntry = newEntries[i];
+                    if (!oldEntry.Equals(newEntry))
                     {
-                        flag = true;
+                        changed = true;
                         break;
                     }
                 }
             }
-            if (flag)
+            if (changed)
             {
                 lock (m_entries)
                 {
@@ -142,10 +142,10 @@ namespace App.Configuration
             {
                 restRequest.AddJsonBody(m_entries);
             }
-            RestResponse RESPONSE = m_restClient.ExecutePost(restRequest);
-            if (RESPONSE.ErrorException != null || !RESPONSE.IsSuccessful)
+            RestResponse response = m_restClient.ExecutePost(restRequest);
+            if (response.ErrorException != null || !response.IsSuccessful)
             {
-                Log.WarnFormat(" --LEDScreenHandling->AliveCheckThread -> An error has arisen when sending request to LED Display. content {0}; code {1}", RESPONSE.Content, RESPONSE.StatusCode);
+                Log.WarnFormat(" --LEDScreenHandling->AliveCheckThread -> An error has arisen when sending request to LED Display. content {0}; code {1}", response.Content, response.StatusCode);
             }
             else
             {

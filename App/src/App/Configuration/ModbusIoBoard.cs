@@ -260,19 +260,19 @@ namespace App.Configuration
 		public bool GetInput(int input)
 		{
 			EnsureConnected(input);
-			bool flag;
+			bool state;
 			if (IsValidInput(input))
 			{
 				lock (m_lock)
 				{
-					flag = m_inputStates[input];
+					state = m_inputStates[input];
 				}
 			}
 			else
 			{
 				return false;
 			}
-			return flag;
+			return state;
 		}
 
 		private void ExecutePulse(int coil, int durationMs)
@@ -292,21 +292,21 @@ namespace App.Configuration
 		private void PollInputs()
 		{
 			EnsureConnected(-1);
-			bool[] array = null;
+			bool[] states = null;
 			lock (m_lock)
 			{
-				array = m_master.ReadInputs(0, m_inputCount);
+				states = m_master.ReadInputs(0, m_inputCount);
 			}
 			for (int i = 0; i < m_inputCount; i++)
 			{
-				if (array[i] != m_inputStates[i])
+				if (states[i] != m_inputStates[i])
 				{
 					if (m_coilChanged != null)
 					{
-						m_coilChanged(this, i, array[i]);
+						m_coilChanged(this, i, states[i]);
 					}
 				}
-				m_inputStates[i] = array[i];
+				m_inputStates[i] = states[i];
 			}
 		}
 
