@@ -5,36 +5,36 @@ using App.Keys;
 namespace Exporters
 {
 	/// <summary>
-	/// Key with two integers and a flag; all three must match for equality.
+	/// A remote I/O opening request: ACU, department and direction; all three must match for equality.
 	/// </summary>
 	public class TimeRecordKey : ReportIdentity
 	{
-		private readonly bool flag;
+		private readonly bool isEntrance;
 
-		private readonly int first;
+		private readonly int acuSerial;
 
-		private readonly int second;
+		private readonly int departmentId;
 
-		public bool Flag()
+		public bool IsEntrance()
 		{
-			return flag;
+			return isEntrance;
 		}
 
-		public int First()
+		public int AcuSerial()
 		{
-			return first;
+			return acuSerial;
 		}
 
-		public int Second()
+		public int DepartmentId()
 		{
-			return second;
+			return departmentId;
 		}
 
-		public TimeRecordKey(int firstValue, int secondValue, bool flagValue)
+		public TimeRecordKey(int acuSerial, int departmentId, bool isEntrance)
 		{
-			first = firstValue;
-			second = secondValue;
-			flag = flagValue;
+			this.acuSerial = acuSerial;
+			this.departmentId = departmentId;
+			this.isEntrance = isEntrance;
 		}
 
 		public override int TypeCode()
@@ -49,13 +49,13 @@ namespace Exporters
 
 		public override string ToString()
 		{
-			return string.Format(StringTable.GetEntry209(), First(), Flag(), Second());
+			return string.Format(StringTable.GetEntry209(), AcuSerial(), IsEntrance(), DepartmentId());
 		}
 
 		public override bool IsSameKeyAs(ReportIdentity other)
 		{
 			TimeRecordKey timeKey = other as TimeRecordKey;
-			return timeKey != null && (timeKey.Flag() == Flag() && timeKey.First() == First() && timeKey.Second() == Second());
+			return timeKey != null && (timeKey.IsEntrance() == IsEntrance() && timeKey.AcuSerial() == AcuSerial() && timeKey.DepartmentId() == DepartmentId());
 		}
 	}
 }

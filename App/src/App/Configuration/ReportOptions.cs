@@ -4,78 +4,75 @@ using App.Keys;
 namespace App.Configuration
 {
 	/// <summary>
-	/// IsVisible is never stored; it is always the negation of IsHidden, so setting one sets the
+	/// IsVisible is never stored; it is always the negation of IsZallerenIoBoard, so setting one sets the
 	/// other.
 	/// </summary>
 	public class ReportOptions : ReportBase
 	{
-		private string outputPath;
+		private string hostName;
 
-		private int pageCount;
+		private int acuSerial;
 
-		private bool isEnabled;
+		private bool isInError;
 
-		private bool isHidden;
+		private bool isZallerenIoBoard;
 
-		public string OutputPath()
+		public string HostName()
 		{
-			return outputPath;
+			return hostName;
 		}
 
-		public void OutputPath(string value)
+		public void HostName(string value)
 		{
-			outputPath = value;
+			hostName = value;
 		}
 
-		public int PageCount()
+		public int AcuSerial()
 		{
-			return pageCount;
+			return acuSerial;
 		}
 
-		public void PageCount(int value)
+		public void AcuSerial(int value)
 		{
-			pageCount = value;
+			acuSerial = value;
 		}
 
-		public bool IsEnabled()
+		public bool IsInError()
 		{
-			return isEnabled;
+			return isInError;
 		}
 
-		public void IsEnabled(bool value)
+		public void IsInError(bool value)
 		{
-			isEnabled = value;
+			isInError = value;
 		}
 
-		public bool IsHidden()
+		public bool IsZallerenIoBoard()
 		{
-			return isHidden;
+			return isZallerenIoBoard;
 		}
 
-		public void IsHidden(bool value)
+		public void IsZallerenIoBoard(bool value)
 		{
-			isHidden = value;
+			isZallerenIoBoard = value;
 		}
 
 		public bool IsVisible()
 		{
-			return !IsHidden();
+			return !IsZallerenIoBoard();
 		}
 
 		public void IsVisible(bool value)
 		{
-			IsHidden(!value);
+			IsZallerenIoBoard(!value);
 		}
 
-		/// <summary>
-		/// saveBitmap sets IsHidden and saveImage sets IsEnabled; camId becomes PageCount.
-		/// </summary>
-		public ReportOptions(string filePath, int camId, bool saveBitmap, bool saveImage)
+		public ReportOptions(string hostName, int acuSerial, bool isZallerenIoBoard, bool isInError)
 		{
-			OutputPath(filePath);
-			PageCount(camId);
-			IsHidden(saveBitmap);
-			IsEnabled(saveImage);
+			HostName(hostName);
+			AcuSerial(acuSerial);
+			IsZallerenIoBoard(isZallerenIoBoard);
+			IsInError(isInError);
 		}
 
 		public override string Description()

@@ -4,39 +4,36 @@ using App.Keys;
 namespace App.Configuration
 {
 	/// <summary>
-	/// Settings come straight from constructor arguments and cannot change afterwards.
+	/// A detection loop's state change at an ACU; it cannot change after construction.
 	/// </summary>
 	internal class ScheduleReport : ReportBase
 	{
-		private readonly int maxRows;
+		private readonly int acuSerial;
 
-		private readonly bool includeHeader;
+		private readonly bool isOccupied;
 
-		private readonly bool sortDescending;
+		private readonly bool isInsideLoop;
 
-		public int MaxRows()
+		public int AcuSerial()
 		{
-			return maxRows;
+			return acuSerial;
 		}
 
-		public bool IncludeHeader()
+		public bool IsOccupied()
 		{
-			return includeHeader;
+			return isOccupied;
 		}
 
-		public bool SortDescending()
+		public bool IsInsideLoop()
 		{
-			return sortDescending;
+			return isInsideLoop;
 		}
 
-		/// <summary>
-		/// camId becomes MaxRows and the two flags become IncludeHeader and SortDescending.
-		/// </summary>
-		public ScheduleReport(int camId, bool showBinaryLprResultPicOnScreen, bool ShowColorOverview)
+		public ScheduleReport(int acuSerial, bool isOccupied, bool isInsideLoop)
 		{
-			maxRows = camId;
-			includeHeader = showBinaryLprResultPicOnScreen;
-			sortDescending = ShowColorOverview;
+			this.acuSerial = acuSerial;
+			this.isOccupied = isOccupied;
+			this.isInsideLoop = isInsideLoop;
 		}
 
 		public override int TypeCode()

@@ -1858,10 +1858,10 @@ namespace LorvaTro.Logic
             // Starts false and is set only through the presence handler. Without that handler, a
             // Net2Entry opening changes no counter, display or lamp.
             bool bIsRelevantEvent = false;
-            int siteCode = net2EntryEvent.FirstValue();
+            int acuSerial = net2EntryEvent.FirstValue();
             int parkingDepartmentIdFromMonitor = net2EntryEvent.ThirdValue();
-            int acuSubAddress = m_accessHandler.Net2EntryACUSubAddress(siteCode);
-            Tuple<AccessRequestResult, ParkingCounterInfo, bool> req = m_accessHandler.HandleNet2EntryAccessRequest(parkingDepartmentIdFromMonitor, siteCode);
+            int acuSubAddress = m_accessHandler.Net2EntryACUSubAddress(acuSerial);
+            Tuple<AccessRequestResult, ParkingCounterInfo, bool> req = m_accessHandler.HandleNet2EntryAccessRequest(parkingDepartmentIdFromMonitor, acuSerial);
             // Without counter information there is no parking to administer, so the event is
             // dropped without opening.
             if (req == null || req.Item2 == null)
@@ -1883,7 +1883,7 @@ namespace LorvaTro.Logic
                 // opening. A user id of 0 means no guest was created.
                 if (m_autoAddGuests)
                 {
-                    Tuple<int, string, bool> res = m_licencePlateHandler.HandleNet2EntryOrWebAccessEvent(siteCode, parkingDepartmentIdFromMonitor, acuSubAddress, isEntryEvent);
+                    Tuple<int, string, bool> res = m_licencePlateHandler.HandleNet2EntryOrWebAccessEvent(acuSerial, parkingDepartmentIdFromMonitor, acuSubAddress, isEntryEvent);
                     userId = res.Item1;
                     string licencePlate = res.Item2;
                     isUuidRelevant = res.Item3;
@@ -1896,22 +1896,22 @@ namespace LorvaTro.Logic
                             parkingDepartmentIdFromMonitor,
                             visitorCreated,
                             userId,
-                            siteCode,
+                            acuSerial,
                             acuSubAddress,
                             isEntryEvent,
                             false);
-                        m_net2.LogEventWithType(siteCode, acuSubAddress, 0, LanguageHandling.LicencePlateText(licencePlate), false);
+                        m_net2.LogEventWithType(acuSerial, acuSubAddress, 0, LanguageHandling.LicencePlateText(licencePlate), false);
                     }
                 }
                 m_parkingPresenceHandler?.StoreNet2EntryProvenanceParkingPresenceData(parkingCounterInfo.ParkingIdx, parkingDepartmentIdFromMonitor, userId,
-                    isEntryEvent, out bIsRelevantEvent, siteCode, acuSubAddress, isUuidRelevant);
-                m_logger.DebugFormat("NE->Energizing relay 2 at serial: {0}, departmentName {1} for: {2} seconds.", siteCode, parkingCounterInfo.DepartmentName, m_relay2EnergizeTimeInMs / 1000);
-                m_net2.TriggerAccessEvent(siteCode, m_relay2EnergizeTimeInMs);
-                m_floorPlanHandler?.MarkBarrierAsOpenForAccess(siteCode);
+                    isEntryEvent, out bIsRelevantEvent, acuSerial, acuSubAddress, isUuidRelevant);
+                m_logger.DebugFormat("NE->Energizing relay 2 at serial: {0}, departmentName {1} for: {2} seconds.", acuSerial, parkingCounterInfo.DepartmentName, m_relay2EnergizeTimeInMs / 1000);
+                m_net2.TriggerAccessEvent(acuSerial, m_relay2EnergizeTimeInMs);
+                m_floorPlanHandler?.MarkBarrierAsOpenForAccess(acuSerial);
                 if (bIsRelevantEvent)
                 {
                     // reflect changes to ticker box
-                    ParkingCounterInfo pci = m_accessHandler.AdministerNet2EntryAccess(parkingDepartmentIdFromMonitor, siteCode);
+                    ParkingCounterInfo pci = m_accessHandler.AdministerNet2EntryAccess(parkingDepartmentIdFromMonitor, acuSerial);
                     m_webClientHandler?.BroadcastCounterAndOccupanceValues(pci);
                     UpdateLedDisplay();
                     UpdateAutoExport();
@@ -1920,7 +1920,7 @@ namespace LorvaTro.Logic
             if (bIsRelevantEvent)
             {
                 SetParkingFullLights(requestResult, parkingCounterInfo.ParkingIdx, parkingDepartmentIdFromMonitor, net2EntryEvent.FirstValue());
-                CheckSetFullAutoExport(requestResult, parkingCounterInfo, 0, siteCode);
+                CheckSetFullAutoExport(requestResult, parkingCounterInfo, 0, acuSerial);
             }
 
         }
@@ -1934,18 +1934,18 @@ namespace LorvaTro.Logic
             // Starts true. Without a presence handler every remote IO opening is administered.
             bool bIsRelevantEvent = true;
 
-            int siteCode = remoteIOAccessEvent.First();
-            int parkingDepartmentId = remoteIOAccessEvent.Second();
-            bool isEntryAccess = remoteIOAccessEvent.Flag();
+            int acuSerial = remoteIOAccessEvent.AcuSerial();
+            int parkingDepartmentId = remoteIOAccessEvent.DepartmentId();
+            bool isEntryAccess = remoteIOAccessEvent.IsEntrance();
             Tuple<AccessRequestResult, ParkingCounterInfo> tupleRes =
-                m_accessHandler.HandleRemoteAccessRequest(parkingDepartmentId, siteCode, 0,
+                m_accessHandler.HandleRemoteAccessRequest(parkingDepartmentId, acuSerial, 0,
                     isEntryAccess, false);
             if (tupleRes == null || tupleRes.Item2 == null)
             {
                 return;
             }
             // The sub-address is needed for guest logging and for flashing the reader.
-            int acuSubAddress = m_accessHandler.AcuSubAddress(siteCode, isEntryAccess);
+            int acuSubAddress = m_accessHandler.AcuSubAddress(acuSerial, isEntryAccess);
             AccessRequestResult arRes = tupleRes.Item1;
             if (arRes == AccessRequestResult.ACCESS_ALLOWED || arRes == AccessRequestResult.ACCESS_ALLOWED_WAS_FULL ||
                 arRes == AccessRequestResult.ACCESS_ALLOWED_NOW_FULL)
@@ -1953,7 +1953,7 @@ namespace LorvaTro.Logic
                 int userId = 0;
                 if (m_autoAddGuests)
                 {
-                    Tuple<int, string, bool> res = m_licencePlateHandler.HandleNet2EntryOrWebAccessEvent(siteCode, parkingDepartmentId, acuSubAddress, isEntryAccess);
+                    Tuple<int, string, bool> res = m_licencePlateHandler.HandleNet2EntryOrWebAccessEvent(acuSerial, parkingDepartmentId, acuSubAddress, isEntryAccess);
                     userId = res.Item1;
                     string licencePlate = res.Item2;
                     if (userId != 0 && !String.IsNullOrEmpty(licencePlate))
@@ -1965,29 +1965,29 @@ namespace LorvaTro.Logic
                             parkingDepartmentId,
                             visitorCreated,
                             userId,
-                            siteCode,
+                            acuSerial,
                             acuSubAddress,
                             isEntryAccess,
                             false);
-                        m_net2.LogEventWithType(siteCode, acuSubAddress, 0, LanguageHandling.LicencePlateText(licencePlate), false);
+                        m_net2.LogEventWithType(acuSerial, acuSubAddress, 0, LanguageHandling.LicencePlateText(licencePlate), false);
                     }
                 }
                 m_parkingPresenceHandler?.StoreRemoteIOProvenanceParkingPresenceData(tupleRes.Item2.ParkingIdx, parkingDepartmentId, userId,
-                    isEntryAccess, out bIsRelevantEvent, siteCode, acuSubAddress);
-                m_logger.DebugFormat("Energizing relay 1 & 2 at serial: {0}, departmentName {1} for: {2} seconds. (HRAR)", siteCode, tupleRes.Item2.DepartmentName, m_relay2EnergizeTimeInMs / 1000);
+                    isEntryAccess, out bIsRelevantEvent, acuSerial, acuSubAddress);
+                m_logger.DebugFormat("Energizing relay 1 & 2 at serial: {0}, departmentName {1} for: {2} seconds. (HRAR)", acuSerial, tupleRes.Item2.DepartmentName, m_relay2EnergizeTimeInMs / 1000);
                 if (m_relay1EnergizeTimeInMs > 0)
                 {
-                    m_net2.ClearAccessEvent(siteCode, m_relay1EnergizeTimeInMs);
+                    m_net2.ClearAccessEvent(acuSerial, m_relay1EnergizeTimeInMs);
                 }
                 else
                 {
                     m_logger.Info("Relay 1 is *NOT* energized due to the set relay 1 energize time! (HRIOAV)");
                 }
-                m_net2.TriggerAccessEvent(siteCode, m_relay2EnergizeTimeInMs);
-                m_floorPlanHandler?.MarkBarrierAsOpenForAccess(siteCode);
+                m_net2.TriggerAccessEvent(acuSerial, m_relay2EnergizeTimeInMs);
+                m_floorPlanHandler?.MarkBarrierAsOpenForAccess(acuSerial);
                 if (bIsRelevantEvent)
                 {
-                    ParkingCounterInfo pciOC = m_accessHandler.AdministerRemoteAccess(parkingDepartmentId, siteCode, isEntryAccess);
+                    ParkingCounterInfo pciOC = m_accessHandler.AdministerRemoteAccess(parkingDepartmentId, acuSerial, isEntryAccess);
                     m_webClientHandler?.BroadcastCounterAndOccupanceValues(pciOC);
                     UpdateLedDisplay();
                     UpdateAutoExport();
@@ -1995,27 +1995,27 @@ namespace LorvaTro.Logic
             }
             if (bIsRelevantEvent)
             {
-                FlashAccessResultAtReader(arRes, siteCode, acuSubAddress);
+                FlashAccessResultAtReader(arRes, acuSerial, acuSubAddress);
 
                 SetParkingFullLights(arRes, tupleRes.Item2.ParkingIdx,
-                    parkingDepartmentId, siteCode);
-                CheckSetFullAutoExport(arRes, tupleRes.Item2, 0, siteCode);
+                    parkingDepartmentId, acuSerial);
+                CheckSetFullAutoExport(arRes, tupleRes.Item2, 0, acuSerial);
             }
         }
 
         private void HandleDetectionLoopStateChangedEvent(ScheduleReport lcEvent)
         {
             m_logger.DebugFormat("A loop changed event received for ACU: {0}, loop is located at the: '{1}', loop state: '{2}'. Widget support enabled: {3}.",
-                lcEvent.MaxRows(), lcEvent.SortDescending() ? "Inside" : "Outside", lcEvent.IncludeHeader() ? "Occupied" : "NOT occupied", m_widgetSupportEnabled);
+                lcEvent.AcuSerial(), lcEvent.IsInsideLoop() ? "Inside" : "Outside", lcEvent.IsOccupied() ? "Occupied" : "NOT occupied", m_widgetSupportEnabled);
             if (m_widgetSupportEnabled)
             {
-                m_floorPlanHandler?.UpdateWidgetLoopState(lcEvent.MaxRows(), lcEvent.SortDescending(), lcEvent.IncludeHeader());
+                m_floorPlanHandler?.UpdateWidgetLoopState(lcEvent.AcuSerial(), lcEvent.IsInsideLoop(), lcEvent.IsOccupied());
             }
         }
 
         private void HandleIOModuleChangeErrorEvent(ReportOptions errChangeEvent)
         {
-            m_floorPlanHandler?.SetWidgetIOBoardError(errChangeEvent.PageCount(), errChangeEvent.IsEnabled(), errChangeEvent.IsHidden());
+            m_floorPlanHandler?.SetWidgetIOBoardError(errChangeEvent.AcuSerial(), errChangeEvent.IsInError(), errChangeEvent.IsZallerenIoBoard());
         }
 
         /// <summary>
