@@ -6,46 +6,46 @@ using log4net;
 namespace Exporters
 {
 	/// <summary>
-	/// Key for a daily status record; all four values must match for two keys to be equal.
+	/// A Net2Entry opening: ACU serial, event id, time and the monitor's department; all four values must match for two keys to be equal.
 	/// </summary>
 	public class DailyRecordKey : ReportIdentity
 	{
-		private int firstValue;
+		private int acuSerial;
 
-		private int secondValue;
+		private int eventId;
 
-		private int thirdValue;
+		private int departmentId;
 
 		private System.DateTime date;
 
-		public int FirstValue()
+		public int AcuSerial()
 		{
-			return firstValue;
+			return acuSerial;
 		}
 
-		private void FirstValue(int value)
+		private void AcuSerial(int value)
 		{
-			firstValue = value;
+			acuSerial = value;
 		}
 
-		public int SecondValue()
+		public int EventId()
 		{
-			return secondValue;
+			return eventId;
 		}
 
-		private void SecondValue(int value)
+		private void EventId(int value)
 		{
-			secondValue = value;
+			eventId = value;
 		}
 
-		public int ThirdValue()
+		public int DepartmentId()
 		{
-			return thirdValue;
+			return departmentId;
 		}
 
-		private void ThirdValue(int value)
+		private void DepartmentId(int value)
 		{
-			thirdValue = value;
+			departmentId = value;
 		}
 
 		public DateTime Date()
@@ -58,15 +58,12 @@ namespace Exporters
 			date = value;
 		}
 
-		/// <summary>
-		/// Status, door and controller become the first, second and third values in that order.
-		/// </summary>
-		public DailyRecordKey(int value_Status, int value_Door, DateTime value_Time, int value_Controller)
+		public DailyRecordKey(int acuSerial, int eventId, DateTime eventTime, int departmentId)
 		{
-			FirstValue(value_Status);
-			SecondValue(value_Door);
-			Date(value_Time);
-			ThirdValue(value_Controller);
+			AcuSerial(acuSerial);
+			EventId(eventId);
+			Date(eventTime);
+			DepartmentId(departmentId);
 		}
 
 		public override string Description()
@@ -81,7 +78,7 @@ namespace Exporters
 
 		public override string ToString()
 		{
-			return string.Format(StringTable.GetEntry207(), FirstValue(), SecondValue(), Date(), ThirdValue());
+			return string.Format(StringTable.GetEntry207(), AcuSerial(), EventId(), Date(), DepartmentId());
 		}
 
 		public override bool IsSameKeyAs(ReportIdentity other)
@@ -89,7 +86,7 @@ namespace Exporters
 			DailyRecordKey dailyKey = other as DailyRecordKey;
 			// Dates compare by exact DateTime value, so the same day with a different time does
 			// not match.
-			return dailyKey != null && (dailyKey.FirstValue() == FirstValue() && dailyKey.SecondValue() == SecondValue() && dailyKey.Date() == Date() && dailyKey.ThirdValue() == ThirdValue());
+			return dailyKey != null && (dailyKey.AcuSerial() == AcuSerial() && dailyKey.EventId() == EventId() && dailyKey.Date() == Date() && dailyKey.DepartmentId() == DepartmentId());
 		}
 	}
 }

@@ -6,81 +6,78 @@ using log4net;
 namespace Exporters
 {
 	/// <summary>
-	/// Key for a raw controller record; all eight values, both labels included, must match for
+	/// A web client's access request: department, ACU, users, direction, peripheral and the two
+	/// uuids; all eight values, both uuids included, must match for
 	/// equality.
 	/// </summary>
 	public class DetailedRecordKey : ReportIdentity
 	{
-		private readonly int firstCode;
+		private readonly int acuSerial;
 
-		private readonly int secondCode;
+		private readonly int webUserId;
 
-		private readonly int thirdCode;
+		private readonly int peripheralId;
 
-		private readonly int fourthCode;
+		private readonly int zallerenUserId;
 
-		private readonly int fifthCode;
+		private readonly int departmentId;
 
-		private readonly bool flagValue;
+		private readonly bool isEntrance;
 
-		private readonly string labelOne;
+		private readonly string uuid;
 
-		private readonly string labelTwo;
+		private readonly string userUuid;
 
-		public int FirstCode()
+		public int AcuSerial()
 		{
-			return firstCode;
+			return acuSerial;
 		}
 
-		public int SecondCode()
+		public int WebUserId()
 		{
-			return secondCode;
+			return webUserId;
 		}
 
-		public int ThirdCode()
+		public int PeripheralId()
 		{
-			return thirdCode;
+			return peripheralId;
 		}
 
-		public int FourthCode()
+		public int ZallerenUserId()
 		{
-			return fourthCode;
+			return zallerenUserId;
 		}
 
-		public int FifthCode()
+		public int DepartmentId()
 		{
-			return fifthCode;
+			return departmentId;
 		}
 
-		public bool FlagValue()
+		public bool IsEntrance()
 		{
-			return flagValue;
+			return isEntrance;
 		}
 
-		public string LabelOne()
+		public string Uuid()
 		{
-			return labelOne;
+			return uuid;
 		}
 
-		public string LabelTwo()
+		public string UserUuid()
 		{
-			return labelTwo;
+			return userUuid;
 		}
 
-		/// <summary>
-		/// Arguments go to fields out of order: controller to fifth, ticket door to first, transit
-		/// door to second, register slot to third, day iteration to fourth.
-		/// </summary>
-		public DetailedRecordKey(int controllerId, int ticketDoorId, int transitDoorId, int dayIteration, bool inProduction, int registerSlot, string cam1Picname, string cam2Picname)
+		public DetailedRecordKey(int departmentId, int acuSerial, int webUserId, int zallerenUserId, bool isEntrance, int peripheralId, string uuid, string userUuid)
 		{
-			fifthCode = controllerId;
-			firstCode = ticketDoorId;
-			secondCode = transitDoorId;
-			fourthCode = dayIteration;
-			thirdCode = registerSlot;
-			labelOne = cam1Picname;
-			labelTwo = cam2Picname;
-			flagValue = inProduction;
+			this.departmentId = departmentId;
+			this.acuSerial = acuSerial;
+			this.webUserId = webUserId;
+			this.zallerenUserId = zallerenUserId;
+			this.peripheralId = peripheralId;
+			this.uuid = uuid;
+			this.userUuid = userUuid;
+			this.isEntrance = isEntrance;
 		}
 
 		public override int TypeCode()
@@ -95,14 +92,14 @@ namespace Exporters
 
 		public override string ToString()
 		{
-			return string.Format(StringTable.GetEntry211(), FirstCode(), FlagValue(), SecondCode(), FourthCode(), ThirdCode(), FifthCode(), LabelOne(), LabelTwo());
+			return string.Format(StringTable.GetEntry211(), AcuSerial(), IsEntrance(), WebUserId(), ZallerenUserId(), PeripheralId(), DepartmentId(), Uuid(), UserUuid());
 		}
 
 		public override bool IsSameKeyAs(ReportIdentity other)
 		{
 			DetailedRecordKey detailedKey = other as DetailedRecordKey;
 			// Labels compare by string value, so two null labels count as equal.
-			return detailedKey != null && (detailedKey.FlagValue() == FlagValue() && detailedKey.ThirdCode() == ThirdCode() && detailedKey.FirstCode() == FirstCode() && detailedKey.FourthCode() == FourthCode() && detailedKey.SecondCode() == SecondCode() && detailedKey.FifthCode() == FifthCode() && detailedKey.LabelOne() == LabelOne() && detailedKey.LabelTwo() == LabelTwo());
+			return detailedKey != null && (detailedKey.IsEntrance() == IsEntrance() && detailedKey.PeripheralId() == PeripheralId() && detailedKey.AcuSerial() == AcuSerial() && detailedKey.ZallerenUserId() == ZallerenUserId() && detailedKey.WebUserId() == WebUserId() && detailedKey.DepartmentId() == DepartmentId() && detailedKey.Uuid() == Uuid() && detailedKey.UserUuid() == UserUuid());
 		}
 	}
 }

@@ -1858,8 +1858,8 @@ namespace LorvaTro.Logic
             // Starts false and is set only through the presence handler. Without that handler, a
             // Net2Entry opening changes no counter, display or lamp.
             bool bIsRelevantEvent = false;
-            int acuSerial = net2EntryEvent.FirstValue();
-            int parkingDepartmentIdFromMonitor = net2EntryEvent.ThirdValue();
+            int acuSerial = net2EntryEvent.AcuSerial();
+            int parkingDepartmentIdFromMonitor = net2EntryEvent.DepartmentId();
             int acuSubAddress = m_accessHandler.Net2EntryACUSubAddress(acuSerial);
             Tuple<AccessRequestResult, ParkingCounterInfo, bool> req = m_accessHandler.HandleNet2EntryAccessRequest(parkingDepartmentIdFromMonitor, acuSerial);
             // Without counter information there is no parking to administer, so the event is
@@ -1919,7 +1919,7 @@ namespace LorvaTro.Logic
             }
             if (bIsRelevantEvent)
             {
-                SetParkingFullLights(requestResult, parkingCounterInfo.ParkingIdx, parkingDepartmentIdFromMonitor, net2EntryEvent.FirstValue());
+                SetParkingFullLights(requestResult, parkingCounterInfo.ParkingIdx, parkingDepartmentIdFromMonitor, net2EntryEvent.AcuSerial());
                 CheckSetFullAutoExport(requestResult, parkingCounterInfo, 0, acuSerial);
             }
 
@@ -2258,17 +2258,17 @@ namespace LorvaTro.Logic
         public void HandleWebAccessRequest(DetailedRecordKey wae)
         {
             int acuSubAddress;
-            acuSubAddress = m_accessHandler.AcuSubAddress(wae.FirstCode(), wae.FlagValue());
+            acuSubAddress = m_accessHandler.AcuSubAddress(wae.AcuSerial(), wae.IsEntrance());
             Tuple<AccessRequestResult, ParkingCounterInfo> tupleRes =
-                m_accessHandler.HandleRemoteAccessRequest(wae.FifthCode(), wae.FirstCode(),
-                    wae.FourthCode(), wae.FlagValue(), true);
+                m_accessHandler.HandleRemoteAccessRequest(wae.DepartmentId(), wae.AcuSerial(),
+                    wae.ZallerenUserId(), wae.IsEntrance(), true);
             if (tupleRes == null || tupleRes.Item2 == null)
             {
                 return;
             }
             // Starts true. Without a presence handler every allowed web request is administered.
             bool bIsRelevantEvent = true;
-            int zallerenUserId = wae.FourthCode();
+            int zallerenUserId = wae.ZallerenUserId();
             AccessRequestResult _arr = tupleRes.Item1;
 
             if (_arr == AccessRequestResult.ACCESS_ALLOWED || _arr == AccessRequestResult.ACCESS_ALLOWED_WAS_FULL ||
@@ -2279,9 +2279,9 @@ namespace LorvaTro.Logic
                 {
                     // A guest is created only for an entrance request without a Zalleren user. A
                     // guest is removed only on an exit request for an existing user.
-                    if (wae.FlagValue() && wae.FourthCode() == 0)
+                    if (wae.IsEntrance() && wae.ZallerenUserId() == 0)
                     {
-                        Tuple<int, string, bool> res = m_licencePlateHandler.HandleNet2EntryOrWebAccessEvent(wae.FirstCode(), tupleRes.Item2.DepartmentId, acuSubAddress, wae.FlagValue());
+                        Tuple<int, string, bool> res = m_licencePlateHandler.HandleNet2EntryOrWebAccessEvent(wae.AcuSerial(), tupleRes.Item2.DepartmentId, acuSubAddress, wae.IsEntrance());
                         zallerenUserId = res.Item1;
                         string guestLicencePlate = res.Item2;
                         isUuidRelevant = res.Item3;
@@ -2294,17 +2294,17 @@ namespace LorvaTro.Logic
                                 tupleRes.Item2.DepartmentId,
                                 visitorCreated,
                                 zallerenUserId,
-                                wae.FirstCode(),
+                                wae.AcuSerial(),
                                 acuSubAddress,
-                                wae.FlagValue(),
+                                wae.IsEntrance(),
                                 false);
-                            m_net2.LogEventWithType(wae.FirstCode(), acuSubAddress, 0, LanguageHandling.LicencePlateText(guestLicencePlate), false);
+                            m_net2.LogEventWithType(wae.AcuSerial(), acuSubAddress, 0, LanguageHandling.LicencePlateText(guestLicencePlate), false);
                         }
                     }
-                    else if (!wae.FlagValue() && wae.FourthCode() != 0)
+                    else if (!wae.IsEntrance() && wae.ZallerenUserId() != 0)
                     {
-                        string licencePlate = m_licencePlateHandler?.GetUsersLicencePlate(wae.FourthCode());
-                        bool? removed = m_licencePlateHandler?.RemoveWhenGuestUser(wae.FourthCode());
+                        string licencePlate = m_licencePlateHandler?.GetUsersLicencePlate(wae.ZallerenUserId());
+                        bool? removed = m_licencePlateHandler?.RemoveWhenGuestUser(wae.ZallerenUserId());
                         if (removed == true)
                         {
                             string guestRemovedText = LanguageHandling.GuestRemovedText(licencePlate);
@@ -2318,23 +2318,23 @@ namespace LorvaTro.Logic
                     }
                 }
                 m_parkingPresenceHandler?.StoreParkingWebProvenancePresenceData(tupleRes.Item2.ParkingIdx,
-                    tupleRes.Item2.DepartmentId, zallerenUserId, wae.SecondCode(), wae.FlagValue(), wae.LabelTwo(),
-                    out bIsRelevantEvent, wae.FirstCode(), acuSubAddress, isUuidRelevant);
+                    tupleRes.Item2.DepartmentId, zallerenUserId, wae.WebUserId(), wae.IsEntrance(), wae.UserUuid(),
+                    out bIsRelevantEvent, wae.AcuSerial(), acuSubAddress, isUuidRelevant);
                 m_logger.DebugFormat("Energizing relay 1 & 2 at serial: {0}, readerID: {1}, departmentName: {2} for: {3} seconds. (AP)",
-                    wae.FirstCode(), wae.ThirdCode(), tupleRes.Item2.DepartmentName, (m_relay2EnergizeTimeInMs / 1000));
+                    wae.AcuSerial(), wae.PeripheralId(), tupleRes.Item2.DepartmentName, (m_relay2EnergizeTimeInMs / 1000));
                 if (m_relay1EnergizeTimeInMs > 0)
                 {
-                    m_net2.ClearAccessEvent(wae.FirstCode(), m_relay1EnergizeTimeInMs);
+                    m_net2.ClearAccessEvent(wae.AcuSerial(), m_relay1EnergizeTimeInMs);
                 }
                 else
                 {
                     m_logger.Info("Relay 1 is *NOT* energized due to the set relay 1 energize time! (HWAR)");
                 }
-                m_net2.TriggerAccessEvent(wae.FirstCode(), m_relay2EnergizeTimeInMs);
-                m_floorPlanHandler?.MarkBarrierAsOpenForAccess(wae.FirstCode());
+                m_net2.TriggerAccessEvent(wae.AcuSerial(), m_relay2EnergizeTimeInMs);
+                m_floorPlanHandler?.MarkBarrierAsOpenForAccess(wae.AcuSerial());
                 if (bIsRelevantEvent)
                 {
-                    ParkingCounterInfo pciOC = m_accessHandler.AdministerRemoteAccess(wae.FifthCode(), wae.FirstCode(), wae.FlagValue());
+                    ParkingCounterInfo pciOC = m_accessHandler.AdministerRemoteAccess(wae.DepartmentId(), wae.AcuSerial(), wae.IsEntrance());
                     m_webClientHandler?.BroadcastCounterAndOccupanceValues(pciOC);
                     UpdateLedDisplay();
                     UpdateAutoExport();
@@ -2347,30 +2347,30 @@ namespace LorvaTro.Logic
                 HandleWebAccessResult(_arr);
 
                 SetParkingFullLights(_arr, tupleRes.Item2.ParkingIdx,
-                    tupleRes.Item2.DepartmentId, wae.FirstCode());
-                CheckSetFullAutoExport(_arr, tupleRes.Item2, wae.FourthCode(), wae.FirstCode());
+                    tupleRes.Item2.DepartmentId, wae.AcuSerial());
+                CheckSetFullAutoExport(_arr, tupleRes.Item2, wae.ZallerenUserId(), wae.AcuSerial());
             }
 
             // local method..
             void HandleWebAccessResult(AccessRequestResult arr)
             {
                 int subAddressId = m_accessHandler.GetSubAddressBySerialAndDirection(
-                    wae.FirstCode(), wae.FlagValue());
+                    wae.AcuSerial(), wae.IsEntrance());
 
                 // Only sub-addresses 1 and 2 have a reader to flash. Any other value gets message
                 // 4.
                 if (subAddressId == 1 || subAddressId == 2)
                 {
-                    FlashAccessResultAtReader(arr, wae.FirstCode(), subAddressId);
+                    FlashAccessResultAtReader(arr, wae.AcuSerial(), subAddressId);
 
                     // Always sent, so every web request gets an answer. 0 is sent for an allowed
                     // request.
                     int messageNr = GetAccessDeniedMessageNr(arr);
-                    m_webClientHandler?.SendErrorMessage(messageNr, wae.LabelOne());
+                    m_webClientHandler?.SendErrorMessage(messageNr, wae.Uuid());
                 }
                 else
                 {
-                    m_webClientHandler?.SendErrorMessage(4, wae.LabelOne());
+                    m_webClientHandler?.SendErrorMessage(4, wae.Uuid());
                 }
             }
         }
