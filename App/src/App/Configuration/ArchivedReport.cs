@@ -4,41 +4,39 @@ using App.Keys;
 namespace App.Configuration
 {
 	/// <summary>
-	/// Values are set once in the constructor through private setters.
+	/// A fire door opening or closing at an ACU; values are set once in the constructor through
+	/// private setters.
 	/// </summary>
 	internal class ArchivedReport : ReportBase
 	{
-		private int retentionDays;
+		private int acuSerial;
 
-		private bool isArchived;
+		private bool isOpen;
 
-		public int RetentionDays()
+		public int AcuSerial()
 		{
-			return retentionDays;
+			return acuSerial;
 		}
 
-		private void RetentionDays(int value)
+		private void AcuSerial(int value)
 		{
-			retentionDays = value;
+			acuSerial = value;
 		}
 
-		public bool IsArchived()
+		public bool IsOpen()
 		{
-			return isArchived;
+			return isOpen;
 		}
 
-		private void IsArchived(bool value)
+		private void IsOpen(bool value)
 		{
-			isArchived = value;
+			isOpen = value;
 		}
 
-		/// <summary>
-		/// camId is stored as RetentionDays and the second flag as IsArchived.
-		/// </summary>
-		public ArchivedReport(int camId, bool bResultingImageBinary)
+		public ArchivedReport(int acuSerial, bool isOpen)
 		{
-			RetentionDays(camId);
-			IsArchived(bResultingImageBinary);
+			AcuSerial(acuSerial);
+			IsOpen(isOpen);
 		}
 
 		public override string Description()

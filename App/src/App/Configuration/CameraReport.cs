@@ -5,7 +5,7 @@ using LorvaTro.DAO;
 namespace App.Configuration
 {
 	/// <summary>
-	/// Message for one camera capture; all values are fixed at construction.
+	/// One licence-plate read from a camera; all values are fixed at construction.
 	/// </summary>
 	public class CameraReport : ReportBase
 	{
@@ -13,7 +13,7 @@ namespace App.Configuration
 
 		private readonly DateTime capturedAt;
 
-		private readonly string label;
+		private readonly string licencePlate;
 
 		public AcuCameraName Camera()
 		{
@@ -25,15 +25,15 @@ namespace App.Configuration
 			return capturedAt;
 		}
 
-		public string Label()
+		public string LicencePlate()
 		{
-			return label;
+			return licencePlate;
 		}
 
-		public CameraReport(AcuCameraName camera, string sMessageGUID, DateTime timeStamp)
+		public CameraReport(AcuCameraName camera, string licencePlate, DateTime timeStamp)
 		{
 			this.camera = camera;
-			label = sMessageGUID;
+			this.licencePlate = licencePlate;
 			capturedAt = timeStamp;
 		}
 
@@ -50,7 +50,7 @@ namespace App.Configuration
 		public override string ToString()
 		{
 			// The entrance flag selects between two table entries for the direction text.
-			return string.Format(StringTable.GetEntry80(), Label(), Camera().AcuSerial, Camera().SubAddress, Camera().CameraName, Camera().IsEntranceCamera ? StringTable.GetEntry82() : StringTable.GetEntry81(), CapturedAt());
+			return string.Format(StringTable.GetEntry80(), LicencePlate(), Camera().AcuSerial, Camera().SubAddress, Camera().CameraName, Camera().IsEntranceCamera ? StringTable.GetEntry82() : StringTable.GetEntry81(), CapturedAt());
 		}
 	}
 }

@@ -5,24 +5,21 @@ namespace App.Configuration
 {
 	internal class CountReport : ReportBase
 	{
-		private int count;
+		private int parkingIndex;
 
-		public int Count()
+		public int ParkingIndex()
 		{
-			return count;
+			return parkingIndex;
 		}
 
-		private void Count(int value)
+		private void ParkingIndex(int value)
 		{
-			count = value;
+			parkingIndex = value;
 		}
 
-		/// <summary>
-		/// The device type argument is stored as Count.
-		/// </summary>
-		public CountReport(int value_DeviceType)
+		public CountReport(int parkingIndex)
 		{
-			Count(value_DeviceType);
+			ParkingIndex(parkingIndex);
 		}
 
 		public override int TypeCode()

@@ -1092,7 +1092,7 @@ namespace LorvaTro.Logic
                             serial, eventSubType, eventDateTime);
                         // Sub type 35 means the fire door opened and 36 means it closed.
                         // HandleFireDoorEvent holds relay 2 while the door is open.
-                        m_eventQueue.Enqueue(new ArchivedReport(serial, eventSubType == 35 ? true : false));
+                        m_eventQueue.Enqueue(new ArchivedReport(serial, eventSubType == 35));
                     }
                 }
 
@@ -1451,9 +1451,9 @@ namespace LorvaTro.Logic
         private void HandleResetParkingLots(CountReport rple)
         {
             m_logger.DebugFormat("All parking lots will now be reset for parking idx: {0}!",
-                rple.Count());
-            List<ParkingCounterInfo> lstAllCounterInfo = m_accessHandler.ResetParkingLotCounters(rple.Count());
-            m_parkingPresenceHandler?.ResetParkingPrecenceData(rple.Count());
+                rple.ParkingIndex());
+            List<ParkingCounterInfo> lstAllCounterInfo = m_accessHandler.ResetParkingLotCounters(rple.ParkingIndex());
+            m_parkingPresenceHandler?.ResetParkingPrecenceData(rple.ParkingIndex());
             m_webClientHandler?.BroadcastCounterValues(lstAllCounterInfo);
             UpdateLedDisplay();
             UpdateAutoExport();
@@ -1487,7 +1487,7 @@ namespace LorvaTro.Logic
 
         private void HandleLicencePlateReadEvent(CameraReport lpre)
         {
-            UserNameDepartmentInfo uni = m_net2.GetUserNameDepartment(lpre.Label());
+            UserNameDepartmentInfo uni = m_net2.GetUserNameDepartment(lpre.LicencePlate());
             // Use the departmentId from the Parking database if it is present..
             if (!lpre.Camera().IsEntranceCamera && uni != null)
             {
@@ -1508,15 +1508,15 @@ namespace LorvaTro.Logic
                     // Check if the auto add option is activated, or adding licence plates is allowed:
                     if (m_autoAddGuests || m_allowUserAddedLicencePlates)
                     {
-                        m_licencePlateHandler?.HandleLicencePlate(lpre.Label(), lpre.Camera().AcuSerial, lpre.Camera().SubAddress);
+                        m_licencePlateHandler?.HandleLicencePlate(lpre.LicencePlate(), lpre.Camera().AcuSerial, lpre.Camera().SubAddress);
                     }
                     else
                     {
-                        m_logger.Info("No (Zalleren) user found with licence plate: '" + lpre.Label() + "' " +
+                        m_logger.Info("No (Zalleren) user found with licence plate: '" + lpre.LicencePlate() + "' " +
                         string.Format("at ACU: {0} and subaddress: {1}.", lpre.Camera().AcuSerial, lpre.Camera().SubAddress));
 
                         //show 'red' warning text at Anpr reader..
-                        m_net2.LogEventWithType(lpre.Camera().AcuSerial, lpre.Camera().SubAddress, 0, LanguageHandling.LicencePlateText(lpre.Label()), true);
+                        m_net2.LogEventWithType(lpre.Camera().AcuSerial, lpre.Camera().SubAddress, 0, LanguageHandling.LicencePlateText(lpre.LicencePlate()), true);
                     }
                 }
             }
@@ -1531,7 +1531,7 @@ namespace LorvaTro.Logic
                 }
 
                 m_logger.Debug(string.Format("User: [{0}] with ID: {1} found by licence plate: '{2}' at ACU: {3}.",
-                    uni.GetFullName(), uni.UserId, lpre.Label(), lpre.Camera().AcuSerial));
+                    uni.GetFullName(), uni.UserId, lpre.LicencePlate(), lpre.Camera().AcuSerial));
 
                 // Check if it is known which parking the ACU controls
                 int parkingIdx = m_accessHandler.GetParkingIndexBySerial(lpre.Camera().AcuSerial, lpre.Camera().SubAddress);
@@ -1563,14 +1563,14 @@ namespace LorvaTro.Logic
                         uni.DepartmentId, msg, uni.UserId, lpre.Camera().AcuSerial, lpre.Camera().SubAddress, lpre.Camera().IsEntranceCamera,
                         true);
 
-                    m_net2.LogEventWithType(lpre.Camera().AcuSerial, lpre.Camera().SubAddress, uni.UserId, LanguageHandling.LicencePlateText(lpre.Label()), true);
+                    m_net2.LogEventWithType(lpre.Camera().AcuSerial, lpre.Camera().SubAddress, uni.UserId, LanguageHandling.LicencePlateText(lpre.LicencePlate()), true);
 
                 }
                 else
                 {
                     // An allowed plate goes back through the queue as an access event. It then
                     // passes the same hold-off and counting as a card read.
-                    CameraRecordKey acEvent = new CameraRecordKey(uni.UserId, lpre.Camera().AcuSerial, lpre.Camera().SubAddress, lpre.Label(),
+                    CameraRecordKey acEvent = new CameraRecordKey(uni.UserId, lpre.Camera().AcuSerial, lpre.Camera().SubAddress, lpre.LicencePlate(),
                         lpre.CapturedAt(), uni.DepartmentId);
                     m_eventQueue.Enqueue(acEvent);
                 }
@@ -2136,15 +2136,15 @@ namespace LorvaTro.Logic
 
         private void HandleFireDoorEvent(ArchivedReport fireDoorEvent)
         {
-            if (fireDoorEvent.IsArchived())
+            if (fireDoorEvent.IsOpen())
             {
-                m_logger.DebugFormat("FireDoor Opened event on ACU {0}: Hold relay 2", fireDoorEvent.RetentionDays());
+                m_logger.DebugFormat("FireDoor Opened event on ACU {0}: Hold relay 2", fireDoorEvent.AcuSerial());
                 // Relay 2 is held while the fire door is open and released when it closes.
-                m_net2XS.ControlRelay(fireDoorEvent.RetentionDays(), 1, 2, 0, 0);
+                m_net2XS.ControlRelay(fireDoorEvent.AcuSerial(), 1, 2, 0, 0);
                 return;
             }
-            m_logger.DebugFormat("FireDoor Closed event on ACU {0}: Release relay 2", fireDoorEvent.RetentionDays());
-            m_net2XS.ControlRelay(fireDoorEvent.RetentionDays(), 1, 0, 0, 0);
+            m_logger.DebugFormat("FireDoor Closed event on ACU {0}: Release relay 2", fireDoorEvent.AcuSerial());
+            m_net2XS.ControlRelay(fireDoorEvent.AcuSerial(), 1, 0, 0, 0);
         }
 
         /**
