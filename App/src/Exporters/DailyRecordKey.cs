@@ -73,7 +73,7 @@ namespace Exporters
 
 		public override int TypeCode()
 		{
-			return 206;
+			return DailyRecordCode;
 		}
 
 		public override string ToString()

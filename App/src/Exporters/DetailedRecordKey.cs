@@ -82,7 +82,7 @@ namespace Exporters
 
 		public override int TypeCode()
 		{
-			return 211;
+			return DetailedRecordCode;
 		}
 
 		public override string Description()

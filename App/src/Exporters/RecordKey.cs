@@ -88,7 +88,7 @@ namespace Exporters
 
 		public override int TypeCode()
 		{
-			return 202;
+			return RecordKeyCode;
 		}
 
 		public override string Description()

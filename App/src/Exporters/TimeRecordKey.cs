@@ -39,7 +39,7 @@ namespace Exporters
 
 		public override int TypeCode()
 		{
-			return 203;
+			return TimeRecordCode;
 		}
 
 		public override string Description()

@@ -46,7 +46,7 @@ namespace App.Configuration
 
 		public override int TypeCode()
 		{
-			return 209;
+			return ArchivedCode;
 		}
 	}
 }

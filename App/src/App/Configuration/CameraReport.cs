@@ -39,7 +39,7 @@ namespace App.Configuration
 
 		public override int TypeCode()
 		{
-			return 210;
+			return CameraReportCode;
 		}
 
 		public override string Description()

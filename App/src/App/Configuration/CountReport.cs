@@ -24,7 +24,7 @@ namespace App.Configuration
 
 		public override int TypeCode()
 		{
-			return 205;
+			return CountReportCode;
 		}
 
 		public override string Description()

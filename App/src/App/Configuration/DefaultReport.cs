@@ -10,7 +10,7 @@ namespace App.Configuration
 	{
 		public override int TypeCode()
 		{
-			return 212;
+			return DefaultReportCode;
 		}
 
 		public override string Description()

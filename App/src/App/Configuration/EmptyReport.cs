@@ -14,7 +14,7 @@ namespace App.Configuration
 
 		public override int TypeCode()
 		{
-			return 208;
+			return EmptyReportCode;
 		}
 
 		public override string Description()

@@ -34,7 +34,7 @@ namespace App.Configuration
 
 		public override int TypeCode()
 		{
-			return 207;
+			return EventLogCode;
 		}
 	}
 }

@@ -82,7 +82,7 @@ namespace App.Configuration
 
 		public override int TypeCode()
 		{
-			return 215;
+			return ReportOptionsCode;
 		}
 	}
 }

@@ -38,7 +38,7 @@ namespace App.Configuration
 
 		public override int TypeCode()
 		{
-			return 213;
+			return ScheduleCode;
 		}
 
 		public override string Description()

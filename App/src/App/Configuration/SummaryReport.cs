@@ -14,7 +14,7 @@ namespace App.Configuration
 
 		public override int TypeCode()
 		{
-			return 201;
+			return SummaryReportCode;
 		}
 
 		public override string Description()

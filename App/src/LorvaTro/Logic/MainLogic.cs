@@ -1229,33 +1229,33 @@ namespace LorvaTro.Logic
                         }
                         switch (evt.TypeCode())
                         {
-                            case 205: // reset parking lots
+                            case ReportBase.CountReportCode: // reset parking lots
                                 HandleResetParkingLots(evt as CountReport);
                                 break;
-                            case 202: // access event
+                            case ReportBase.RecordKeyCode: // access event
                                 HandleAccessEvent((RecordKey)evt);
                                 break;
-                            case 210: // licence plate read
+                            case ReportBase.CameraReportCode: // licence plate read
                                 HandleLicencePlateReadEvent((CameraReport)evt);
                                 break;
-                            case 206: // Net2Entry event
+                            case ReportBase.DailyRecordCode: // Net2Entry event
                                 HandleNet2EntryEvent((DailyRecordKey)evt);
                                 break;
-                            case 203: // remote access event
+                            case ReportBase.TimeRecordCode: // remote access event
                                 HandleRemoteIOAccessEvent((TimeRecordKey)evt);
                                 break;
-                            case 211: // web access event
+                            case ReportBase.DetailedRecordCode: // web access event
                                 resultMessagePossible = true;
                                 HandleWebAccessRequest((DetailedRecordKey)evt);
                                 break;
-                            case 208: // cleanup local database
+                            case ReportBase.EmptyReportCode: // cleanup local database
                                 HandleCleanupLocalDb();
                                 break;
-                            case 999: // stop service
+                            case StopEvent.Code: // stop service
                                 m_logger.Info("STOP event seen..");
                                 m_running = false;
                                 break;
-                            case 201: // Net2 reconnected
+                            case ReportBase.SummaryReportCode: // Net2 reconnected
                                 if (!InitAfterNet2Reconnect())
                                 {
                                     // 9999 is above the limit of 3, so the catch below rethrows
@@ -1264,16 +1264,16 @@ namespace LorvaTro.Logic
                                     throw new Exception("A Net2 related setup problem encountered!");
                                 }
                                 break;
-                            case 209: // fire door state
+                            case ReportBase.ArchivedCode: // fire door state
                                 HandleFireDoorEvent((ArchivedReport)evt);
                                 break;
-                            case 213: // loop state changed
+                            case ReportBase.ScheduleCode: // loop state changed
                                 HandleDetectionLoopStateChangedEvent((ScheduleReport)evt);
                                 break;
-                            case 215: // IO module error on/off line
+                            case ReportBase.ReportOptionsCode: // IO module error on/off line
                                 HandleIOModuleChangeErrorEvent((ReportOptions)evt);
                                 break;
-                            case 212: // post Net2 reconnected
+                            case ReportBase.DefaultReportCode: // post Net2 reconnected
                                 if (!HandlePostNet2SetupEvent())
                                 {
                                     consecutiveExceptionCnt = 9999; // bail out
