@@ -75,7 +75,7 @@ namespace ParkingControls
       EventHandler eventHandler = this.settingChanged;
       if (eventHandler == null)
         return;
-      eventHandler((object) this, EventArgs.Empty);
+      eventHandler(this, EventArgs.Empty);
     }
 
     private void changeButton_Click(object sender, EventArgs e)
@@ -89,7 +89,7 @@ namespace ParkingControls
       EventHandler eventHandler = this.settingChanged;
       if (eventHandler == null)
         return;
-      eventHandler((object) this, EventArgs.Empty);
+      eventHandler(this, EventArgs.Empty);
     }
 
     protected override void Dispose(bool disposing)

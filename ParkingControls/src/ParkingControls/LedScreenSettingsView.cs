@@ -81,7 +81,7 @@ namespace ParkingControls
       this.ApplyLanguage(toolTip);
       // Called once by hand so the group box's enabled state matches the checkbox from the start.
       // This also raises Changed, though no handler can be attached yet.
-      this.OnEnableLedChanged((object) this.enableLedCheckBox, EventArgs.Empty);
+      this.OnEnableLedChanged(this.enableLedCheckBox, EventArgs.Empty);
     }
 
     private void ApplyLanguage(ToolTip toolTip)
@@ -104,13 +104,13 @@ namespace ParkingControls
       // Every field is greyed out while the LED screen is disabled. The values are kept.
       this.settingsGroupBox.Enabled = this.enableLedCheckBox.Checked;
       EventHandler eventHandler = this.Changed;
-      eventHandler?.Invoke((object) this, EventArgs.Empty);
+      eventHandler?.Invoke(this, EventArgs.Empty);
     }
 
     private void OnUrlChanged(object sender, EventArgs e)
     {
       EventHandler eventHandler = this.Changed;
-      eventHandler?.Invoke((object) this, EventArgs.Empty);
+      eventHandler?.Invoke(this, EventArgs.Empty);
     }
 
     protected override void Dispose(bool disposing)

@@ -278,7 +278,7 @@ namespace ParkingControls {
     /// </summary>
     private int GetParkingIndex(object sender) {
       int result = -1;
-      if(sender is Button && (object)((Button)sender).Parent is GroupBox) {
+      if(sender is Button && ((Button)sender).Parent is GroupBox) {
         object tag = ((Button)sender).Parent.Tag;
         int result2;
         if(tag != null && Int32.TryParse(tag.ToString(),out result2)) {

@@ -211,7 +211,7 @@ namespace ParkingControls
         this.suppressEvents = false;
         // Raised once after the rebuild, even when the view stayed empty.
         EventHandler eventHandler = this.Changed;
-        eventHandler?.Invoke((object) this, EventArgs.Empty);
+        eventHandler?.Invoke(this, EventArgs.Empty);
       }
     }
 
@@ -335,7 +335,7 @@ namespace ParkingControls
             if (!this.suppressEvents)
             {
               EventHandler eventHandler = this.Changed;
-              eventHandler?.Invoke((object) this, e);
+              eventHandler?.Invoke(this, e);
             }
             return;
           }
@@ -348,7 +348,7 @@ namespace ParkingControls
       if (this.suppressEvents)
         return;
       EventHandler eventHandler = this.Changed;
-      eventHandler?.Invoke((object) this, e);
+      eventHandler?.Invoke(this, e);
     }
 
     protected override void Dispose(bool disposing)

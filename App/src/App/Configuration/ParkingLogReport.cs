@@ -47,7 +47,7 @@ namespace App.Configuration
                 // eight cells, as CheckColumnCount enforces.
                 return ValidateColumns();
             }
-            FileLogBase.Log.WarnFormat(StringTable.GetEntry195(), (object)userIds.Count);
+            FileLogBase.Log.WarnFormat(StringTable.GetEntry195(), userIds.Count);
             return false;
         }
         /// <summary>
@@ -68,7 +68,7 @@ namespace App.Configuration
             }
             catch (Exception ex)
             {
-                FileLogBase.Log.ErrorFormat(StringTable.GetEntry196(), (object)ex);
+                FileLogBase.Log.ErrorFormat(StringTable.GetEntry196(), ex);
                 return null;
             }
         }
@@ -90,7 +90,7 @@ namespace App.Configuration
             }
             catch (Exception ex)
             {
-                FileLogBase.Log.ErrorFormat(StringTable.GetEntry197(), (object)ex);
+                FileLogBase.Log.ErrorFormat(StringTable.GetEntry197(), ex);
                 return false;
             }
         }
@@ -208,7 +208,7 @@ namespace App.Configuration
                         item.Details = LanguageHandling.AlreadyPresentUserEnteredAgain(userInfo.GetFullName(), Language);
                         break;
                     default:
-                        item.Details = string.Format(StringTable.GetEntry199(), (object)item.LogEventType);
+                        item.Details = string.Format(StringTable.GetEntry199(), item.LogEventType);
                         break;
                 }
             }

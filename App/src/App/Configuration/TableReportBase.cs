@@ -103,7 +103,7 @@ namespace App.Configuration
             {
                 return rows[row][column];
             }
-            return string.Format(StringTable.GetEntry62(), (object)row, (object)column);
+            return string.Format(StringTable.GetEntry62(), row, column);
         }
         protected string GetHeader(int column)
         {
@@ -111,7 +111,7 @@ namespace App.Configuration
             {
                 return headers[column];
             }
-            return string.Format(StringTable.GetEntry63(), (object)column);
+            return string.Format(StringTable.GetEntry63(), column);
         }
         protected void NormalizeText(string header)
         {
@@ -129,7 +129,7 @@ namespace App.Configuration
                 duration = duration.Add(new TimeSpan(0, 1, 0));
             }
             int hours = (duration.Days > 0) ? (duration.Days * 24 + duration.Hours) : duration.Hours;
-            AddText(string.Format(StringTable.GetEntry64(), (object)hours, (object)duration.Minutes.ToString().PadLeft(2, '0')));
+            AddText(string.Format(StringTable.GetEntry64(), hours, duration.Minutes.ToString().PadLeft(2, '0')));
         }
         protected void AddFlag(bool value)
         {
@@ -147,7 +147,7 @@ namespace App.Configuration
         }
         protected void AddNumber(double value)
         {
-            AddText(string.Format(numberFormat, (object)value));
+            AddText(string.Format(numberFormat, value));
         }
         protected void AddInt(int value)
         {
@@ -235,7 +235,7 @@ namespace App.Configuration
             // count.
             if (RowCount() == 0 || (headers.Count > 0 && RowCount() != headers.Count))
             {
-                FileLogBase.Log.DebugFormat(StringTable.GetEntry68(), (object)RowCount(), (object)headers.Count);
+                FileLogBase.Log.DebugFormat(StringTable.GetEntry68(), RowCount(), headers.Count);
                 return false;
             }
             return true;
