@@ -85,16 +85,14 @@ namespace ParkingControls {
       parkingGroups = new Dictionary<int, ParkingGroupEntry>();
     }
     public void AddParkingGroup(List < ParkingDeviceRecord > filteredList,int groupIndex, string currentParkingName) {
-      if(groupIndex == 0) {
-        GetInfo();
-      }
-      else if(autoClearInfo != null) {
-        foreach(KeyValuePair<int,ParkingGroupEntry> pair in parkingGroups) {
-          ParkingAutoClearInfo currentInfo = new ParkingAutoClearInfo();
-          currentInfo.AutoClearTime=new Time((int)pair.Value.HourUpDown.Value,(int)pair.Value.MinuteUpDown.Value);
-          currentInfo.Enabled=pair.Value.AutoClearCheckBox.Checked;
-          currentInfo.ParkingIndex=pair.Key;
-          autoClearInfo[pair.Key]=currentInfo;
+      // Past index 0 the groups still to be re-added keep their saved entries.
+      Dictionary<int, ParkingAutoClearInfo> saved = groupIndex == 0 || autoClearInfo == null ? null : new Dictionary<int, ParkingAutoClearInfo>(autoClearInfo);
+      GetInfo();
+      if(saved != null) {
+        foreach(KeyValuePair<int,ParkingAutoClearInfo> pair in saved) {
+          if(!autoClearInfo.ContainsKey(pair.Key)) {
+            autoClearInfo[pair.Key]=pair.Value;
+          }
         }
       }
       // Snapshots the current hour, minute and auto-clear values into autoClearInfo before the
