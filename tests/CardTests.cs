@@ -203,6 +203,26 @@ namespace Parking.Tests
             }
         }
 
+        // Only parking A lets unregulated users in (UNREG_0): parking B, without a setting of its own, refuses them.
+        // With anti-passback on exit, an exit of a user who never entered is refused and logged as a refusal (a warning).
+        [Fact]
+        public void UnregulatedUserIsRefusedWhereItsParkingHasNoSettingAndAnAntiPassbackRefusalIsLoggedAsOne()
+        {
+            using (Service s = new Service(null, "UNREG_0=true", "AutoAddGuests=true"))
+            {
+                s.Card(20, 1000003, 1, 4, 1004); // David (Visitors, not counted at parking B)
+                Assert.True(Wait(() => s.Commands("FlashAccessDenied").Contains("serial=1000003 subAddress=1"), 10), "red flash at parking B");
+
+                s.Card(20, 1000002, 1, 1, 1001); // Anna at parking A's exit, never entered
+                Assert.True(Wait(() => s.Commands("FlashAccessDenied").Contains("serial=1000002 subAddress=1"), 10), "red flash at the exit");
+                Assert.Empty(s.Commands("ControlRelay"));
+                Func<List<long>> rows = () => Rows(Path.Combine(s.Folder, "LocalParking.sdf"), "SELECT EventTypeID FROM ParkingLog WHERE ZallerenUserId = 1 AND SerialNumber = 1000002")
+                    .Select(r => Convert.ToInt64(r[0])).ToList();
+                Assert.True(Wait(() => rows().Count > 0, 5), "local log row");
+                Assert.All(rows(), id => Assert.Equal(560L, id));
+            }
+        }
+
         [Fact]
         public void TheAutoClearResetsTheCountersOfItsParkingAtItsTime()
         {

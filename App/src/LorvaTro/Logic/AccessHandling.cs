@@ -323,6 +323,10 @@ namespace LorvaTro.Logic
                         isError = true;
                         eventType = DbParkingLog.LOG_EVENT_TYPE_IDS.EXIT_DENIED_TOO_LONG_PRESENT;
                     }
+                    else if (arr == AccessRequestResult.ACCESS_DENIED_ANTIPASSBACK)
+                    {
+                        isError = true; // the local log has no event type of its own for it
+                    }
                     else if (arr == AccessRequestResult.ACCESS_ALLOWED
                         || arr == AccessRequestResult.ACCESS_ALLOWED_NOW_FULL
                         || arr == AccessRequestResult.ACCESS_ALLOWED_UNKNOWN_USER
@@ -539,6 +543,10 @@ namespace LorvaTro.Logic
                     {
                         isError = true;
                         eventType = DbParkingLog.LOG_EVENT_TYPE_IDS.ENTRANCE_DENIED_WITHIN_BLOCK_TIME;
+                    }
+                    else if (arr == AccessRequestResult.ACCESS_DENIED_ALARM_STATUS)
+                    {
+                        isError = true; // the local log has no event type of its own for it
                     }
                     else if (arr == AccessRequestResult.ACCESS_ALLOWED
                         || arr == AccessRequestResult.ACCESS_ALLOWED_NOW_FULL
@@ -857,9 +865,9 @@ namespace LorvaTro.Logic
                 {
                     // Text that is not a valid bool counts as false, so unregulated users are
                     // denied for that parking.
-                    if (Boolean.TryParse(letUnregulatedUsersPass[i], out defaultValue))
+                    if (Boolean.TryParse(letUnregulatedUsersPass[i], out bool letPass))
                     {
-                        m_dictUnregAccessPerParking.Add(i, defaultValue);
+                        m_dictUnregAccessPerParking.Add(i, letPass);
                     }
                     else
                     {
@@ -1017,7 +1025,7 @@ namespace LorvaTro.Logic
                         {
                             return AccessRequestResult.EXIT_DENIED_TOO_LATE;
                         }
-                        if (m_antiPassBackExitEnabled && !m_localDb.IsUserAlreadyPresent(userId, pci.ParkingIdx))
+                        if (m_antiPassBackExitEnabled && m_localDb != null && !m_localDb.IsUserAlreadyPresent(userId, pci.ParkingIdx))
                         {
                             return AccessRequestResult.ACCESS_DENIED_ANTIPASSBACK;
                         }
@@ -1060,7 +1068,7 @@ namespace LorvaTro.Logic
                 return false;
             }
 
-            DateTime? dtEntrance = m_localDb.GetUsersEntranceTime(userId, parkingIdx);
+            DateTime? dtEntrance = m_localDb?.GetUsersEntranceTime(userId, parkingIdx);
             if (!dtEntrance.HasValue)
             {
                 m_logger.Warn($"No entrance dt found for userID: {userId} and parkingIdx: {parkingIdx}");

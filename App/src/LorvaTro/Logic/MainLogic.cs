@@ -227,8 +227,7 @@ namespace LorvaTro.Logic
                 bool bUnregulatedAccessIsPermitted = false;
                 for (int parkingIdx = 0; parkingIdx < m_numParkings; parkingIdx++)
                 {
-                    // An area without an entry in the list reports the value parsed last, or
-                    // prohibited when nothing was parsed yet.
+                    // An area without an entry in the list is prohibited by default.
                     if (parkingIdx < lstUnregulated.Count)
                     {
                         if (Boolean.TryParse(lstUnregulated[parkingIdx], out bUnregulatedAccessIsPermitted))
@@ -243,7 +242,7 @@ namespace LorvaTro.Logic
                     }
                     else
                     {
-                        m_logger.InfoFormat("Unregulated access to parking: {0} is: '{1}'.", parkingIdx, bUnregulatedAccessIsPermitted ? "*Allowed*" : "*Prohibited*");
+                        m_logger.InfoFormat("Unregulated access to parking: {0} is: *Prohibited* by default!", parkingIdx);
                     }
                 }
             }
