@@ -46,9 +46,9 @@ namespace Parking.Tests
             m_proxy = new ControllerProxy(Path.Combine(m_folder, "accesscontrol.db"));
             m_net2 = new ParkingDataService(m_proxy, (time, id, type, sub, serial, address, user, card) => { }, () => { }, () => { });
             m_db = new LocalParkingDB(Path.Combine(m_folder, "local.sdf"));
-            // Anna Berg (user 1, Staff) is in parking A since two hours; Ben van Dijk (user 2, Staff) stayed 90 minutes
-            m_db.AddEntranceRecord(0, 1, 0, new UserPresenceInfo(1, (int)UserEntranceProvenance.USER_ENTRANCE, "uuid-1", "Anna", null, "Berg", "AB123CD", "", "", DateTime.Now.AddHours(-2)));
-            m_db.AddEntranceRecord(0, 1, 0, new UserPresenceInfo(2, (int)UserEntranceProvenance.USER_ENTRANCE, "uuid-2", "Ben", "van", "Dijk", "BD456EF", "", "", DateTime.Now.AddMinutes(-90)));
+            // Anna Bergström (user 1, Staff) is in parking A since two hours; Björn van Dijk (user 2, Staff) stayed 90 minutes
+            m_db.AddEntranceRecord(0, 1, 0, new UserPresenceInfo(1, (int)UserEntranceProvenance.USER_ENTRANCE, "uuid-1", "Anna", null, "Bergström", "AB123CD", "", "", DateTime.Now.AddHours(-2)));
+            m_db.AddEntranceRecord(0, 1, 0, new UserPresenceInfo(2, (int)UserEntranceProvenance.USER_ENTRANCE, "uuid-2", "Björn", "van", "Dijk", "BD456EF", "", "", DateTime.Now.AddMinutes(-90)));
             m_db.MarkUserAsLeft(0, 0, (int)UserExitProvenance.USER_EXIT, 1, "uuid-2");
             m_db.AddAdditionalLogMessage(0, DbParkingLog.LOG_EVENT_TYPE_IDS.ENTRANCE_ALLOWED_ACU, 1, "Anna entered", 1, 1000001, 1, true);
 
@@ -110,7 +110,7 @@ namespace Parking.Tests
         {
             string csv = Csv(Request(1));
             Assert.Contains("Staff", csv);
-            Assert.Contains("Berg", csv);
+            Assert.Contains("Bergström", csv);
             Assert.Contains("AB123CD", csv);
             Assert.DoesNotContain("Dijk", csv);
             Assert.Contains("Berg", Pdf(Request(2)));
@@ -120,7 +120,7 @@ namespace Parking.Tests
         public void DurationReportsListTheFinishedStayAsCsvAndPdf()
         {
             string csv = Csv(Request(3));
-            Assert.Contains("Dijk", csv);
+            Assert.Contains("Björn", csv);
             Assert.Contains("1:30", csv);
             Assert.Contains("Dijk", Pdf(Request(4)));
         }
@@ -135,14 +135,14 @@ namespace Parking.Tests
             Assert.All(rows.Skip(1), row => Assert.Contains("Berg", row));
             Assert.Contains(rows, row => row.Contains("1000001"));
             // the local log's texts in the report's language, the modified visitor's row too
-            Assert.Contains(rows, row => row.Contains("Visiteur: '"));
+            Assert.Contains(rows, row => row.Contains("Visiteur: '") && row.Contains("modifié"));
         }
 
         [Fact]
         public void PresenceReportListsTheStaysAsCsv()
         {
             string csv = Csv(Request(8));
-            Assert.Contains("Berg", csv);
+            Assert.Contains("Bergström", csv);
             Assert.Contains("Dijk", csv);
         }
 

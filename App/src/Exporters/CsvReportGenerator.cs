@@ -40,9 +40,7 @@ namespace Exporters
 					stringBuilder.Append(Environment.NewLine);
 				}
 			}
-			// Encoding.ASCII turns every non-ASCII character, such as accented header or cell
-			// text, into '?' before encoding.
-			return global::B.BinaryEncoder.Encode(Encoding.ASCII.GetBytes(stringBuilder.ToString()));
+			return global::B.BinaryEncoder.Encode(Encoding.UTF8.GetBytes(stringBuilder.ToString()));
 		}
 
 		/// <summary>
@@ -190,7 +188,7 @@ namespace Exporters
 					stringBuilder.Append(Environment.NewLine);
 				}
 			}
-			return global::B.BinaryEncoder.Encode(Encoding.ASCII.GetBytes(stringBuilder.ToString()));
+			return global::B.BinaryEncoder.Encode(Encoding.UTF8.GetBytes(stringBuilder.ToString()));
 		}
 		protected override bool Reset()
 		{
@@ -269,7 +267,7 @@ namespace Exporters
 					stringBuilder.Append(Environment.NewLine);
 				}
 			}
-			return global::B.BinaryEncoder.Encode(Encoding.ASCII.GetBytes(stringBuilder.ToString()));
+			return global::B.BinaryEncoder.Encode(Encoding.UTF8.GetBytes(stringBuilder.ToString()));
 		}
 		protected override bool Reset()
 		{

@@ -39,7 +39,7 @@ namespace Exporters
 					stringBuilder.Append(System.Environment.NewLine);
 				}
 			}
-			return BinaryEncoder.Encode(Encoding.ASCII.GetBytes(stringBuilder.ToString()));
+			return BinaryEncoder.Encode(Encoding.UTF8.GetBytes(stringBuilder.ToString()));
 		}
 
 		protected string ItemsPerRow()

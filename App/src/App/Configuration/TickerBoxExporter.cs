@@ -62,9 +62,8 @@ namespace App.Configuration
 				stringBuilder.Append(BuildRow(item));
 				stringBuilder.Append(System.Environment.NewLine);
 			}
-			// Text goes through ASCII first, so non-ASCII characters in messages are replaced
-			// before encoding.
-			return BinaryEncoder.Encode(Encoding.ASCII.GetBytes(stringBuilder.ToString()));
+			// Text is encoded as UTF-8, as in the file output.
+			return BinaryEncoder.Encode(Encoding.UTF8.GetBytes(stringBuilder.ToString()));
 		}
 
 		/// <summary>
