@@ -180,6 +180,7 @@ namespace Parking.Tests
         public void TickerBoxReportsComeBackToTheBrowserAsCsvAndPdf()
         {
             string uuid = web.Attach(1);
+            web.Sql("UPDATE Users SET Surname = 'Bergström' WHERE UserID = 1");
             web.Sql("INSERT INTO PendingEvents (EventType, SerialNumber, SubAddress, UserID, CardNumber) VALUES (23, 1000001, 1, 1, 1001)");
             for (int i = 0; i < 100 && Convert.ToInt32(web.Sql("SELECT COUNT(*) FROM PendingEvents")) > 0; i++)
                 System.Threading.Thread.Sleep(100);
@@ -194,7 +195,46 @@ namespace Parking.Tests
                 byte[] file = Convert.FromBase64String(data.Substring(data.IndexOf(',') + 1));
                 string text = reportId == 7 ? Encoding.UTF8.GetString(file)
                     : Encoding.GetEncoding(1252).GetString(new iTextSharp.text.pdf.PdfReader(file).GetPageContent(1));
-                Assert.Contains("Berg", text);
+                Assert.Contains(reportId == 7 ? "Bergström" : "Berg", text);
+            }
+        }
+
+        // Requests that can not be read are dropped, however many come in a row: the next request is answered.
+        [Fact]
+        public void UnreadableRequestsAreDroppedAndTheNextIsAnswered()
+        {
+            string uuid = web.Attach(1);
+            foreach (string body in new[] { "", "{", "", "{" })
+                WebFixture.AppEndpoint.Current.SendContainer("WebSocketMessage", new WebSocketMessageRequestContainer { JsonData = body, Originator = uuid });
+            web.Request(uuid, "user_info", new { userId = 1 });
+            Assert.Equal("Anna", (string)web.Next(uuid)["payLoad"]["firstName"]);
+        }
+
+        // allow_passing at parking B's entrance (peripheral 5) while its ACU's intruder alarm is set: refused, and the
+        // local log's row of it is a refusal (a warning).
+        [Fact]
+        public void AllowPassingRefusedForTheIntruderAlarmIsLoggedAsARefusal()
+        {
+            string uuid = web.Attach(1);
+            web.Sql("UPDATE Doors SET IntruderAlarm = 1 WHERE SerialNumber = 1000003");
+            try
+            {
+                web.Request(uuid, "allow_passing", new { address = "5", direction = "in", departmentId = 1, uuid = "" });
+                object row = null;
+                for (int i = 0; i < 100 && row == null; i++, System.Threading.Thread.Sleep(100))
+                    using (var db = new SqliteConnection("Data Source=" + Path.Combine(web.Folder, "LocalParking.sdf") + ";Pooling=False"))
+                    {
+                        db.Open();
+                        SqliteCommand cmd = db.CreateCommand();
+                        cmd.CommandText = "SELECT EventTypeID FROM ParkingLog WHERE SerialNumber = 1000003";
+                        row = cmd.ExecuteScalar();
+                    }
+                Assert.Equal(560L, row);
+                Assert.Equal(0L, web.Sql("SELECT COUNT(*) FROM CommandLog WHERE Command = 'ControlRelay' AND Details LIKE 'serial=1000003 %'"));
+            }
+            finally
+            {
+                web.Sql("UPDATE Doors SET IntruderAlarm = 0 WHERE SerialNumber = 1000003");
             }
         }
 

@@ -367,7 +367,20 @@ namespace LorvaTro.Logic
       string uuid = icre.MessageRequest().Originator;
       int loggedInOperatorRoleId = icre.MessageRequest().OperatorRoleId;
 
-      LorvaVikWebSocketClientHandling.DAOs.WebClientRequestContainer wcre = JsonConvert.DeserializeObject<LorvaVikWebSocketClientHandling.DAOs.WebClientRequestContainer>(icre.MessageRequest().JsonData);
+      LorvaVikWebSocketClientHandling.DAOs.WebClientRequestContainer wcre = null;
+      try
+      {
+        wcre = JsonConvert.DeserializeObject<LorvaVikWebSocketClientHandling.DAOs.WebClientRequestContainer>(icre.MessageRequest().JsonData);
+      }
+      catch (JsonException)
+      {
+      }
+      // A request that can not be read has no seq to answer with, so it is dropped.
+      if (wcre == null)
+      {
+        m_logger.WarnFormat("HandleParkingClientRequestEvent() uuid: '{0}' sent a request that could not be read: '{1}'.", uuid, icre.MessageRequest().JsonData);
+        return;
+      }
       int replySeq = wcre.seq;
       int webUserId = 0;
       // "TEST" skips the client lookup, so webUserId stays 0 for it.
@@ -1464,9 +1477,12 @@ namespace LorvaTro.Logic
     {
       void HandleNewWebClient()
       {
-        if (!m_dictUuidWebClientInfo.ContainsKey(acne.Token()))
+        lock (m_dictUuidWebClientInfo)
         {
-          m_dictUuidWebClientInfo.Add(acne.Token(), new WebClientInfo(acne.Timeout()));
+          if (!m_dictUuidWebClientInfo.ContainsKey(acne.Token()))
+          {
+            m_dictUuidWebClientInfo.Add(acne.Token(), new WebClientInfo(acne.Timeout()));
+          }
         }
 
         SendBackendInitialize();
@@ -1480,9 +1496,12 @@ namespace LorvaTro.Logic
 
       void HandleWebClientDisconnected()
       {
-        if (m_dictUuidWebClientInfo.ContainsKey(acne.Token()))
+        lock (m_dictUuidWebClientInfo)
         {
-          m_dictUuidWebClientInfo.Remove(acne.Token());
+          if (m_dictUuidWebClientInfo.ContainsKey(acne.Token()))
+          {
+            m_dictUuidWebClientInfo.Remove(acne.Token());
+          }
         }
       }
 
@@ -1558,7 +1577,10 @@ namespace LorvaTro.Logic
 
       void HandleAllWebClientsDisconnected()
       {
-        m_dictUuidWebClientInfo.Clear();
+        lock (m_dictUuidWebClientInfo)
+        {
+          m_dictUuidWebClientInfo.Clear();
+        }
       }
     }
 
@@ -1718,25 +1740,31 @@ namespace LorvaTro.Logic
 
     void BroadcastParkingDetailsInfo(int parkingIdx, int departmentId)
     {
-      foreach (KeyValuePair<string, WebClientInfo> kvp in m_dictUuidWebClientInfo)
+      lock (m_dictUuidWebClientInfo)
       {
-        if (kvp.Value.parkingDetailOnOff.on &&
-            kvp.Value.parkingDetailOnOff.departmentId == departmentId &&
-            kvp.Value.parkingDetailOnOff.parkingId == parkingIdx)
+        foreach (KeyValuePair<string, WebClientInfo> kvp in m_dictUuidWebClientInfo)
         {
-          SendParkingDetailsInfo(kvp.Key, parkingIdx, departmentId);
+          if (kvp.Value.parkingDetailOnOff.on &&
+              kvp.Value.parkingDetailOnOff.departmentId == departmentId &&
+              kvp.Value.parkingDetailOnOff.parkingId == parkingIdx)
+          {
+            SendParkingDetailsInfo(kvp.Key, parkingIdx, departmentId);
+          }
         }
       }
     }
 
     void BroadcastAllParkingsDetailsInfo(int departmentId)
     {
-      foreach (KeyValuePair<string, WebClientInfo> kvp in m_dictUuidWebClientInfo)
+      lock (m_dictUuidWebClientInfo)
       {
-        if (kvp.Value.parkingDetailOnOff.on &&
-            kvp.Value.parkingDetailOnOff.departmentId == departmentId)
+        foreach (KeyValuePair<string, WebClientInfo> kvp in m_dictUuidWebClientInfo)
         {
-          SendParkingDetailsInfo(kvp.Key, kvp.Value.parkingDetailOnOff.parkingId, departmentId);
+          if (kvp.Value.parkingDetailOnOff.on &&
+              kvp.Value.parkingDetailOnOff.departmentId == departmentId)
+          {
+            SendParkingDetailsInfo(kvp.Key, kvp.Value.parkingDetailOnOff.parkingId, departmentId);
+          }
         }
       }
     }
