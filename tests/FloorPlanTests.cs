@@ -74,11 +74,13 @@ namespace Parking.Tests
             string folder = Path.Combine(Path.GetTempPath(), "fp-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(folder, "FP_1"));
             File.WriteAllText(Path.Combine(folder, "FP_1", "Widgets.json"), "[{\"attributes\":{\"id\":\"7\"}}]");
-            File.WriteAllText(Path.Combine(folder, "FP_1", "Floor.svg"), "<svg\n  width=\"30\"\n  height=\"20\">\n</svg>");
+            string svg = "<svg\n  width=\"30mm\"\n  height=\"19.6\">\n<text>Étage</text>\n</svg>";
+            File.WriteAllText(Path.Combine(folder, "FP_1", "Floor.svg"), svg);
             var plans = new List<FloorPlan>();
             Assert.True(FloorPlanUtils.ReadWidgetCacheInformation(plans, folder));
             Assert.Equal(30, plans.Single().width);
             Assert.Equal(20, plans.Single().height);
+            Assert.Equal(svg, Encoding.UTF8.GetString(Convert.FromBase64String(plans.Single().backgroundSvg)));
             File.WriteAllText(Path.Combine(folder, "FP_1", "Floor.svg"), "<svg width=\"30\">\n<rect x=\"0\"/>\n  height=\"20\"\n</svg>");
             Assert.False(FloorPlanUtils.ReadWidgetCacheInformation(plans, folder));
         }

@@ -5,9 +5,11 @@ namespace LorvaTro.Logic
     using LorvaTro.DAO;
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.IO;
     using System.Linq;
     using System.Text;
+    using System.Text.RegularExpressions;
 
     public static class FloorPlanUtils
     {
@@ -121,7 +123,7 @@ namespace LorvaTro.Logic
             fp.name = GetFloorPlanName(lstFileContent);
 
             fp.backgroundSvg = Convert.ToBase64String(
-                lstFileContent.SelectMany(s => Encoding.ASCII.GetBytes(s)).ToArray());
+                Encoding.UTF8.GetBytes(string.Join("\n", lstFileContent)));
 
             m_logger.DebugFormat("Floorplan file: '{0}' successfully processed. Floorplan name: '{1}', width: {2}, height: {3}.",
                 fileNameWAllPath, fp.name, fp.width, fp.height);
@@ -190,9 +192,10 @@ namespace LorvaTro.Logic
         {
             try
             {
-                // Values with units or decimals, such as "100mm" or "10.5", fail to parse and give
-                // -1.
-                return Int32.Parse(GetValueFromQuotedValue(quotedValue));
+                // A unit after the number, such as "100mm" or "10.5px", is dropped and a decimal
+                // value is rounded; a relative size such as "100%" fails to parse and gives -1.
+                Match size = Regex.Match(GetValueFromQuotedValue(quotedValue), @"^\s*(\d+(\.\d+)?)[a-z]*\s*$");
+                return (int)Math.Round(Double.Parse(size.Groups[1].Value, CultureInfo.InvariantCulture));
             }
             catch
             {
