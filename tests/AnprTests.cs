@@ -79,11 +79,11 @@ namespace Parking.Tests
             Assert.Equal("{\"Result\":true,\"DeviceID\":\"gate-in\"}", reply.Content.ReadAsStringAsync().Result);
         }
 
-        static MultipartFormDataContent Hikvision2Body(string eventDescription)
+        static MultipartFormDataContent Hikvision2Body(string eventDescription, string country = "SVK")
         {
             string xml = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><EventNotificationAlert xmlns=\"http://www.hikvision.com/ver20/XMLSchema\">"
                 + "<channelName>gate-out</channelName><dateTime>2026-03-01T08:15:30+00:00</dateTime><eventDescription>" + eventDescription + "</eventDescription>"
-                + "<ANPR><country>SVK</country><licensePlate>XY987Z</licensePlate><confidenceLevel>91</confidenceLevel></ANPR></EventNotificationAlert>";
+                + "<ANPR><country>" + country + "</country><licensePlate>XY987Z</licensePlate><confidenceLevel>91</confidenceLevel></ANPR></EventNotificationAlert>";
             var body = new MultipartFormDataContent("hik-boundary");
             body.Add(new StringContent(xml, Encoding.UTF8, "application/xml"), "anpr.xml", "anpr.xml");
             var picture = new ByteArrayContent(Jpeg);
@@ -104,6 +104,7 @@ namespace Parking.Tests
             Assert.Equal(91, data.LicensePlateConfidence);
             Assert.Equal("SK", data.Country);
             Assert.Equal(Jpeg, data.CutoutImage.ImageData);
+            Assert.Equal("SI", Send(ServerTypeEnum.HIKVISION2, "/", Hikvision2Body("ANPR", "SVN"), out reply).Country);
 
             // An event that is no ANPR event publishes nothing
             Assert.Null(Send(ServerTypeEnum.HIKVISION2, "/", Hikvision2Body("vehicleDetection"), out reply));

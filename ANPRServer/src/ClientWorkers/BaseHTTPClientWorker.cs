@@ -258,6 +258,7 @@ namespace ANPRServer.ClientWorkers
 					return "RU";
 				case "SVK":
 					return "SK";
+				case "SVN":
 				case "Slovenia":
 					return "SI";
 				case "ESP":
