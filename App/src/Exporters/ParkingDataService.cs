@@ -473,7 +473,7 @@ namespace Exporters
 		public bool IsDoorClosed(int serial)
         {
 			DoorStatus status = this.Proxy.J(serial);
-			return status != null && (status.IsStatusKnown || status.DoorIsClosed);
+			return status != null && status.IsStatusKnown && status.DoorIsClosed;
 		}
 
 

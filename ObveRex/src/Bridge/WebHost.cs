@@ -677,12 +677,12 @@ namespace Bridge
 
             var values = new Dictionary<string, string>();
 
-            string[] pairs = Uri.UnescapeDataString(body.Replace(Resources.Strings.StringTable.StringSlot180(), Resources.Strings.StringTable.StringSlot181())).Split('&');
+            string[] pairs = body.Replace(Resources.Strings.StringTable.StringSlot180(), Resources.Strings.StringTable.StringSlot181()).Split('&');
             foreach (string pair in pairs) {
                 string[] parts = pair.Split('=');
                 if (parts.Length >= 2)
                 {
-                    values[parts[0].ToLower()] = parts[1];
+                    values[Uri.UnescapeDataString(parts[0]).ToLower()] = Uri.UnescapeDataString(parts[1]);
                 }
             }
             return values;
