@@ -97,9 +97,10 @@ namespace Parking.Tests
             }
         }
 
-        public object Sql(string sql)
+        // On the access-control stand-in's database, or another database file of the data folder.
+        public object Sql(string sql, string file = "accesscontrol.db")
         {
-            using (var db = new SqliteConnection("Data Source=" + Path.Combine(Folder, "accesscontrol.db") + ";Pooling=False"))
+            using (var db = new SqliteConnection("Data Source=" + Path.Combine(Folder, file) + ";Pooling=False"))
             {
                 db.Open();
                 using (var cmd = db.CreateCommand())
@@ -220,16 +221,10 @@ namespace Parking.Tests
             try
             {
                 web.Request(uuid, "allow_passing", new { address = "5", direction = "in", departmentId = 1, uuid = "" });
-                object row = null;
-                for (int i = 0; i < 100 && row == null; i++, System.Threading.Thread.Sleep(100))
-                    using (var db = new SqliteConnection("Data Source=" + Path.Combine(web.Folder, "LocalParking.sdf") + ";Pooling=False"))
-                    {
-                        db.Open();
-                        SqliteCommand cmd = db.CreateCommand();
-                        cmd.CommandText = "SELECT EventTypeID FROM ParkingLog WHERE SerialNumber = 1000003";
-                        row = cmd.ExecuteScalar();
-                    }
-                Assert.Equal(560L, row);
+                const string Refusal = "SELECT EventTypeID FROM ParkingLog WHERE SerialNumber = 1000003";
+                for (int i = 0; i < 100 && web.Sql(Refusal, "LocalParking.sdf") == null; i++)
+                    System.Threading.Thread.Sleep(100);
+                Assert.Equal(560L, web.Sql(Refusal, "LocalParking.sdf"));
                 Assert.Equal(0L, web.Sql("SELECT COUNT(*) FROM CommandLog WHERE Command = 'ControlRelay' AND Details LIKE 'serial=1000003 %'"));
             }
             finally

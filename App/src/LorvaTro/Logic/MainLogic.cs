@@ -224,13 +224,12 @@ namespace LorvaTro.Logic
             void ShowUnregulatedAccessHandlingPerParking()
             {
                 List<string> lstUnregulated = m_settings.AreaNames();
-                bool bUnregulatedAccessIsPermitted = false;
                 for (int parkingIdx = 0; parkingIdx < m_numParkings; parkingIdx++)
                 {
                     // An area without an entry in the list is prohibited by default.
                     if (parkingIdx < lstUnregulated.Count)
                     {
-                        if (Boolean.TryParse(lstUnregulated[parkingIdx], out bUnregulatedAccessIsPermitted))
+                        if (Boolean.TryParse(lstUnregulated[parkingIdx], out bool bUnregulatedAccessIsPermitted))
                         {
                             m_logger.InfoFormat("Unregulated access to parking: {0} is: '{1}'.", parkingIdx,
                                 bUnregulatedAccessIsPermitted ? "*Allowed*" : "*Prohibited*");
